@@ -1,0 +1,1039 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace MyMultiTool;
+
+public partial class MainForm : Form
+{
+    #region CustomFileDate functionality
+
+    private TabPage CreateCustomFileDateTab()
+    {
+        void LimitNumericDigits(NumericUpDown nud, int maxDigits)
+        {
+            // Failures are swallowed so that a control without the expected children is still
+            // built.
+            try
+            {
+                // UpDown controls are composed of an internal TextBox and UpDown buttons.
+                foreach (Control c in nud.Controls)
+                {
+                    if (c is TextBox tb)
+                    {
+                        // NumericUpDown exposes no MaxLength, so the inner TextBox is limited
+                        // instead. This caps how many digits can be typed but leaves Minimum and
+                        // Maximum as they are.
+                        tb.MaxLength = maxDigits;
+                        return;
+                    }
+                }
+            }
+            catch { }
+        }
+
+        void TightenNumericUpDown(NumericUpDown nud, int maxDigits)
+        {
+            LimitNumericDigits(nud, maxDigits);
+
+            // Reduce internal padding/UpDownButtons width to bring caret closer to the digits.
+            try
+            {
+                nud.Padding = new Padding(1, 0, 1, 0);
+                foreach (Control c in nud.Controls)
+                {
+                    // The UpDownButtons internal control type is private; identify by name.
+                    if (c.GetType().Name == "UpDownButtons")
+                    {
+                        c.Width = 16; // make caret column narrow but still clickable
+                    }
+                }
+            }
+            catch { }
+        }
+
+        // Allow clicking inside a NumericUpDown text box to clear initial value.
+        // Show caret immediately, blank the text; on value commit restore value if empty.
+        void EnableClickToClear(NumericUpDown nud)
+        {
+            TextBox? tb = null;
+            int upDownButtonsWidth = 0;
+            try
+            {
+                foreach (Control c in nud.Controls)
+                {
+                    if (c is TextBox t) { tb = t; break; }
+                }
+                foreach (Control c in nud.Controls)
+                {
+                    if (c.GetType().Name == "UpDownButtons")
+                    {
+                        upDownButtonsWidth = c.Width;
+                        break;
+                    }
+                }
+            }
+            catch { tb = null; }
+
+            if (tb == null)
+                return;
+
+            // store previous value and text so we can restore when empty
+            decimal prevValue = nud.Value;
+            string prevText = tb.Text;
+
+            decimal originalMin = nud.Minimum;
+            bool minTemporarilyLowered = false;
+
+            bool inEdit = false;
+
+            nud.MouseDown += (sender, e) =>
+            {
+                try
+                {
+                    tb.ReadOnly = false;
+                    tb.BackColor = nud.BackColor;
+
+                    int btnWidth = upDownButtonsWidth;
+
+                    // If the click is on the up/down arrows, let the control behave normally
+                    if (e.Location.X >= nud.Width - btnWidth)
+                    {
+                        return;
+                    }
+
+                        // Only the first click of an edit clears the text and records the values
+                        // to restore. Later clicks while still editing leave the typed digits
+                        // alone.
+                        if (!inEdit)
+                        {
+                            inEdit = true;
+                            prevValue = nud.Value;
+                            prevText = tb.Text;
+
+                            // If the minimum > 0, temporarily lower it so a blank text doesn't immediately fail.
+                            if (nud.Minimum > 0)
+                            {
+                                // Lower minimum only when editing to allow empty text; we'll
+                                // restore minimum in the Leave handler after commit.
+                                nud.Minimum = 0;
+                                minTemporarilyLowered = true;
+                            }
+
+                            // clear text
+                            tb.Text = string.Empty;
+                        }
+                }
+                catch { }
+            };
+
+            nud.Leave += (sender, e) =>
+            {
+                try
+                {
+                    // Leaving with blank text puts back the value and text recorded when the edit
+                    // began, so an empty entry is never committed.
+                    if (string.IsNullOrWhiteSpace(tb.Text))
+                    {
+                        nud.Value = prevValue;
+                        try { tb.Text = prevText; } catch { }
+                    }
+                    // restore minimum if we changed it for editing
+                    if (minTemporarilyLowered)
+                    {
+                        // Raising Minimum back above the current value moves the value up to it.
+                        // Typing 0 into the day box therefore gives 1 once focus leaves.
+                        try { nud.Minimum = originalMin; } catch { }
+                        minTemporarilyLowered = false;
+                    }
+                    inEdit = false;
+                }
+                catch { }
+            };
+        }
+
+        var page = new TabPage(T("Custom File Date"));
+        page.BackColor = Color.FromArgb(45, 45, 45);
+        // Use a stable internal name so other code that looks up this tab by name
+        // (e.g. "Custom") can find it (restoring "Last date" behavior).
+        page.Name = "CustomFileDate";
+
+        var split = new SplitContainer
+        {
+            Dock = DockStyle.Fill,
+            Orientation = Orientation.Horizontal,
+            SplitterWidth = 6,
+            BackColor = Color.FromArgb(45, 45, 45)
+        };
+
+        // Shared Explorer-like directory state for this tab.
+        var browserState = new FileBrowserState("C:\\");
+
+        // Top panel: path dropdown only
+        var browsePanel = new Panel { Dock = DockStyle.Fill, BackColor = Color.FromArgb(45, 45, 45) };
+        var pathPanel = new Panel { Dock = DockStyle.Top, Height = 34, BackColor = Color.FromArgb(45, 45, 45), Padding = new Padding(10, 5, 10, 5) };
+        var pathCombo = new ComboBox
+        {
+            Dock = DockStyle.Fill,
+            DropDownStyle = ComboBoxStyle.DropDownList,
+            Font = new Font("Segoe UI", 9F),
+            BackColor = Color.FromArgb(60, 60, 60),
+            ForeColor = Color.White
+        };
+        pathPanel.Controls.Add(pathCombo);
+
+        // File list with columns: Име, Размер, Тип, Date modified
+        var list = new DoubleBufferedListView
+        {
+            Dock = DockStyle.Fill,
+            View = View.Details,
+            FullRowSelect = true,
+            GridLines = true,
+            MultiSelect = true,
+            BackColor = Color.FromArgb(60, 60, 60),
+            ForeColor = Color.White,
+            BorderStyle = BorderStyle.FixedSingle
+        };
+
+        int waveColWidth = 80;       // Размер
+        int typeColWidth = 75;       // Тип
+        int dateColWidth = 120;      // Date modified
+        int nameColWidth = 160;      // Име
+
+        var colName = list.Columns.Add(T("Име"), nameColWidth);
+        var colWave = list.Columns.Add(T("Размер"), waveColWidth);
+        var colType = list.Columns.Add(T("Тип"), typeColWidth);
+        var colDate = list.Columns.Add(T("Date modified"), dateColWidth);
+
+        // Give the ListView an explicit row height by setting a small image list
+        // with the desired height.
+        int itemHeight = 18;
+        try
+        {
+            // Measure the ListView font height and add a small padding so rows are not too tight
+            int fontHeight = TextRenderer.MeasureText("Wg", list.Font).Height;
+            // For example, a measured text height of 15 px gives 23 px rows. Rows are never under
+            // 18 px.
+            itemHeight = Math.Max(18, fontHeight + 8);
+        }
+        catch { itemHeight = 18; }
+
+        try
+        {
+            // Create a simple placeholder small image list matching the target row height
+            var imgList = new ImageList();
+            // A ListView takes its row height from the small image list, so a 1 px wide image of
+            // itemHeight sets the row height without showing an icon.
+            imgList.ImageSize = new Size(1, itemHeight);
+            list.SmallImageList = imgList;
+        }
+        catch { }
+
+        // Simple 'up' row label rendered inside the ListView as the first row. It uses the item height so
+        // it visually combines with the columns layout.
+        var upOverlay = new Label
+        {
+            Height = itemHeight,
+            Text = "..",
+            BackColor = list.BackColor,
+            ForeColor = list.ForeColor,
+            TextAlign = ContentAlignment.MiddleLeft,
+            AutoEllipsis = true,
+            Font = list.Font,
+            Padding = new Padding(4, 0, 0, 0)
+        };
+        upOverlay.Visible = true;
+        
+        // Add the row label as a child of the ListView; handle resizing and reposition so it stays as First Row.
+        list.Controls.Add(upOverlay);
+        // BringToFront keeps the label drawn above the list's own rows, so it reads as the first
+        // row under the header.
+        upOverlay.BringToFront();
+        
+        // When the list's handle is created we must re-position the up row label and set its width to
+        // match the current header so it remains the first row anchored to the header.
+        list.HandleCreated += (s, e) =>
+        {
+            try
+            {
+                int top = NativeMethods.GetHeaderHeight(list.Handle);
+                // When the header height cannot be read, 18 px is assumed so the label still sits
+                // below the header.
+                if (top <= 0) top = 18;
+                upOverlay.Left = 4; upOverlay.Top = top; upOverlay.Height = itemHeight; upOverlay.Visible = true;
+                // The width follows the client area minus 4 px on each side and is never under 10
+                // px.
+                upOverlay.Width = Math.Max(10, list.ClientSize.Width - 8);
+                upOverlay.BringToFront();
+            }
+            catch { }
+        };
+
+        list.SizeChanged += (s, e) => 
+        {
+            // Update 'up' overlay width and reposition on resize
+            try 
+            { 
+                int top2 = NativeMethods.GetHeaderHeight(list.Handle);
+                if (top2 <= 0) top2 = 18;
+                upOverlay.Left = 4; upOverlay.Top = top2; upOverlay.Height = itemHeight - 1; upOverlay.Visible = true;
+                upOverlay.Width = Math.Max(10, list.ClientSize.Width - 8); 
+                upOverlay.BringToFront();
+            } 
+            catch { }
+        };
+        
+        // Initial name column width for the browser state
+        browserState.NameColumnWidth = nameColWidth;
+
+        // Set up resizing of panels between left (Custom File Date) and right (Actions).
+        // desiredLeftWidth is the minimum width so the panel keeps showing its full content.
+        int desiredLeftWidth = nameColWidth + waveColWidth + typeColWidth + dateColWidth + SystemInformation.VerticalScrollBarWidth + 14;
+        // Panel1 keeps its width when the window resizes, so the extra space goes to the action
+        // pane.
+        split.FixedPanel = FixedPanel.Panel1;
+        split.IsSplitterFixed = true;      // prevent manual dragging; we control the split position
+        int minLeft = 120;                 // reasonable minima when the window is narrow
+        int minRight = 160;
+
+        bool adjustingNameColumn = false;
+
+        void EnsureListColumnsFill()
+        {
+            try
+            {
+                if (adjustingNameColumn)
+                    return;
+
+                if (list.Columns.Count == 0)
+                    return;
+
+                if (list.ClientSize.Width <= 0)
+                    return;
+
+                // Setting colName.Width below raises ColumnWidthChanged, which calls back into
+                // this method. The flag stops that re-entry, and the finally clears it even when a
+                // step throws.
+                adjustingNameColumn = true;
+
+                int totalFixed = waveColWidth + typeColWidth + dateColWidth;
+                int available = list.ClientSize.Width;
+
+                // account for vertical scrollbar to avoid horizontal scrollbars
+                int scroll = SystemInformation.VerticalScrollBarWidth;
+
+                // account for list borders
+                int borderAllowance = 4;
+
+                // For example, a 600 px client area minus 275 px of fixed columns, a 17 px
+                // scrollbar and 4 px of border leaves 304 px for the name column. Anything under
+                // 50 is raised to 50.
+                int newNameWidth = available - totalFixed - scroll - borderAllowance;
+
+                // More aggressive minimum if space is really tight
+                if (newNameWidth < 50)
+                    newNameWidth = 50;
+
+                if (colName.Width != newNameWidth)
+                {
+                    colName.Width = newNameWidth;
+                    nameColWidth = newNameWidth;
+                    browserState.NameColumnWidth = nameColWidth;
+                }
+            }
+            catch { }
+            finally
+            {
+                adjustingNameColumn = false;
+            }
+        }
+
+        // Keep the name column filling the list width when the list or a column is resized
+        list.SizeChanged += (s, e) => EnsureListColumnsFill();
+        list.ColumnWidthChanged += (s, e) => 
+        { 
+            EnsureListColumnsFill();
+        };
+
+        // Position and size panes relative to the split container
+        split.HandleCreated += (s, e) => LayoutMainSplit(split);
+        split.SizeChanged += (s, e) => LayoutMainSplit(split);
+
+        // Attach lazy loading: when the Custom File Date tab is selected, refresh the list once and mark it loaded.
+        page.Enter += (s, e) =>
+        {
+            try
+            {
+                if (isShuttingDown)
+                    return;
+
+                if (browserState.Loaded)
+                    return;
+
+                // Loaded is set before the refresh, so the list loads at most once on entering the
+                // tab, even when the refresh throws.
+                browserState.Loaded = true;
+                RefreshFileList();
+            }
+            catch { }
+        };
+
+        // Connect the displayed combo box to the dedicated tab state, and keep it synchronised when
+        // refreshes happen elsewhere.
+        pathCombo.SelectedIndexChanged += (s, e) =>
+        {
+            // suppressPathSelectionEvent lets code that refills or reselects the combo do so
+            // without starting another navigation and refresh.
+            if (isShuttingDown || suppressPathSelectionEvent)
+                return;
+
+            // The combo index is mapped to PathEntries by position, so the combo items must stay
+            // in the same order as PathEntries.
+            if (pathCombo.SelectedIndex >= 0 && pathCombo.SelectedIndex < browserState.PathEntries.Count)
+            {
+                var selectedPath = browserState.PathEntries[pathCombo.SelectedIndex].Path;
+                if (Directory.Exists(selectedPath))
+                {
+                    browserState.CurrentPath = selectedPath;
+                    RefreshFileList();
+                }
+            }
+        };
+
+        // Support clicking anywhere inside the row; Up overlay handles clicks within its bounds.
+        upOverlay.Click += (s, e) => NavigateToParentDirectory();
+
+        // The predicate tells the sorter which items have the text "..".
+        var columnSortController = AttachFileBrowserTriStateSorting(list, item => item.Text == "..");
+
+        // Select-all context menu — provide the same "Избери всички" option as
+        // the other left-pane list controls. Keep layout minimal: add the
+        // item to a small ContextMenuStrip and attach to the list.
+        var ctxMenu = new ContextMenuStrip();
+        var ctxSelectAll = new ToolStripMenuItem(T("Избери всички"));
+        ctxSelectAll.Click += (s, e) =>
+        {
+            try
+            {
+                if (isShuttingDown) return;
+                // BeginUpdate holds repainting until every item is selected, which avoids one
+                // redraw per row.
+                list.BeginUpdate();
+                foreach (ListViewItem itm in list.Items)
+                    itm.Selected = true;
+                list.EndUpdate();
+                list.Focus();
+            }
+            catch { }
+        };
+        ctxMenu.Items.Add(ctxSelectAll);
+        list.ContextMenuStrip = ctxMenu;
+
+        // Handle keyboard navigation in the pathCombo (up/down arrows)
+        pathCombo.KeyDown += (s, e) =>
+        {
+            if (isShuttingDown)
+                return;
+
+            if (e.KeyCode == Keys.Up)
+            {
+                // Navigate to parent folder (Backspace also exists).
+                try
+                {
+                    // Suppressing the key stops the drop-down from moving to another entry. Up
+                    // goes to the parent folder instead.
+                    e.SuppressKeyPress = true;
+                    e.Handled = true;
+                    NavigateToParentDirectory();
+                }
+                catch { }
+            }
+            else if (e.KeyCode == Keys.Down)
+            {
+                try
+                {
+                    // With an empty list the key is not handled, and the combo keeps its normal
+                    // Down behaviour.
+                    if (list.Items.Count > 0)
+                    {
+                        e.SuppressKeyPress = true;
+                        e.Handled = true;
+                        bool found = false;
+                        // This scrolls to the first unselected non-".." item after a selected one,
+                        // or else to the first such item from the top. The selection itself is not
+                        // changed.
+                        for (int i = 0; i < list.Items.Count && !found; i++)
+                        {
+                            if (!list.Items[i].Selected) continue;
+                            for (int j = i + 1; j < list.Items.Count; j++)
+                            {
+                                if (!list.Items[j].Selected && list.Items[j].Text != "..")
+                                {
+                                    try { list.Items[j].EnsureVisible(); } catch { }
+                                    found = true;
+                                    break;
+                                }
+                            }
+                        }
+                        if (!found)
+                        {
+                            for (int iTop = 0; iTop < list.Items.Count; iTop++)
+                            {
+                                if (!list.Items[iTop].Selected && list.Items[iTop].Text != "..")
+                                {
+                                    try
+                                    {
+                                        list.Items[iTop].EnsureVisible();
+                                    }
+                                    catch { }
+                                    break;
+                                }
+                            }
+                        }
+                        list.Focus();
+                    }
+                }
+                catch { }
+            }
+        };
+
+        // Docking is applied from the last added control backwards, so pathPanel takes its top
+        // strip before the list fills what remains. In the other order the list would cover the
+        // path bar.
+        browsePanel.Controls.Add(list);
+        browsePanel.Controls.Add(pathPanel);
+
+        // Layout the left panel immediately after construction so that panel2 creation
+        // happens after the split control has been laid out with a proper SplitterDistance.
+        try { LayoutMainSplit(split); } catch { }
+
+        var rightPanel = new Panel { Dock = DockStyle.Fill, BackColor = Color.FromArgb(45, 45, 45) };
+        var innerPanel = new Panel { Dock = DockStyle.Fill, BackColor = Color.FromArgb(45, 45, 45) };
+        innerPanel.AutoScroll = true;
+        rightPanel.Controls.Add(innerPanel);
+        var bluePurple = Color.DarkSlateBlue;
+        var fontMono = new Font("Consolas", 9F, FontStyle.Regular);
+
+        int marginLeft = 10;
+        int y = 10;
+        int labelHeight = 26;
+        int smallMargin = 8;
+        int messageLabelWidth = 175;
+        int contentLeftInset = 12;
+        int buttonPaddingRight = 12;
+        int standardButtonHeight = StandardButtonHeight;
+        int yearUpDownWidth = 56;
+
+        // Button 1
+        var chooseFolder = new Button
+        {
+            Text = T("Избери папка..."),
+            Location = new Point(marginLeft, y),
+            Size = new Size(messageLabelWidth, StandardButtonHeight),
+            BackColor = bluePurple,
+            FlatStyle = FlatStyle.Flat,
+            TextAlign = ContentAlignment.MiddleLeft,
+            Padding = new Padding(contentLeftInset, 0, buttonPaddingRight, 0)
+        };
+        y += StandardButtonHeight + smallMargin;
+
+        // Date (day/month/year)
+        var dateLabel = new Label { Text = T("Дата:"), Location = new Point(marginLeft, y + 4), AutoSize = true };
+        y += labelHeight;
+        // Day allows 31 for every month. Invalid combinations are caught only when the date is
+        // built on apply.
+        var dayUpDown = new WrapNumericUpDown { Location = new Point(marginLeft, y), Width = standardButtonHeight, Minimum = 1, Maximum = 31, Value = DateTime.Now.Day, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
+        var monthUpDown = new WrapNumericUpDown { Location = new Point(marginLeft + standardButtonHeight + 6, y), Width = standardButtonHeight, Minimum = 1, Maximum = 12, Value = DateTime.Now.Month, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
+        var yearUpDown = new NumericUpDown { Location = new Point(marginLeft + (standardButtonHeight + 6) * 2, y), Width = yearUpDownWidth, Minimum = 1900, Maximum = 2100, Value = DateTime.Now.Year, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
+
+        // assign the page-level fields (used by helper functions)
+        customFileDateDayUpDown = dayUpDown;
+        customFileDateMonthUpDown = monthUpDown;
+        customFileDateYearUpDown = yearUpDown;
+
+        // Enforce 2-2-4 digit limits within each NumericUpDown (internal TextBox limit).
+        TightenNumericUpDown(dayUpDown, 2);
+        TightenNumericUpDown(monthUpDown, 2);
+        TightenNumericUpDown(yearUpDown, 4);
+
+        EnableClickToClear(dayUpDown);
+        EnableClickToClear(monthUpDown);
+        // yearUpDown intentionally not cleared to keep year visible
+
+        y += labelHeight + smallMargin;
+
+        // Time (hour/min/sec)
+        var timeLabel = new Label { Text = T("Час:"), Location = new Point(marginLeft, y + 4), AutoSize = true };
+        y += labelHeight;
+        var hourUpDown = new WrapNumericUpDown { Location = new Point(marginLeft, y), Width = standardButtonHeight, Minimum = 0, Maximum = 23, Value = 0, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
+        var minUpDown = new WrapNumericUpDown { Location = new Point(marginLeft + standardButtonHeight + 6, y), Width = standardButtonHeight, Minimum = 0, Maximum = 59, Value = 0, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
+        var secUpDown = new WrapNumericUpDown { Location = new Point(marginLeft + (standardButtonHeight + 6) * 2, y), Width = standardButtonHeight, Minimum = 0, Maximum = 59, Value = 0, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
+
+        // assign time controls
+        customFileDateHourUpDown = hourUpDown;
+        customFileDateMinUpDown = minUpDown;
+        customFileDateSecUpDown = secUpDown;
+
+        // Enforce 2-2-2 digit limits within each NumericUpDown (internal TextBox limit).
+        TightenNumericUpDown(hourUpDown, 2);
+        TightenNumericUpDown(minUpDown, 2);
+        TightenNumericUpDown(secUpDown, 2);
+
+        EnableClickToClear(hourUpDown);
+        EnableClickToClear(minUpDown);
+        EnableClickToClear(secUpDown);
+
+        y += labelHeight + smallMargin;
+
+        // Wire control events to save when changed (after controls are created)
+        dayUpDown.ValueChanged += (s, e) => SaveCustomFileDateSettings();
+        monthUpDown.ValueChanged += (s, e) => SaveCustomFileDateSettings();
+        yearUpDown.ValueChanged += (s, e) => SaveCustomFileDateSettings();
+        hourUpDown.ValueChanged += (s, e) => SaveCustomFileDateSettings();
+        minUpDown.ValueChanged += (s, e) => SaveCustomFileDateSettings();
+        secUpDown.ValueChanged += (s, e) => SaveCustomFileDateSettings();
+
+        ApplyCustomFileDateRememberModeToControls();
+
+        // Button 3
+        var applyBtn = new Button
+        {
+            Text = T("Смени дата/час"),
+            Location = new Point(marginLeft, y),
+            Size = new Size(messageLabelWidth, StandardButtonHeight),
+            BackColor = bluePurple,
+            FlatStyle = FlatStyle.Flat,
+            TextAlign = ContentAlignment.MiddleLeft,
+            Padding = new Padding(contentLeftInset, 0, buttonPaddingRight, 0)
+        };
+        y += StandardButtonHeight + smallMargin;
+
+        // Match both action button widths using content-measured text only (ignoring borders/padding).
+        try
+        {
+            var textFormatFlags = TextFormatFlags.Left | TextFormatFlags.SingleLine | TextFormatFlags.NoPrefix | TextFormatFlags.NoPadding;
+            var chooseTextSize = TextRenderer.MeasureText(chooseFolder.Text, chooseFolder.Font, new Size(int.MaxValue, int.MaxValue), textFormatFlags);
+            var applyTextSize = TextRenderer.MeasureText(applyBtn.Text, applyBtn.Font, new Size(int.MaxValue, int.MaxValue), textFormatFlags);
+
+            // For example, 100 px of measured text plus both 12 px insets and 20 px of slack gives
+            // 144 px. Both buttons take the wider of the two results so they line up.
+            int chooseWidth = chooseTextSize.Width + contentLeftInset + buttonPaddingRight + 20;
+            int applyWidth = applyTextSize.Width + contentLeftInset + buttonPaddingRight + 20;
+            int matchedWidth = Math.Max(chooseWidth, applyWidth);
+
+            chooseFolder.Width = matchedWidth;
+            applyBtn.Width = matchedWidth;
+        }
+        catch { }
+
+        // Checkbox for logging
+        var chkLog = new CheckBox { Text = T("Запази лог"), Location = new Point(marginLeft, y), AutoSize = true, Checked = customFileDateSaveLogEnabled };
+        chkLog.CheckedChanged += (s, e) =>
+        {
+            customFileDateSaveLogEnabled = chkLog.Checked;
+        };
+        y += 24 + smallMargin;
+
+        // Status at the bottom with multi-line counters (standard results color)
+        var statusLbl = new Label { Text = T("Статус:"), Location = new Point(marginLeft, y), AutoSize = true, ForeColor = Color.LawnGreen };
+        y += 22;
+        var changedLbl = new Label { Text = T("Променени: 0"), Location = new Point(marginLeft, y), AutoSize = true, ForeColor = Color.LawnGreen, Visible = false };
+        y += 18;
+        var skippedLbl = new Label { Text = T("Пропуснати: 0"), Location = new Point(marginLeft, y), AutoSize = true, ForeColor = Color.LawnGreen, Visible = false };
+        y += 18;
+        var errorsLbl = new Label { Text = T("Грешки: 0"), Location = new Point(marginLeft, y), AutoSize = true, ForeColor = Color.LawnGreen, Visible = false };
+        y += 22;
+
+        // Reset UI to defaults
+        customFileDateResetUiAction = () =>
+        {
+            try
+            {
+                // Saved settings are reloaded first so ApplyCustomFileDateRememberModeToControls
+                // works from them. The counters stay hidden until the next run sets them.
+                LoadCustomFileDateSettings();
+                ApplyCustomFileDateRememberModeToControls();
+
+                changedLbl.Visible = false;
+                skippedLbl.Visible = false;
+                errorsLbl.Visible = false;
+
+                statusLbl.Text = T("Статус: Готов");
+                statusLbl.ForeColor = Color.LawnGreen;
+            }
+            catch { }
+        };
+
+        // Handlers
+        chooseFolder.Click += (s, e) =>
+        {
+            if (isShuttingDown)
+                return;
+
+            var folder = SelectFolder();
+            // An empty result from a cancelled dialog, or a folder that no longer exists, leaves
+            // the current path unchanged.
+            if (!string.IsNullOrEmpty(folder) && Directory.Exists(folder))
+            {
+                browserState.CurrentPath = folder;
+                pathCombo.SelectedItem = folder;
+                RefreshFileList();
+            }
+        };
+
+        applyBtn.Click += (s, e) =>
+        {
+            string? folder = null;
+            if (list.SelectedItems.Count > 0)
+            {
+                // A selected row carries its path in Tag. When nothing is selected, or the Tag is
+                // not an existing directory, the user is asked to pick a folder. Cancelling that
+                // dialog ends the click with nothing changed.
+                folder = list.SelectedItems[0].Tag?.ToString();
+            }
+
+            if (string.IsNullOrWhiteSpace(folder) || !Directory.Exists(folder))
+            {
+                folder = SelectFolder();
+            }
+
+            if (string.IsNullOrWhiteSpace(folder) || !Directory.Exists(folder))
+            {
+                return;
+            }
+
+            int day = (int)dayUpDown.Value;
+            int month = (int)monthUpDown.Value;
+            int year = (int)yearUpDown.Value;
+
+            int hour = (int)hourUpDown.Value;
+            int min = (int)minUpDown.Value;
+            int second = (int)secUpDown.Value;
+
+            try
+            {
+                // Day and month are picked independently, so an impossible date such as 31
+                // February makes this constructor throw. The outer catch then shows the invalid
+                // date/time status and no file is touched. Any other exception that escapes this
+                // try shows the same message.
+                var timeStamp = new DateTime(year, month, day, hour, min, second);
+
+                // Remember settings so the UI restores on tab change
+                SaveCustomFileDateSettings();
+
+                // Only files directly in the folder are changed. Subfolders and their files are
+                // not touched.
+                string[] fileList = Directory.GetFiles(folder);
+
+                bool wasListViewEnabled = false;
+                try
+                {
+                    wasListViewEnabled = list.Enabled;
+                    list.Enabled = false;
+
+                    int total = fileList.Length;
+                    int count = 0;
+                    int skippedCount = 0;
+                    int errorCount = 0;
+                    var logLines = new List<string>();
+                    bool isByName = IsByNameLogic;
+
+                    // Each begin is closed by exactly one commit or discard below. Both the
+                    // not-recorded path and a failing commit end in MemoryLogDiscardPending.
+                    MemoryLogBegin(CustomFileDateUndoOperationKind);
+
+                    foreach (var file in fileList)
+                    {
+                        // count includes skipped and failed files, so it is the position in the
+                        // listing used for progress.
+                        count++;
+
+                        // Progress reporting: first 10 entries regardless of folder size,
+                        // otherwise about 10%, with a capped maximum of 25 lines per session.
+                        bool shouldReportProgress = false;
+                        if (total > 0)
+                        {
+                            if (count <= 10)
+                            {
+                                shouldReportProgress = true;
+                            }
+                            else
+                            {
+                                int logged = logLines.Count;
+                                // After the first ten files, a line is added on every
+                                // ceil(total/10)th file while fewer than 25 log lines exist. For
+                                // 250 files that is files 25, 50, 75 and so on. The cap also
+                                // counts skip and error lines, since they share logLines. The
+                                // total > 0 check keeps the step at least 1.
+                                if (logged < 25 && (count % (int)Math.Ceiling(total / 10.0) == 0))
+                                    shouldReportProgress = true;
+                            }
+                        }
+                        if (shouldReportProgress)
+                        {
+                            // Compact log line: percent, current/total, and file name only.
+                            int percent = (int)Math.Round(count * 100.0 / total);
+                            string fileName = Path.GetFileName(file) ?? string.Empty;
+                            logLines.Add($"{percent,3}% ({count}/{total}) {fileName}");
+                        }
+
+                        // Decide whether to skip this file
+                        bool skipByHidden = false;
+                        bool skipByName = false;
+
+                        if (isByName)
+                        {
+                            // "by name" mode: only process files whose name matches the pattern
+                            string nameInPopup = Path.GetFileName(file);
+                            string nameWithoutExt = Path.GetFileNameWithoutExtension(file);
+                            // In by-name mode a hidden file is processed when its name matches.
+                            // Names that do not match are logged without their extension.
+                            skipByHidden = false; // don't skip hidden files in by-name mode
+                            skipByName = !IsByNamePatternMatch(nameInPopup);
+                            if (skipByName)
+                            {
+                                logLines.Add($"skipped: {nameWithoutExt}");
+                            }
+                        }
+                        else
+                        {
+                            // "all files" mode: skip hidden files as before
+                            try
+                            {
+                                // If the attributes cannot be read, the file is treated as not
+                                // hidden and is still processed.
+                                var attrs = File.GetAttributes(file);
+                                if ((attrs & FileAttributes.Hidden) != 0)
+                                {
+                                    skipByHidden = true;
+                                    // Don't log every hidden file skip
+                                }
+                            }
+                            catch { }
+                        }
+
+                        // Apply the file time
+                        bool success = false;
+                        if (!skipByHidden && !skipByName)
+                        {
+                            try
+                            {
+                                // Both timestamps are written as local time from timeStamp,
+                                // creation first. A failure on either call counts the file as an
+                                // error and logs the exception message.
+                                File.SetCreationTime(file, timeStamp);
+                                File.SetLastWriteTime(file, timeStamp);
+                                success = true;
+                            }
+                            catch (Exception ex)
+                            {
+                                errorCount++;
+                                string nameWithoutExt = Path.GetFileNameWithoutExtension(file);
+                                logLines.Add($"error: {nameWithoutExt} ({ex.Message})");
+                            }
+                        }
+                        else
+                        {
+                            skippedCount++;
+                        }
+                    }
+
+                    // Clear button queue after successful Apply (runs before custom-derived step is recorded).
+                    if (full_clear_buttons_after == true)
+                        NCBTempClearAfterSuccessStarted();
+
+                    // Skipped files do not fail the step; only write errors do.
+                    bool stepOk = errorCount == 0;
+                    bool canSnapshotSource = false;
+                    string? srcPath = list.SelectedItems.Count > 0 ? list.SelectedItems[0].Tag?.ToString() : null;
+
+                    if (stepOk)
+                    {
+                        string? derivedSource = null;
+                        var sources = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                        if (!string.IsNullOrWhiteSpace(folder))
+                            sources.Add(folder);
+                        if (sources.Count == 1)
+                            derivedSource = sources.First();
+                        else if (!string.IsNullOrWhiteSpace(srcPath))
+                            derivedSource = srcPath;
+                        else if (fileList.Length > 0)
+                        {
+                            var parentSet = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+                            foreach (var fp in fileList)
+                            {
+                                try { parentSet.Add(Path.GetDirectoryName(fp) ?? ""); }
+                                catch { }
+                            }
+                            if (parentSet.Count == 1)
+                                derivedSource = parentSet.First();
+                        }
+
+                        canSnapshotSource = !string.IsNullOrWhiteSpace(derivedSource);
+                    }
+
+                    // When every row is selected, the undo totals come from the list's own count
+                    // rather than from this folder listing.
+                    bool allSelected = list.Items.Count > 0 && list.SelectedItems.Count == list.Items.Count;
+                    int virtualTotal = allSelected ? GetListFileCountForUndo() : total;
+                    int virtualProcessed = allSelected ? virtualTotal : count;
+                    // The verification count is computed only when every condition holds;
+                    // otherwise 0 is recorded.
+                    int verify = (stepOk && allSelected && virtualTotal > 0 && virtualTotal == fileList.Length && canSnapshotSource) ? CountTargetMatches(folder, timeStamp) : 0;
+                    bool verifyFullEligible = stepOk && allSelected && virtualTotal > 0 && virtualTotal == fileList.Length && canSnapshotSource;
+                    // Attempted verification leaves out skipped files, so 40 files with 5 skipped
+                    // gives 35.
+                    int verifyAttempted = verifyFullEligible ? (fileList.Length - skippedCount) : 0;
+                    bool verifyBlockedByErrors = errorCount > 0;
+                    var fileRows = CaptureSourceFileListingForUndo(fileList, folder);
+
+                    int savedBytes = 0;
+                    string entryKey = "";
+                    string destChanged = "";
+
+                    // Undo data is kept only when no file failed and a source folder is known.
+                    // Otherwise the pending log is dropped.
+                    if (stepOk && canSnapshotSource && !undo_logic_upper_case)
+                    {
+                        try
+                        {
+                            string introLine = $"Base path: {folder}";
+                            // The intro line carries the time in all-files mode and the name
+                            // pattern in by-name mode.
+                            if (!isByName)
+                                introLine += $", Time set to {timeStamp:HH:mm:ss}";
+                            else
+                                introLine += " | Filter by name - " + LoadCustomFileDateByPattern();
+
+                            savedBytes = MemoryLogCommitSuccess(
+                                CustomFileDateUndoOperationKind, "Дата/Час (Custom)",
+                                introLine, logLines,
+                                virtualProcessed, virtualTotal, skippedCount, errorCount, verify,
+                                fileRows, verifyAttempted: verifyAttempted, verifyBlockedByErrors: verifyBlockedByErrors);
+                            // This runs after the commit because the latest entry key must refer
+                            // to the entry just committed. The source and destination updates are
+                            // attached to that key.
+                            entryKey = MemoryLogLatestEntryKey();
+                            MemoryLogUpdateFileListSource(entryKey, fileList, folder);
+                            destChanged = MemoryLogUpdateFileListDestination(entryKey, folder);
+                            MemoryRecordSuccessfulMutation();
+                        }
+                        catch
+                        {
+                            MemoryLogDiscardPending();
+                        }
+                    }
+                    else
+                    {
+                        MemoryLogDiscardPending();
+                    }
+
+                    try
+                    {
+                        if (fileList.Length > 0)
+                        {
+                            // This picks a file whose directory string equals folder exactly, so
+                            // the selection stays near the changed files. Otherwise the first file
+                            // is used.
+                            var firstInFolder = fileList.Where(f => Path.GetDirectoryName(f) == folder).FirstOrDefault()
+                                                ?? fileList.First();
+                            RefreshListKeepingSelection(firstInFolder);
+                        }
+                        else
+                        {
+                            // An empty folder has nothing to select, so a plain refresh runs
+                            // without logging.
+                            RefreshFileListAfterMutation(selectFirstAfterMutation: false, logChange: false);
+                        }
+                    }
+                    catch { }
+
+                    // Status line indicates final success/failure for the window
+                    if (stepOk)
+                    {
+                        statusLbl.Text = T("Статус: Готово!");
+                        statusLbl.ForeColor = Color.LawnGreen;
+                    }
+                    else
+                    {
+                        if (count <= 0)
+                        {
+                            statusLbl.Text = T("Статус: Няма обработени файлове!");
+                            statusLbl.ForeColor = Color.Orange;
+                        }
+                        else
+                        {
+                            statusLbl.Text = T("Статус: Прекъснато поради грешка!");
+                            statusLbl.ForeColor = Color.Red;
+                        }
+                    }
+
+                    // Compute planned totals
+                    int plannedTotal = count + skippedCount + errorCount;
+
+                    // Counter lines outcomes
+                    SetFileOpsCompletionCounters(count, plannedTotal, skippedCount, errorCount);
+                }
+                finally
+                {
+                    // The list's earlier enabled state is restored even when the run throws. If
+                    // restoring fails, the list is simply enabled.
+                    try { list.Enabled = wasListViewEnabled; } catch { list.Enabled = true; }
+                }
+            }
+            catch
+            {
+                statusLbl.Text = T("Статус: Невалидна дата/час");
+                statusLbl.ForeColor = Color.Red;
+                return;
+            }
+        };
+
+        innerPanel.Controls.Add(chooseFolder);
+        innerPanel.Controls.Add(dateLabel);
+        innerPanel.Controls.Add(dayUpDown);
+        innerPanel.Controls.Add(monthUpDown);
+        innerPanel.Controls.Add(yearUpDown);
+        innerPanel.Controls.Add(timeLabel);
+        innerPanel.Controls.Add(hourUpDown);
+        innerPanel.Controls.Add(minUpDown);
+        innerPanel.Controls.Add(secUpDown);
+        innerPanel.Controls.Add(applyBtn);
+        innerPanel.Controls.Add(chkLog);
+        innerPanel.Controls.Add(statusLbl);
+        innerPanel.Controls.Add(changedLbl);
+        innerPanel.Controls.Add(skippedLbl);
+        innerPanel.Controls.Add(errorsLbl);
+
+        // File browser goes into the first pane, the action controls into the second.
+        split.Panel1.Controls.Add(browsePanel);
+        split.Panel2.Controls.Add(rightPanel);
+        page.Controls.Add(split);
+
+        // Register control-level Text localization refreshers so UI strings update when language changes
+        RegisterLocalizedText(page, "Custom File Date");
+        RegisterLocalizedColumn(colName, "Име");
+        RegisterLocalizedColumn(colWave, "Размер");
+        RegisterLocalizedColumn(colType, "Тип");
+        RegisterLocalizedColumn(colDate, "Date modified");
+        RegisterLocalizedText(ctxSelectAll, "Избери всички");
+        // Mirrored controls
+        RegisterLocalizedText(chooseFolder, "Избери папка...");
+        RegisterLocalizedText(dateLabel, "Дата:");
+        RegisterLocalizedText(timeLabel, "Час:");
+        RegisterLocalizedText(applyBtn, "Смени дата/час");
+        RegisterLocalizedText(chkLog, "Запази лог");
+        RegisterLocalizedText(statusLbl, "Статус:");
+        // The counter labels have their own text builder, so they are refreshed through a callback
+        // instead of a fixed key.
+        localizationRefreshers.Add(() => {
+            try { UpdateOperationCounterLabelsText(changedLbl, skippedLbl, errorsLbl); } catch { }
+        });
+
+        return page;
+    }
+    #endregion
+}

@@ -1,0 +1,944 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Runtime.Versioning;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Serialization;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+
+namespace MyMultiTool
+{
+    public partial class MainForm : Form
+    {
+        /// <summary>
+        /// The settings file sits next to the executable, so it is shared by everyone who runs this
+        /// copy.
+        /// </summary>
+        private readonly string settingsFile = Path.Combine(AppContext.BaseDirectory, "settings.txt");
+
+        private Font inputFont = new Font("Segoe UI", 12f);
+        private Font resultFont = new Font("Segoe UI", 16f, FontStyle.Regular);
+
+        private bool fileBrowserSingleClickOpenEnabled = true;
+
+        // Window state memory (non-fullscreen)
+        private Point lastNormalLocation = new Point(0, 0);
+        private Size lastNormalSize = new Size(0, 0);
+
+        // Custom File Date (folder create/save date)
+        private bool customFileDateSetCreated = true;
+        private bool customFileDateSetModified = true;
+        private bool customFileDateSetAccessed = true;
+
+        private bool customFileDateSetFolder = true;
+        private bool customFileDateSetSubfolders = true;
+        private bool customFileDateSetFiles = true;
+        private bool customFileDateSetExif = true;
+
+        private bool customFileDatePartDay = true;
+        private bool customFileDatePartMonth = true;
+        private bool customFileDatePartYear = true;
+        private bool customFileDatePartHour = true;
+        private bool customFileDatePartMin = true;
+        private bool customFileDatePartSec = true;
+
+        private bool customFileDateSaveLogEnabled = true;
+
+        // Custom File Date - last SAVED date & time (for quick restore)
+        private DateTime customFileDateSavedDateTime = DateTime.MinValue;
+
+        // Custom File Date - "Не променяй" / "Don't change" rule file
+        private readonly string customFileDateDontChangeFilePath = Path.Combine(AppContext.BaseDirectory, "Don't change.txt");
+
+        // =====================================================================
+        // CLIPBOARD LOG TAB
+        // =====================================================================
+        private DateTime clipboardLastTimestamp = DateTime.MinValue;
+
+        // Clipboard log state
+        private DateTime clipboardLogDate = DateTime.MinValue;
+        private string clipboardLogFilePath = "";
+
+        private readonly List<ClipboardLogEntry> clipboardEntries = new List<ClipboardLogEntry>();
+        /// <summary>
+        /// Ordinal comparison means texts differing only in case or culture rules count as
+        /// different entries.
+        /// </summary>
+        private readonly HashSet<string> clipboardSeenTexts = new HashSet<string>(StringComparer.Ordinal);
+
+        // =====================================================================
+        // FILE TRANSFER TAB
+        // =====================================================================
+
+        private string fileTransferStateFile = "file_transfer_queue.json";
+
+        private readonly List<FileTransferQueueItem> fileTransferQueue = new List<FileTransferQueueItem>();
+        private readonly object fileTransferLock = new object();
+
+        /// <summary>
+        /// The event starts signalled, meaning "not paused". Anything waiting on it continues until
+        /// it is reset.
+        /// </summary>
+        private ManualResetEventSlim fileTransferPauseEvent = new ManualResetEventSlim(initialState: true);
+        /// <summary>
+        /// -1 means no item is currently being transferred.
+        /// </summary>
+        private int fileTransferCurrentIndex = -1;
+        private string fileTransferCurrentGroupId = "";
+        /// <summary>
+        /// -1 means the UI has not shown any queue item yet.
+        /// </summary>
+        private int fileTransferLastUiIndex = -1;
+
+        private string fileTransferFoldersSignature = "";
+        private DateTime fileTransferFoldersLastScrollUtc = DateTime.MinValue;
+
+        private DateTime fileTransferStartUtc = DateTime.MinValue;
+        private DateTime fileTransferLastBrowserRefreshUtc = DateTime.MinValue;
+
+        // Tray
+        private NotifyIcon trayIcon = new NotifyIcon();
+        private ContextMenuStrip trayMenu = new ContextMenuStrip();
+
+        // Settings menu items (assigned before settingsLoaded)
+        private ToolStripMenuItem warnOnExitMenuItem = new ToolStripMenuItem("Предупреждение при Изход");
+        private ToolStripMenuItem minimizeToTrayMenuItem = new ToolStripMenuItem("Минимизирай в Системен трей");
+        private ToolStripMenuItem clipboardAutoStartMenuItem = new ToolStripMenuItem("Стартирай Clipboard");
+        private ToolStripMenuItem fileBrowserDoubleClickToOpenMenuItem = new ToolStripMenuItem("Двоен-клик за отваряне");
+        private ToolStripMenuItem startWithWindowsMenuItem = new ToolStripMenuItem("Стартиране с Windows");
+        // Fixed UI text taken from localization
+        private readonly List<Action> localizationRefreshers = new List<Action>();
+        private readonly Dictionary<UiLanguage, ToolStripMenuItem> languageMenuEntries = new Dictionary<UiLanguage, ToolStripMenuItem>();
+
+        public MainForm()
+        {
+            // Auto-scaling is off and the minimum, maximum and actual sizes are all equal. The
+            // window keeps one fixed pixel size that the user cannot resize.
+            AutoScaleMode = AutoScaleMode.None;
+            // The title goes through T and is registered again further down, so it follows
+            // language changes.
+            Text = T("Mini Multi-Tool v3.00");
+            Size = new Size(FixedWidth, FixedHeight);
+            MinimumSize = new Size(FixedWidth, FixedHeight);
+            MaximumSize = new Size(FixedWidth, FixedHeight);
+            FormBorderStyle = FormBorderStyle.FixedSingle;
+            MaximizeBox = false;
+            BackColor = Color.FromArgb(30, 30, 30);
+            ForeColor = Color.White;
+            Font = new Font("Segoe UI", 9f);
+            StartPosition = FormStartPosition.CenterScreen;
+
+            // Icon from EXE
+            Icon? exeIcon = Icon.ExtractAssociatedIcon(Application.ExecutablePath);
+            // ExtractAssociatedIcon can return null. In that case the form keeps its default icon.
+            if (exeIcon != null)
+            {
+                Icon = exeIcon;
+            }
+
+            // Preload transfer sound
+            InitializeTransferCompleteSound();
+
+            // Load settings BEFORE building menu so radio buttons and checkboxes show correct states
+            try
+            {
+                if (File.Exists(settingsFile))
+                {
+                    LoadSettings();
+                }
+            }
+            catch
+            {
+                // ignore settings load errors
+            }
+
+            // Ensure "Не променяй" state is reset to Off on every app start
+            customFileDateDontChangeEnabled = false;
+            try
+            {
+                if (File.Exists(customFileDateDontChangeFilePath))
+                {
+                    File.Delete(customFileDateDontChangeFilePath);
+                }
+            }
+            catch
+            {
+                // ignore errors when removing rule file
+            }
+
+            Load += MainForm_Load;
+            FormClosing += MainForm_FormClosing;
+            Resize += MainForm_Resize;
+            LocationChanged += MainForm_LocationChanged;
+            SizeChanged += MainForm_SizeChanged;
+
+            // Menu
+
+            MenuStrip menu = new MenuStrip
+            {
+                Dock = DockStyle.Top
+            };
+
+            ToolStripMenuItem settingsMenu = new ToolStripMenuItem(T("Настройки"));
+
+            ToolStripMenuItem fileTransferMenu = new ToolStripMenuItem(T("File Transfer"));
+
+            ToolStripMenuItem customFileDateMenu = new ToolStripMenuItem(T("Custom File Date"));
+
+            ToolStripMenuItem languageMenu = new ToolStripMenuItem(T("Език"));
+
+            ToolStripMenuItem infoMenu = new ToolStripMenuItem(T("Инфо"))
+            {
+                Alignment = ToolStripItemAlignment.Right,
+                DropDownDirection = ToolStripDropDownDirection.BelowLeft
+            };
+            ToolStripMenuItem aboutMenuItem = new ToolStripMenuItem(T("Относно"));
+            aboutMenuItem.Click += (s, e) =>
+            {
+                // The about form is disposed as soon as its modal dialog closes.
+                using var about = new AboutForm();
+                about.ShowDialog(this);
+            };
+            infoMenu.DropDownItems.Add(aboutMenuItem);
+
+            // Custom File Date submenus
+            ToolStripMenuItem cfdSetAppliesMenu = new ToolStripMenuItem(T("Промени"));
+            ToolStripMenuItem cfdSectionMenu = new ToolStripMenuItem(T("Избери"));
+            ToolStripMenuItem cfdDontChangeMenu = new ToolStripMenuItem(T("Не променяй"));
+            ToolStripMenuItem cfdSaveMenu = new ToolStripMenuItem(T("Запази"));
+
+            // "Don't remember" and "Remember" are always shown as opposites of one flag. They are
+            // not CheckOnClick, so SetCustomFileDateRememberMode decides what ends up checked.
+            customFileDateDontRememberMenuItem = new ToolStripMenuItem(T("Не помни дата/час"))
+            {
+                Checked = !customFileDateRememberDateTimeEnabled
+            };
+            customFileDateRememberMenuItem = new ToolStripMenuItem(T("Запази дата/час"))
+            {
+                Checked = customFileDateRememberDateTimeEnabled
+            };
+
+            customFileDateDontRememberMenuItem.Click += (s, e) => SetCustomFileDateRememberMode(false);
+            customFileDateRememberMenuItem.Click += (s, e) => SetCustomFileDateRememberMode(true);
+
+            cfdSaveMenu.DropDownItems.Add(customFileDateDontRememberMenuItem);
+            cfdSaveMenu.DropDownItems.Add(customFileDateRememberMenuItem);
+
+            var cfdCreatedMenuItem = new ToolStripMenuItem(T("Created"))
+            {
+                CheckOnClick = true,
+                Checked = customFileDateSetCreated
+            };
+            var cfdModifiedMenuItem = new ToolStripMenuItem(T("Modified"))
+            {
+                CheckOnClick = true,
+                Checked = customFileDateSetModified
+            };
+            var cfdAccessedMenuItem = new ToolStripMenuItem(T("Accessed"))
+            {
+                CheckOnClick = true,
+                Checked = customFileDateSetAccessed
+            };
+
+            var cfdFolderMenuItem = new ToolStripMenuItem(T("Папка"))
+            {
+                CheckOnClick = true,
+                Checked = customFileDateSetFolder
+            };
+            var cfdSubfoldersMenuItem = new ToolStripMenuItem(T("Подпапки"))
+            {
+                CheckOnClick = true,
+                Checked = customFileDateSetSubfolders
+            };
+            var cfdFilesMenuItem = new ToolStripMenuItem(T("Файлове"))
+            {
+                CheckOnClick = true,
+                Checked = customFileDateSetFiles
+            };
+            var cfdExifMenuItem = new ToolStripMenuItem(T("EXIF (JPEG DateTaken)"))
+            {
+                CheckOnClick = true,
+                Checked = customFileDateSetExif
+            };
+
+            var cfdPartDayMenuItem = new ToolStripMenuItem(T("Ден"))
+            {
+                CheckOnClick = true,
+                Checked = customFileDatePartDay
+            };
+            var cfdPartMonthMenuItem = new ToolStripMenuItem(T("Месец"))
+            {
+                CheckOnClick = true,
+                Checked = customFileDatePartMonth
+            };
+            var cfdPartYearMenuItem = new ToolStripMenuItem(T("Година"))
+            {
+                CheckOnClick = true,
+                Checked = customFileDatePartYear
+            };
+            var cfdPartHourMenuItem = new ToolStripMenuItem(T("Час"))
+            {
+                CheckOnClick = true,
+                Checked = customFileDatePartHour
+            };
+            var cfdPartMinMenuItem = new ToolStripMenuItem(T("Минути"))
+            {
+                CheckOnClick = true,
+                Checked = customFileDatePartMin
+            };
+            var cfdPartSecMenuItem = new ToolStripMenuItem(T("Секунди"))
+            {
+                CheckOnClick = true,
+                Checked = customFileDatePartSec
+            };
+
+            // Each handler is attached after the item's initial Checked value is set, so building
+            // the menu never triggers a save. The settingsLoaded guard also stops saves from
+            // programmatic changes made before loading has finished.
+            cfdCreatedMenuItem.CheckedChanged += (s, e) =>
+            {
+                customFileDateSetCreated = cfdCreatedMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+            cfdModifiedMenuItem.CheckedChanged += (s, e) =>
+            {
+                customFileDateSetModified = cfdModifiedMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+            cfdAccessedMenuItem.CheckedChanged += (s, e) =>
+            {
+                customFileDateSetAccessed = cfdAccessedMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+
+            cfdFolderMenuItem.CheckedChanged += (s, e) =>
+            {
+                customFileDateSetFolder = cfdFolderMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+            cfdSubfoldersMenuItem.CheckedChanged += (s, e) =>
+            {
+                customFileDateSetSubfolders = cfdSubfoldersMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+            cfdFilesMenuItem.CheckedChanged += (s, e) =>
+            {
+                customFileDateSetFiles = cfdFilesMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+            cfdExifMenuItem.CheckedChanged += (s, e) =>
+            {
+                customFileDateSetExif = cfdExifMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+
+            cfdPartDayMenuItem.CheckedChanged += (s, e) =>
+            {
+                customFileDatePartDay = cfdPartDayMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+            cfdPartMonthMenuItem.CheckedChanged += (s, e) =>
+            {
+                customFileDatePartMonth = cfdPartMonthMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+            cfdPartYearMenuItem.CheckedChanged += (s, e) =>
+            {
+                customFileDatePartYear = cfdPartYearMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+            cfdPartHourMenuItem.CheckedChanged += (s, e) =>
+            {
+                customFileDatePartHour = cfdPartHourMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+            cfdPartMinMenuItem.CheckedChanged += (s, e) =>
+            {
+                customFileDatePartMin = cfdPartMinMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+            cfdPartSecMenuItem.CheckedChanged += (s, e) =>
+            {
+                customFileDatePartSec = cfdPartSecMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+
+            cfdSetAppliesMenu.DropDownItems.Add(cfdCreatedMenuItem);
+            cfdSetAppliesMenu.DropDownItems.Add(cfdModifiedMenuItem);
+            cfdSetAppliesMenu.DropDownItems.Add(cfdAccessedMenuItem);
+            cfdSetAppliesMenu.DropDownItems.Add(new ToolStripSeparator());
+            cfdSetAppliesMenu.DropDownItems.Add(cfdFolderMenuItem);
+            cfdSetAppliesMenu.DropDownItems.Add(cfdSubfoldersMenuItem);
+            cfdSetAppliesMenu.DropDownItems.Add(cfdFilesMenuItem);
+            cfdSetAppliesMenu.DropDownItems.Add(cfdExifMenuItem);
+
+            cfdSectionMenu.DropDownItems.Add(cfdPartDayMenuItem);
+            cfdSectionMenu.DropDownItems.Add(cfdPartMonthMenuItem);
+            cfdSectionMenu.DropDownItems.Add(cfdPartYearMenuItem);
+            cfdSectionMenu.DropDownItems.Add(new ToolStripSeparator());
+            cfdSectionMenu.DropDownItems.Add(cfdPartHourMenuItem);
+            cfdSectionMenu.DropDownItems.Add(cfdPartMinMenuItem);
+            cfdSectionMenu.DropDownItems.Add(cfdPartSecMenuItem);
+
+            // "Don't change" (Не променяй) block: inline textbox + On / Off (Off by default)
+            string dontChangePlaceholder = T("Пример: mp3");
+            bool dontChangeIsPlaceholder = true;
+
+            ToolStripTextBox cfdDontChangeTextBox;
+            ToolStripMenuItem cfdDontChangeEnabledMenuItem;
+            ToolStripMenuItem cfdDontChangeDisabledMenuItem;
+
+            // AutoSize is turned off so the textbox keeps the fixed 110 px width inside the
+            // drop-down.
+            cfdDontChangeTextBox = new ToolStripTextBox
+            {
+                AutoSize = false,
+                Width = 110
+            };
+
+            // The On/Off pair is not CheckOnClick either. The click handlers decide which one is
+            // checked.
+            cfdDontChangeEnabledMenuItem = new ToolStripMenuItem(T("Включено"))
+            {
+                Checked = customFileDateDontChangeEnabled
+            };
+            cfdDontChangeDisabledMenuItem = new ToolStripMenuItem(T("Изключено"))
+            {
+                Checked = !customFileDateDontChangeEnabled
+            };
+
+            cfdDontChangeEnabledMenuItem.Click += DontChange_EnabledClick;
+            cfdDontChangeDisabledMenuItem.Click += DontChange_DisabledClick;
+            cfdDontChangeTextBox.TextBox.MouseDown += DontChangeTextBox_MouseDown;
+            cfdDontChangeTextBox.TextBox.Click += DontChangeTextBox_Click;
+            cfdDontChangeTextBox.TextBox.Enter += DontChangeTextBox_Enter;
+            cfdDontChangeTextBox.TextBox.Leave += DontChangeTextBox_Leave;
+            cfdDontChangeTextBox.TextBox.KeyDown += DontChangeTextBox_KeyDown;
+
+            // The rule file is refreshed before the state is forced Off, and the On/Off items are
+            // set explicitly afterwards. The menu therefore shows Off even if something above
+            // changed the flag.
+            UpdateDontChangeRuleFile();
+
+            // Initial off state for the new rule
+            SetDontChangeRuleEnabled(false);
+            cfdDontChangeEnabledMenuItem.Checked = false;
+            cfdDontChangeDisabledMenuItem.Checked = true;
+
+            // Order inside "Не променяй": textbox above On/Off, with separator between the input and the toggles
+            cfdDontChangeMenu.DropDownItems.Add(cfdDontChangeTextBox);
+            cfdDontChangeMenu.DropDownItems.Add(new ToolStripSeparator());
+            cfdDontChangeMenu.DropDownItems.Add(cfdDontChangeEnabledMenuItem);
+            cfdDontChangeMenu.DropDownItems.Add(cfdDontChangeDisabledMenuItem);
+
+            // Bottom-level button: quick reset to default/original state
+            ToolStripMenuItem cfdResetMenuItem = new ToolStripMenuItem(T("Нулиране"));
+            // The reset action may be null, in which case the click does nothing. Errors thrown by
+            // the action are swallowed.
+            cfdResetMenuItem.Click += (s, e) =>
+            {
+                try
+                {
+                    customFileDateResetUiAction?.Invoke();
+                }
+                catch
+                {
+                    // ignore UI reset errors
+                }
+            };
+
+            customFileDateMenu.DropDownItems.Add(cfdSetAppliesMenu);
+            customFileDateMenu.DropDownItems.Add(cfdSectionMenu);
+            customFileDateMenu.DropDownItems.Add(cfdDontChangeMenu);
+            customFileDateMenu.DropDownItems.Add(cfdSaveMenu);
+            customFileDateMenu.DropDownItems.Add(cfdResetMenuItem);
+
+            // Language menu entries
+            foreach (var languageOption in Localization.LanguageMenuItems)
+            {
+                UiLanguage language = languageOption.Item1;
+                var item = new ToolStripMenuItem(languageOption.Item2)
+                {
+                    CheckOnClick = true,
+                    Checked = language == Localization.CurrentLanguage
+                };
+                // The language is captured per loop iteration, so each item switches to its own
+                // language.
+                item.Click += (s, e) => SetLanguage(language);
+                languageMenuEntries[language] = item;
+                languageMenu.DropDownItems.Add(item);
+            }
+
+            // Renderer with per-item black text
+            menu.Renderer = new KeepBlackMenuItemTextRenderer(new ToolStripItem[] { settingsMenu, fileTransferMenu, customFileDateMenu, languageMenu, infoMenu });
+
+            // Settings menu items (state already loaded above)
+            warnOnExitMenuItem.CheckOnClick = true;
+            minimizeToTrayMenuItem.CheckOnClick = true;
+            clipboardAutoStartMenuItem.CheckOnClick = true;
+            fileBrowserDoubleClickToOpenMenuItem.CheckOnClick = true;
+            startWithWindowsMenuItem.CheckOnClick = true;
+
+            warnOnExitMenuItem.CheckedChanged += (s, e) =>
+            {
+                warnOnExitEnabled = warnOnExitMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+
+            minimizeToTrayMenuItem.CheckedChanged += (s, e) =>
+            {
+                minimizeToTrayEnabled = minimizeToTrayMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+
+            clipboardAutoStartMenuItem.CheckedChanged += (s, e) =>
+            {
+                clipboardAutoStartEnabled = clipboardAutoStartMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+
+                // Unlike the save above it, this runs whether or not settingsLoaded is set. Any
+                // change to Checked starts or stops clipboard logging at once.
+                if (clipboardAutoStartEnabled)
+                {
+                    StartClipboardLogging();
+                }
+                else
+                {
+                    StopClipboardLogging();
+                }
+            };
+
+            fileBrowserDoubleClickToOpenMenuItem.CheckedChanged += (s, e) =>
+            {
+                // The flag is the inverse of the menu item. A checked "double-click to open" means
+                // single-click opening is off.
+                fileBrowserSingleClickOpenEnabled = !fileBrowserDoubleClickToOpenMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+
+            startWithWindowsMenuItem.CheckedChanged += (s, e) =>
+            {
+                startWithWindowsEnabled = startWithWindowsMenuItem.Checked;
+                // Registry failures are ignored, so the flag and the saved setting keep the
+                // requested value even when the startup entry could not be written.
+                try
+                {
+                    SetRunAtStartup(startWithWindowsEnabled);
+                }
+                catch
+                {
+                    // ignore registry errors
+                }
+
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+
+            settingsMenu.DropDownItems.Add(warnOnExitMenuItem);
+            settingsMenu.DropDownItems.Add(minimizeToTrayMenuItem);
+            settingsMenu.DropDownItems.Add(clipboardAutoStartMenuItem);
+            settingsMenu.DropDownItems.Add(fileBrowserDoubleClickToOpenMenuItem);
+            settingsMenu.DropDownItems.Add(startWithWindowsMenuItem);
+
+            // File Transfer menu
+            fileTransferStartMenuItem = new ToolStripMenuItem(T("Старт"));
+            // Pause and Stop start disabled. At startup only Start, Clear and Close can be used.
+            fileTransferPauseMenuItem = new ToolStripMenuItem(T("Пауза")) { Enabled = false };
+            fileTransferStopMenuItem = new ToolStripMenuItem(T("Стоп")) { Enabled = false };
+            fileTransferClearMenuItem = new ToolStripMenuItem(T("Изчисти"));
+            fileTransferCloseMenuItem = new ToolStripMenuItem(T("Затвори"));
+
+            fileTransferStartMenuItem.Click += (s, e) => StartFileTransfer();
+            fileTransferPauseMenuItem.Click += (s, e) => TogglePauseFileTransfer();
+            fileTransferStopMenuItem.Click += (s, e) => StopFileTransfer();
+
+            fileTransferClearMenuItem.Click += (s, e) =>
+            {
+                // The queue cannot be cleared while a transfer is running. The click is simply
+                // ignored, with no message.
+                if (fileTransferRunning)
+                {
+                    return;
+                }
+
+                // The queue and its counters are reset together under the transfer lock, so they
+                // are never seen half-cleared.
+                lock (fileTransferLock)
+                {
+                    fileTransferQueue.Clear();
+                    fileTransferTotalFiles = 0;
+                    fileTransferRemainingFiles = 0;
+                }
+
+                // The saved queue file is removed so a cleared queue is not restored on the next
+                // start. A failed delete is ignored, so the file may survive while the in-memory
+                // queue is empty.
+                try
+                {
+                    File.Delete(GetFileTransferStatePath());
+                }
+                catch
+                {
+                }
+
+                fileTransferStartUtc = DateTime.MinValue;
+
+                // The progress controls are null-checked because they may not exist yet when this
+                // runs.
+                if (fileTransferOverallProgressBar != null)
+                {
+                    fileTransferOverallProgressBar.Value = 0;
+                }
+
+                if (fileTransferElapsedLabel != null)
+                {
+                    // The elapsed time resets to zero together with the cleared start time above.
+                    fileTransferElapsedLabel.Text = "00:00:00";
+                }
+
+                UpdateFileTransferQueueView();
+                UpdateFileTransferQueueStats();
+            };
+
+            fileTransferCloseMenuItem.Click += (s, e) =>
+            {
+                SetFileTransferFocusMode(false);
+            };
+
+            fileTransferMenu.DropDownItems.Add(fileTransferStartMenuItem);
+            fileTransferMenu.DropDownItems.Add(fileTransferPauseMenuItem);
+            fileTransferMenu.DropDownItems.Add(fileTransferStopMenuItem);
+            fileTransferMenu.DropDownItems.Add(fileTransferClearMenuItem);
+            fileTransferMenu.DropDownItems.Add(fileTransferCloseMenuItem);
+            fileTransferMenu.DropDownItems.Add(new ToolStripSeparator());
+
+            fileTransferUploadMenuItem = new ToolStripMenuItem(T("Качване"));
+            fileTransferUploadContinueMenuItem = new ToolStripMenuItem(T("Продължи"))
+            {
+                CheckOnClick = true
+            };
+            fileTransferUploadRestartMenuItem = new ToolStripMenuItem(T("Отначало"))
+            {
+                CheckOnClick = true
+            };
+            fileTransferUploadSkipMenuItem = new ToolStripMenuItem(T("Пропусни"))
+            {
+                CheckOnClick = true
+            };
+
+            // The three resume items act as one radio group where "none" is also allowed. Checking
+            // one unchecks the other two, and unchecking the active one sets the default choice
+            // back to null. None of these handlers saves settings, so this choice lasts only for
+            // the session.
+            fileTransferUploadContinueMenuItem.CheckedChanged += (s, e) =>
+            {
+                if (fileTransferUploadContinueMenuItem.Checked)
+                {
+                    fileTransferDefaultResumeChoice = FileResumeChoice.Continue;
+                    fileTransferUploadRestartMenuItem.Checked = false;
+                    fileTransferUploadSkipMenuItem.Checked = false;
+                }
+                else
+                {
+                    // Only clear the choice if this item still owns it. When a sibling is checked,
+                    // this handler runs with Checked false while the choice already holds the
+                    // sibling's value.
+                    if (fileTransferDefaultResumeChoice == FileResumeChoice.Continue)
+                    {
+                        fileTransferDefaultResumeChoice = null;
+                    }
+                }
+            };
+
+            // Clicking Restart while Continue is checked sets the choice to Restart and then
+            // unchecks Continue. Continue's handler then sees the choice is no longer Continue and
+            // leaves it alone. Without this equality guard, unchecking a sibling would wipe out
+            // the choice that was just made.
+            fileTransferUploadRestartMenuItem.CheckedChanged += (s, e) =>
+            {
+                if (fileTransferUploadRestartMenuItem.Checked)
+                {
+                    fileTransferDefaultResumeChoice = FileResumeChoice.Restart;
+                    fileTransferUploadContinueMenuItem.Checked = false;
+                    fileTransferUploadSkipMenuItem.Checked = false;
+                }
+                else
+                {
+                    if (fileTransferDefaultResumeChoice == FileResumeChoice.Restart)
+                    {
+                        fileTransferDefaultResumeChoice = null;
+                    }
+                }
+            };
+
+            fileTransferUploadSkipMenuItem.CheckedChanged += (s, e) =>
+            {
+                if (fileTransferUploadSkipMenuItem.Checked)
+                {
+                    fileTransferDefaultResumeChoice = FileResumeChoice.Skip;
+                    fileTransferUploadContinueMenuItem.Checked = false;
+                    fileTransferUploadRestartMenuItem.Checked = false;
+                }
+                else
+                {
+                    if (fileTransferDefaultResumeChoice == FileResumeChoice.Skip)
+                    {
+                        fileTransferDefaultResumeChoice = null;
+                    }
+                }
+            };
+
+            fileTransferUploadMenuItem.DropDownItems.Add(fileTransferUploadContinueMenuItem);
+            fileTransferUploadMenuItem.DropDownItems.Add(fileTransferUploadRestartMenuItem);
+            fileTransferUploadMenuItem.DropDownItems.Add(fileTransferUploadSkipMenuItem);
+            fileTransferUploadMenuItem.DropDownItems.Add(new ToolStripSeparator());
+
+            fileTransferUploadSameDateTimeMenuItem = new ToolStripMenuItem(T("Същите дата/час"))
+            {
+                CheckOnClick = true,
+                Checked = fileTransferSameDateTimeEnabled
+            };
+
+            fileTransferUploadSameDateTimeMenuItem.CheckedChanged += (s, e) =>
+            {
+                fileTransferSameDateTimeEnabled = fileTransferUploadSameDateTimeMenuItem.Checked;
+                if (settingsLoaded)
+                {
+                    SaveSettings();
+                }
+            };
+
+            fileTransferUploadMenuItem.DropDownItems.Add(fileTransferUploadSameDateTimeMenuItem);
+
+            fileTransferMenu.DropDownItems.Add(fileTransferUploadMenuItem);
+
+            menu.Items.Add(settingsMenu);
+            menu.Items.Add(fileTransferMenu);
+            menu.Items.Add(customFileDateMenu);
+            menu.Items.Add(languageMenu);
+            menu.Items.Add(infoMenu);
+
+            MainMenuStrip = menu;
+            Controls.Add(menu);
+
+            // Tray context menu & icon
+            trayIcon.Text = Text;
+            // The tray falls back to the generic application icon when the form has no icon.
+            trayIcon.Icon = Icon ?? SystemIcons.Application;
+            trayIcon.Visible = false;
+            trayIcon.DoubleClick += (s, e) => RestoreFromTray();
+
+            var trayShowItem = new ToolStripMenuItem(T("Покажи"));
+            var trayExitItem = new ToolStripMenuItem(T("Изход"));
+
+            trayShowItem.Click += (s, e) => RestoreFromTray();
+            trayExitItem.Click += (s, e) =>
+            {
+                // The flag is set before Close so the closing logic can tell a tray exit from a
+                // minimise-to-tray close.
+                trayExitRequested = true;
+
+                // With the exit warning on, the window is restored first so it is visible and can
+                // own whatever is shown while closing.
+                if (warnOnExitEnabled)
+                {
+                    RestoreFromTray();
+                }
+
+                Close();
+            };
+
+            trayMenu.Items.Add(trayShowItem);
+            trayMenu.Items.Add(trayExitItem);
+            trayIcon.ContextMenuStrip = trayMenu;
+
+            // Each key must match the source text passed to T when the item was created. A
+            // mismatch leaves that item untranslated after a language switch.
+            RegisterLocalizedText(this, "Mini Multi-Tool v3.00");
+            RegisterLocalizedText(settingsMenu, "Настройки");
+            RegisterLocalizedText(fileTransferMenu, "File Transfer");
+            RegisterLocalizedText(customFileDateMenu, "Custom File Date");
+            RegisterLocalizedText(languageMenu, "Език");
+            RegisterLocalizedText(infoMenu, "Инфо");
+            RegisterLocalizedText(aboutMenuItem, "Относно");
+            RegisterLocalizedText(cfdSetAppliesMenu, "Промени");
+            RegisterLocalizedText(cfdSectionMenu, "Избери");
+            RegisterLocalizedText(cfdDontChangeMenu, "Не променяй");
+            RegisterLocalizedText(cfdSaveMenu, "Запази");
+            RegisterLocalizedText(customFileDateDontRememberMenuItem, "Не помни дата/час");
+            RegisterLocalizedText(customFileDateRememberMenuItem, "Запази дата/час");
+            RegisterLocalizedText(cfdCreatedMenuItem, "Created");
+            RegisterLocalizedText(cfdModifiedMenuItem, "Modified");
+            RegisterLocalizedText(cfdAccessedMenuItem, "Accessed");
+            RegisterLocalizedText(cfdFolderMenuItem, "Папка");
+            RegisterLocalizedText(cfdSubfoldersMenuItem, "Подпапки");
+            RegisterLocalizedText(cfdFilesMenuItem, "Файлове");
+            RegisterLocalizedText(cfdExifMenuItem, "EXIF (JPEG DateTaken)");
+            RegisterLocalizedText(cfdPartDayMenuItem, "Ден");
+            RegisterLocalizedText(cfdPartMonthMenuItem, "Месец");
+            RegisterLocalizedText(cfdPartYearMenuItem, "Година");
+            RegisterLocalizedText(cfdPartHourMenuItem, "Час");
+            RegisterLocalizedText(cfdPartMinMenuItem, "Минути");
+            RegisterLocalizedText(cfdPartSecMenuItem, "Секунди");
+            RegisterLocalizedText(cfdDontChangeEnabledMenuItem, "Включено");
+            RegisterLocalizedText(cfdDontChangeDisabledMenuItem, "Изключено");
+            RegisterLocalizedText(cfdResetMenuItem, "Нулиране");
+            RegisterLocalizedText(warnOnExitMenuItem, "Предупреждение при Изход");
+            RegisterLocalizedText(minimizeToTrayMenuItem, "Минимизирай в Системен трей");
+            RegisterLocalizedText(clipboardAutoStartMenuItem, "Стартирай Clipboard");
+            RegisterLocalizedText(fileBrowserDoubleClickToOpenMenuItem, "Двоен-клик за отваряне");
+            RegisterLocalizedText(startWithWindowsMenuItem, "Стартиране с Windows");
+            RegisterLocalizedText(fileTransferStartMenuItem, "Старт");
+            RegisterLocalizedText(fileTransferStopMenuItem, "Стоп");
+            RegisterLocalizedText(fileTransferClearMenuItem, "Изчисти");
+            RegisterLocalizedText(fileTransferCloseMenuItem, "Затвори");
+            RegisterLocalizedText(fileTransferUploadMenuItem, "Качване");
+            RegisterLocalizedText(fileTransferUploadContinueMenuItem, "Продължи");
+            RegisterLocalizedText(fileTransferUploadRestartMenuItem, "Отначало");
+            RegisterLocalizedText(fileTransferUploadSkipMenuItem, "Пропусни");
+            RegisterLocalizedText(fileTransferUploadSameDateTimeMenuItem, "Същите дата/час");
+            RegisterLocalizedText(trayShowItem, "Покажи");
+            RegisterLocalizedText(trayExitItem, "Изход");
+
+            // NON-FULLSCREEN tabs container
+            mainTabs = new TabControl
+            {
+                Dock = DockStyle.None,
+                ItemSize = new Size(72, 26),
+                BackColor = SystemColors.Control
+            };
+
+            // Tab headers are hidden again on Shown, HandleCreated, Resize and tab change, because
+            // each of these can rebuild the tab strip.
+            Shown += (s, e) =>
+            {
+                if (mainTabs != null)
+                {
+                    mainTabs.SelectedIndex = 0;
+                }
+
+                HideTabHeaders(mainTabs);
+            };
+
+            mainTabs.HandleCreated += (s, e) => HideTabHeaders(mainTabs);
+            mainTabs.Resize += (s, e) => HideTabHeaders(mainTabs);
+
+            mainTabs.SelectedIndexChanged += (s, e) =>
+            {
+                HideTabHeaders(mainTabs);
+            };
+
+            // The order added here fixes each tab's index. Index 0, the explorer, is the one Shown
+            // selects.
+            mainTabs.TabPages.Add(CreateMiniExplorerTab());
+            mainTabs.TabPages.Add(CreateClipboardTab());
+            mainTabs.TabPages.Add(CreateFileTransferTab());
+            mainTabs.TabPages.Add(CreateCustomFileDateTab());
+            mainTabs.TabPages.Add(CreateTextTab());
+            mainTabs.TabPages.Add(CreateTimeConvTab());
+            mainTabs.TabPages.Add(CreateUnitsTab());
+            mainTabs.TabPages.Add(CreatePercentTab());
+            mainTabs.TabPages.Add(CreateNetworkTab());
+            mainTabs.TabPages.Add(CreateDataTab());
+            mainTabs.TabPages.Add(CreateGpuTab());
+            mainTabs.TabPages.Add(CreateFpsTab());
+
+            Controls.Add(mainTabs);
+
+            // Anchor current dimensions below the menu
+            int menuHeight = menu.Height;
+            mainTabs.Location = new Point(0, menuHeight);
+            mainTabs.Size = new Size(ClientSize.Width, ClientSize.Height - menuHeight);
+            // Anchoring on all four sides keeps the tabs filling the area under the menu if the
+            // client size changes.
+            mainTabs.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Bottom;
+
+            // A saved start tab is matched by Name or by Text, and the first matching page wins.
+            // Errors from an invalid selection are swallowed.
+            if (!string.IsNullOrWhiteSpace(startupSelectedTabText))
+            {
+                for (int i = 0; i < mainTabs.TabPages.Count; i++)
+                {
+                    if (mainTabs.TabPages[i].Name == startupSelectedTabText ||
+                        mainTabs.TabPages[i].Text == startupSelectedTabText)
+                    {
+                        try
+                        {
+                            mainTabs.SelectedIndex = i;
+                        }
+                        catch
+                        {
+                            // ignore invalid selection
+                        }
+                        break;
+                    }
+                }
+            }
+            // Localisation is applied only after every item has been registered, so each
+            // registered item gets its translated text.
+            ApplyLocalization(false);
+
+        }
+    }
+}
