@@ -49,7 +49,7 @@ namespace MyMultiTool
                 // Skipped. Pending and Error items keep their group counted.
                 totalFolders = remainingTasks.Count;
                 if (fileTransferFilesValueLabel != null)
-                    fileTransferFilesValueLabel.Text = $"Папки: {totalFolders,5} Файлове: {total,6} Остават: {remaining,6}";
+                    fileTransferFilesValueLabel.Text = TF("Папки: {0,5} Файлове: {1,6} Остават: {2,6}", totalFolders, total, remaining);
                 if (fileTransferFoldersValueLabel != null)
                     fileTransferFoldersValueLabel.Text = "";
                 UpdateFileTransferRightInfoWidth();
@@ -413,7 +413,7 @@ namespace MyMultiTool
             // wait.
             fileTransferPauseEvent.Set(); // не е паузирано
             if (fileTransferPauseMenuItem != null)
-                fileTransferPauseMenuItem.Text = "Пауза";
+                fileTransferPauseMenuItem.Text = T("Пауза");
             SetFileTransferButtons(start: false, stop: true, pause: true, clear: false);
             SetFileTransferFocusMode(true);
             UpdateFileTransferQueueStats();
@@ -441,14 +441,14 @@ namespace MyMultiTool
                 // Пауза: блокирай Event
                 fileTransferPauseEvent.Reset();
                 if (fileTransferPauseMenuItem != null)
-                    fileTransferPauseMenuItem.Text = "Продължи";
+                    fileTransferPauseMenuItem.Text = T("Продължи");
             }
             else
             {
                 // Възобнови: отблокирай Event
                 fileTransferPauseEvent.Set();
                 if (fileTransferPauseMenuItem != null)
-                    fileTransferPauseMenuItem.Text = "Пауза";
+                    fileTransferPauseMenuItem.Text = T("Пауза");
             }
         }
 
@@ -503,6 +503,7 @@ namespace MyMultiTool
                                 if (i < fileTransferQueue.Count)
                                     fileTransferQueue[i] = item;
                             }
+                            BeginInvoke(new Action(UpdateFileTransferQueueView));
                             continue;
                         }
 
@@ -632,10 +633,10 @@ namespace MyMultiTool
 
                             var buffer = new byte[BufferSize];
                             int read;
-                            while ((read = await source.ReadAsync(buffer.AsMemory(0, buffer.Length), token)) > 0)
+                            while ((read = await source.ReadAsync(buffer, 0, buffer.Length, token)) > 0)
                             {
                                 fileTransferPauseEvent.Wait(token);
-                                await dest.WriteAsync(buffer.AsMemory(0, read), token);
+                                await dest.WriteAsync(buffer, 0, read, token);
 
                                 item.BytesTransferred += read;
 
@@ -766,7 +767,7 @@ namespace MyMultiTool
                 {
                     SetFileTransferButtons(start: true, stop: false, pause: false, clear: true);
                     if (fileTransferPauseMenuItem != null)
-                        fileTransferPauseMenuItem.Text = "Пауза";
+                        fileTransferPauseMenuItem.Text = T("Пауза");
                     if (shouldPlay)
                         PlayTransferCompleteSound();
                     UpdateFileTransferQueueStats();
@@ -788,6 +789,501 @@ namespace MyMultiTool
             File.SetCreationTime(destinationPath, ct);
             File.SetLastWriteTime(destinationPath, wt);
             File.SetLastAccessTime(destinationPath, at);
+        }
+
+        private bool fileTransferFocusMode;
+        private volatile bool fileTransferRunning;
+        private CancellationTokenSource? fileTransferCts;
+        private int fileTransferTotalFiles;
+        private int fileTransferRemainingFiles;
+        /// <summary>
+        /// Null means the user is asked for each partly copied file; set from Качване, for this
+        /// session only.
+        /// </summary>
+        private FileResumeChoice? fileTransferDefaultResumeChoice;
+        private bool fileTransferStateLoaded;
+
+        private ToolStripMenuItem fileTransferStartMenuItem;
+        private ToolStripMenuItem fileTransferPauseMenuItem;
+        private ToolStripMenuItem fileTransferStopMenuItem;
+        private ToolStripMenuItem fileTransferClearMenuItem;
+        private ToolStripMenuItem fileTransferCloseMenuItem;
+        private ToolStripMenuItem fileTransferUploadMenuItem;
+        private ToolStripMenuItem fileTransferUploadContinueMenuItem;
+        private ToolStripMenuItem fileTransferUploadRestartMenuItem;
+        private ToolStripMenuItem fileTransferUploadSkipMenuItem;
+        private ToolStripMenuItem fileTransferUploadSameDateTimeMenuItem;
+
+        private SplitContainer? fileTransferSplit;
+        private FilePaneContext? fileTransferLeftPane;
+        private FilePaneContext? fileTransferRightPane;
+        private Panel? fileTransferQueuePanel;
+        private ListView? fileTransferQueueView;
+        private Panel? fileTransferHScrollPanel;
+        private HScrollBar? fileTransferHScrollBar;
+        private int fileTransferHScrollPos;
+        private bool fileTransferHScrollUpdating;
+        private Panel? fileTransferStatusBar;
+        private ProgressBar? fileTransferOverallProgressBar;
+        private Label? fileTransferFoldersValueLabel;
+        private Panel? fileTransferRightInfoPanel;
+        private Label? fileTransferFilesValueLabel;
+        private Label? fileTransferElapsedLabel;
+        private System.Windows.Forms.Timer? fileTransferUiTimer;
+        private System.Media.SystemSound? transferCompleteSound;
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+        private TabPage CreateFileTransferTab()
+        {
+            var page = new TabPage(T("File Transfer")) { BackColor = Color.FromArgb(45, 45, 45), Name = "FileTransfer" };
+            RegisterLocalizedText(page, "File Transfer");
+
+            var split = new SplitContainer { Dock = DockStyle.Fill, Orientation = Orientation.Vertical, SplitterWidth = 6, BackColor = Color.FromArgb(45, 45, 45) };
+            split.SizeChanged += (s, e) =>
+            {
+                try { split.SplitterDistance = Math.Max(split.Panel1MinSize, (split.Width - split.SplitterWidth) / 2); } catch { }
+            };
+            var left = CreateFilePane(split.Panel1);
+            var right = CreateFilePane(split.Panel2);
+            // Each pane copies into the folder the other one shows.
+            left.otherPathGetter = () => right.state.CurrentPath;
+            right.otherPathGetter = () => left.state.CurrentPath;
+            fileTransferSplit = split;
+            fileTransferLeftPane = left;
+            fileTransferRightPane = right;
+            // The rows' type texts ("Папка", "Нагоре") are written when a pane is listed, and
+            // IsUpRow compares with the current language, so a language change relists both. The
+            // first run of the refreshers at the end of construction fills the panes.
+            localizationRefreshers.Add(() =>
+            {
+                left.RefreshList();
+                right.RefreshList();
+            });
+
+            var queuePanel = new Panel { Dock = DockStyle.Bottom, Height = 112, BackColor = Color.FromArgb(45, 45, 45) };
+            var view = new DoubleBufferedListView
+            {
+                Dock = DockStyle.Fill,
+                View = View.Details,
+                FullRowSelect = true,
+                HideSelection = false,
+                BackColor = Color.FromArgb(60, 60, 60),
+                ForeColor = Color.White,
+                BorderStyle = BorderStyle.FixedSingle
+            };
+            RegisterLocalizedColumn(view.Columns.Add(T("Файл"), 200), "Файл");
+            RegisterLocalizedColumn(view.Columns.Add(T("Към"), 260), "Към");
+            RegisterLocalizedColumn(view.Columns.Add(T("Прогрес"), 90), "Прогрес");
+            RegisterLocalizedColumn(view.Columns.Add(T("Скорост"), 90), "Скорост");
+            view.SizeChanged += (s, e) => UpdateFileTransferHScrollBar();
+            view.ColumnWidthChanged += (s, e) => UpdateFileTransferHScrollBar();
+
+            var hScrollPanel = new Panel { Dock = DockStyle.Bottom, Height = SystemInformation.HorizontalScrollBarHeight, Visible = false };
+            var hScrollBar = new HScrollBar { Dock = DockStyle.Fill };
+            hScrollBar.Scroll += (s, e) =>
+            {
+                if (fileTransferHScrollUpdating)
+                    return;
+                // LVM_SCROLL moves by a pixel delta, so the move is taken from the last position.
+                int delta = e.NewValue - fileTransferHScrollPos;
+                fileTransferHScrollPos = e.NewValue;
+                try { SendMessage(view.Handle, 0x1014, (IntPtr)delta, IntPtr.Zero); } catch { }
+            };
+            hScrollPanel.Controls.Add(hScrollBar);
+
+            var statusBar = new Panel { Dock = DockStyle.Bottom, Height = 40, BackColor = Color.FromArgb(45, 45, 45), Visible = false, Padding = new Padding(4) };
+            var progressBar = new ProgressBar { Dock = DockStyle.Left, Width = 220, Minimum = 0, Maximum = 100 };
+            var foldersLabel = new Label { Dock = DockStyle.Fill, Text = T("Предстоящи папки:"), ForeColor = Color.LawnGreen, TextAlign = ContentAlignment.MiddleLeft, AutoEllipsis = true };
+            RegisterLocalizedText(foldersLabel, "Предстоящи папки:");
+            var rightInfo = new Panel { Dock = DockStyle.Right, Width = 1 };
+            var filesLabel = new Label { Dock = DockStyle.Top, Height = 16, ForeColor = Color.LawnGreen, TextAlign = ContentAlignment.MiddleRight };
+            var elapsedLabel = new Label { Dock = DockStyle.Fill, Text = "00:00:00", ForeColor = Color.LawnGreen, TextAlign = ContentAlignment.MiddleRight };
+            rightInfo.Controls.Add(elapsedLabel);
+            rightInfo.Controls.Add(filesLabel);
+            statusBar.Controls.Add(foldersLabel);
+            statusBar.Controls.Add(progressBar);
+            statusBar.Controls.Add(rightInfo);
+
+            queuePanel.Controls.Add(view);
+            queuePanel.Controls.Add(hScrollPanel);
+            queuePanel.Controls.Add(statusBar);
+
+            fileTransferQueuePanel = queuePanel;
+            fileTransferQueueView = view;
+            fileTransferHScrollPanel = hScrollPanel;
+            fileTransferHScrollBar = hScrollBar;
+            fileTransferStatusBar = statusBar;
+            fileTransferOverallProgressBar = progressBar;
+            fileTransferFoldersValueLabel = foldersLabel;
+            fileTransferRightInfoPanel = rightInfo;
+            fileTransferFilesValueLabel = filesLabel;
+            fileTransferElapsedLabel = elapsedLabel;
+            rightInfo.HandleCreated += (s, e) => UpdateFileTransferRightInfoWidth();
+            localizationRefreshers.Add(UpdateFileTransferQueueStats);
+            // The Pause item is not registered with the menu texts: its text follows the pause state.
+            localizationRefreshers.Add(() =>
+                fileTransferPauseMenuItem.Text = T(fileTransferRunning && !fileTransferPauseEvent.IsSet ? "Продължи" : "Пауза"));
+
+            // Docking runs from the last added control backwards, so the queue takes its bottom
+            // strip before the panes fill the rest.
+            page.Controls.Add(split);
+            page.Controls.Add(queuePanel);
+            return page;
+        }
+
+        private FilePaneContext CreateFilePane(Control host)
+        {
+            var pane = new FilePaneContext();
+            pane.state = new FileBrowserState(Path.GetPathRoot(AppContext.BaseDirectory) ?? AppContext.BaseDirectory);
+            pane.panel = new Panel { Dock = DockStyle.Fill, BackColor = Color.FromArgb(45, 45, 45) };
+
+            var pathPanel = new Panel { Dock = DockStyle.Top, Height = 30, Padding = new Padding(2, 4, 2, 2) };
+            pane.pathCombo = new ComboBox
+            {
+                Dock = DockStyle.Fill,
+                DropDownStyle = ComboBoxStyle.DropDownList,
+                DrawMode = DrawMode.OwnerDrawFixed,
+                FlatStyle = FlatStyle.Flat,
+                BackColor = Color.FromArgb(60, 60, 60),
+                ForeColor = Color.White
+            };
+            var upBtn = new Button { Text = "▲", Dock = DockStyle.Left, Width = 30, FlatStyle = FlatStyle.Flat, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White };
+            pathPanel.Controls.Add(pane.pathCombo);
+            pathPanel.Controls.Add(upBtn);
+
+            var buttonBar = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 36, Padding = new Padding(0, 3, 0, 0) };
+            var transferBtn = new Button { Text = T("Transfer"), Size = new Size(100, 28), FlatStyle = FlatStyle.Flat, BackColor = Color.FromArgb(52, 152, 219) };
+            var addBtn = new Button { Text = T("Добави"), Size = new Size(100, 28), FlatStyle = FlatStyle.Flat, BackColor = Color.DarkSlateBlue };
+            var selectAllBtn = new Button { Text = T("Избери всички"), Size = new Size(120, 28), FlatStyle = FlatStyle.Flat, BackColor = Color.DarkSlateBlue };
+            RegisterLocalizedText(transferBtn, "Transfer");
+            RegisterLocalizedText(addBtn, "Добави");
+            RegisterLocalizedText(selectAllBtn, "Избери всички");
+            buttonBar.Controls.AddRange(new Control[] { transferBtn, addBtn, selectAllBtn });
+
+            var list = new DoubleBufferedListView
+            {
+                Dock = DockStyle.Fill,
+                View = View.Details,
+                FullRowSelect = true,
+                MultiSelect = true,
+                HideSelection = false,
+                BackColor = Color.FromArgb(60, 60, 60),
+                ForeColor = Color.White,
+                BorderStyle = BorderStyle.FixedSingle,
+                // A 1 px wide image list fixes the row height, so the up overlay matches row 0.
+                SmallImageList = new ImageList { ImageSize = new Size(1, 20) }
+            };
+            RegisterLocalizedColumn(list.Columns.Add(T("Име"), 80), "Име");
+            RegisterLocalizedColumn(list.Columns.Add(T("Размер"), 80), "Размер");
+            RegisterLocalizedColumn(list.Columns.Add(T("Тип"), 80), "Тип");
+            RegisterLocalizedColumn(list.Columns.Add(T("Date modified"), 120), "Date modified");
+            pane.list = list;
+            pane.upOverlay = new Label
+            {
+                Height = 20,
+                Text = "..",
+                BackColor = list.BackColor,
+                ForeColor = list.ForeColor,
+                TextAlign = ContentAlignment.MiddleLeft,
+                AutoEllipsis = true,
+                Padding = new Padding(4, 0, 0, 0)
+            };
+            list.Controls.Add(pane.upOverlay);
+            pane.jx = new FileDatesTabContext { owner = this, list = list, upOverlay = pane.upOverlay };
+            pane.sortController = AttachFileBrowserTriStateSorting(list, pane.jx.IsUpRow);
+
+            pane.pathCombo.DrawItem += pane.PathComboDrawItem;
+            pane.pathCombo.DropDown += pane.PathComboDropDown;
+            pane.pathCombo.SelectedIndexChanged += pane.PathComboSelectionChanged;
+            upBtn.Click += pane.UpButtonClicked;
+            pane.upOverlay.Click += pane.UpButtonClicked;
+            transferBtn.Click += pane.CopyAndStartClicked;
+            addBtn.Click += pane.AddToQueueClicked;
+            selectAllBtn.Click += pane.SelectAllClicked;
+            list.MouseClick += pane.ListMouseClick;
+            list.MouseDown += pane.ListMouseDown;
+            list.DoubleClick += pane.ListDoubleClick;
+            list.KeyDown += pane.ListKeyDown;
+            list.Resize += pane.ListResized;
+            list.HandleCreated += pane.ListResized;
+            list.ColumnWidthChanged += pane.ListColumnWidthChanged;
+
+            pane.panel.Controls.Add(list);
+            pane.panel.Controls.Add(buttonBar);
+            pane.panel.Controls.Add(pathPanel);
+            host.Controls.Add(pane.panel);
+            return pane;
+        }
+
+        /// <summary>
+        /// A file becomes one item into the destination folder. A folder becomes one item per file
+        /// below it, its tree recreated under destination\folder name, all sharing a GroupId with
+        /// GroupRoot the source folder.
+        /// </summary>
+        private List<FileTransferQueueItem> BuildQueueItems(List<string> sources, string destinationFolder)
+        {
+            var items = new List<FileTransferQueueItem>();
+            foreach (var source in sources)
+            {
+                if (File.Exists(source))
+                {
+                    items.Add(NewQueueItem(source, Path.Combine(destinationFolder, Path.GetFileName(source)), "", ""));
+                }
+                else if (Directory.Exists(source))
+                {
+                    var root = source.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+                    var destRoot = Path.Combine(destinationFolder, Path.GetFileName(root));
+                    var groupId = Guid.NewGuid().ToString("N");
+                    foreach (var file in EnumerateFilesRecursive(root))
+                    {
+                        var relative = file.Substring(root.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
+                        items.Add(NewQueueItem(file, Path.Combine(destRoot, relative), groupId, root));
+                    }
+                }
+            }
+            return items;
+        }
+
+        private static FileTransferQueueItem NewQueueItem(string source, string destination, string groupId, string groupRoot)
+        {
+            return new FileTransferQueueItem
+            {
+                SourcePath = source,
+                DestinationPath = destination,
+                GroupId = groupId,
+                GroupRoot = groupRoot,
+                Status = FileTransferStatus.Pending,
+                LastError = ""
+            };
+        }
+
+        private void AddToFileTransferQueue(List<FileTransferQueueItem> items)
+        {
+            lock (fileTransferLock)
+            {
+                fileTransferQueue.AddRange(items);
+                fileTransferTotalFiles += items.Count;
+                fileTransferRemainingFiles += items.Count;
+            }
+            UpdateFileTransferQueueView();
+            UpdateFileTransferQueueStats();
+            SaveFileTransferState();
+        }
+
+        private string GetFileTransferStatePath()
+        {
+            return Path.Combine(AppContext.BaseDirectory, fileTransferStateFile);
+        }
+
+        /// <summary>
+        /// Runs on the worker thread as well as the UI thread; a write that collides with another
+        /// is dropped, as the next save writes the whole queue again.
+        /// </summary>
+        private void SaveFileTransferState()
+        {
+            try
+            {
+                List<FileTransferQueueItem> snapshot;
+                lock (fileTransferLock)
+                {
+                    snapshot = new List<FileTransferQueueItem>(fileTransferQueue);
+                }
+                File.WriteAllText(GetFileTransferStatePath(), JsonSerializer.Serialize(snapshot));
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// Reads the saved queue once per run of the program; after that the queue in memory is
+        /// the truth, so a cleared queue is not read back.
+        /// </summary>
+        private void LoadFileTransferStateIfNeeded()
+        {
+            if (fileTransferStateLoaded)
+                return;
+            fileTransferStateLoaded = true;
+            try
+            {
+                var path = GetFileTransferStatePath();
+                if (!File.Exists(path))
+                    return;
+                var items = JsonSerializer.Deserialize<List<FileTransferQueueItem>>(File.ReadAllText(path));
+                if (items == null)
+                    return;
+                int remaining = 0;
+                for (int i = 0; i < items.Count; i++)
+                {
+                    var item = items[i];
+                    // An item caught mid-copy when the program closed starts again as Pending;
+                    // the resume check then decides what its partial file is worth.
+                    if (item.Status == FileTransferStatus.InProgress)
+                    {
+                        item.Status = FileTransferStatus.Pending;
+                        item.SpeedMBps = 0;
+                        items[i] = item;
+                    }
+                    if (item.Status != FileTransferStatus.Completed && item.Status != FileTransferStatus.Skipped)
+                        remaining++;
+                }
+                lock (fileTransferLock)
+                {
+                    // Items added before the load stay after the saved ones.
+                    fileTransferQueue.InsertRange(0, items);
+                    fileTransferTotalFiles += items.Count;
+                    fileTransferRemainingFiles += remaining;
+                }
+            }
+            catch { }
+            UpdateFileTransferQueueView();
+            UpdateFileTransferQueueStats();
+        }
+
+        private void UpdateFileTransferQueueView()
+        {
+            var view = fileTransferQueueView;
+            if (view == null || view.IsDisposed)
+                return;
+            List<FileTransferQueueItem> snapshot;
+            int current;
+            lock (fileTransferLock)
+            {
+                snapshot = new List<FileTransferQueueItem>(fileTransferQueue);
+                current = fileTransferCurrentIndex;
+            }
+            view.BeginUpdate();
+            try
+            {
+                // Rows are kept while their count matches, so the refresh every 250 ms neither
+                // rebuilds the list nor loses its scroll position.
+                if (view.Items.Count != snapshot.Count)
+                {
+                    view.Items.Clear();
+                    foreach (var unused in snapshot)
+                        view.Items.Add(new ListViewItem(new[] { "", "", "", "" }));
+                }
+                for (int i = 0; i < snapshot.Count; i++)
+                {
+                    var item = snapshot[i];
+                    string progress;
+                    if (item.Status == FileTransferStatus.Error)
+                        progress = item.LastError ?? "";
+                    else if (item.Status == FileTransferStatus.Completed)
+                        progress = "100%";
+                    else
+                        progress = item.TotalBytes > 0 ? $"{Math.Min(100, item.BytesTransferred * 100 / item.TotalBytes)}%" : "0%";
+                    var speed = item.Status == FileTransferStatus.InProgress ? $"{item.SpeedMBps:F1} MB/s" : "";
+                    var row = view.Items[i];
+                    // Unchanged texts are not set again, which would repaint every row.
+                    void Set(int column, string text)
+                    {
+                        if (row.SubItems[column].Text != text)
+                            row.SubItems[column].Text = text;
+                    }
+                    Set(0, Path.GetFileName(item.SourcePath ?? ""));
+                    Set(1, Path.GetDirectoryName(item.DestinationPath ?? "") ?? "");
+                    Set(2, progress);
+                    Set(3, speed);
+                }
+            }
+            finally
+            {
+                view.EndUpdate();
+            }
+            if (current >= 0 && current < view.Items.Count && current != fileTransferLastUiIndex)
+            {
+                fileTransferLastUiIndex = current;
+                try { view.EnsureVisible(current); } catch { }
+            }
+        }
+
+        private void SetFileTransferButtons(bool start, bool stop, bool pause, bool clear)
+        {
+            fileTransferStartMenuItem.Enabled = start;
+            fileTransferStopMenuItem.Enabled = stop;
+            fileTransferPauseMenuItem.Enabled = pause;
+            fileTransferClearMenuItem.Enabled = clear;
+        }
+
+        private void EnsureFileTransferUiTimerRunning(bool running)
+        {
+            if (fileTransferUiTimer == null)
+            {
+                fileTransferUiTimer = new System.Windows.Forms.Timer { Interval = 500 };
+                fileTransferUiTimer.Tick += (s, e) => UpdateFileTransferOverallProgressUI();
+            }
+            if (running)
+            {
+                fileTransferUiTimer.Start();
+            }
+            else
+            {
+                fileTransferUiTimer.Stop();
+                // One last refresh, so the bar shows where the run ended rather than the last tick.
+                UpdateFileTransferOverallProgressUI();
+            }
+        }
+
+        private void RequestFileTransferBrowserRefresh()
+        {
+            // While a run lasts, relisting both folders after every small file would cost more
+            // than the copy; the call after the run (running already false) always passes.
+            var now = DateTime.UtcNow;
+            if (fileTransferRunning && (now - fileTransferLastBrowserRefreshUtc).TotalMilliseconds < 1000)
+                return;
+            fileTransferLastBrowserRefreshUtc = now;
+            fileTransferLeftPane?.RequestRefresh();
+            fileTransferRightPane?.RequestRefresh();
+        }
+
+        /// <summary>
+        /// Gives every copied folder, from each file's folder up to its group's root, the times of
+        /// the source folder it was copied from. Directory.* is used, as File.SetCreationTime
+        /// cannot open a folder on Windows.
+        /// </summary>
+        private void ApplyFileTransferDirectoryTimes()
+        {
+            List<FileTransferQueueItem> snapshot;
+            lock (fileTransferLock)
+            {
+                snapshot = new List<FileTransferQueueItem>(fileTransferQueue);
+            }
+            var done = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var item in snapshot)
+            {
+                if (string.IsNullOrWhiteSpace(item.GroupRoot))
+                    continue;
+                var source = Path.GetDirectoryName(item.SourcePath);
+                var dest = Path.GetDirectoryName(item.DestinationPath);
+                while (source != null && dest != null && source.Length >= item.GroupRoot.Length)
+                {
+                    if (done.Add(dest))
+                    {
+                        try
+                        {
+                            Directory.SetCreationTime(dest, Directory.GetCreationTime(source));
+                            Directory.SetLastWriteTime(dest, Directory.GetLastWriteTime(source));
+                            Directory.SetLastAccessTime(dest, Directory.GetLastAccessTime(source));
+                        }
+                        catch { }
+                    }
+                    if (string.Equals(source, item.GroupRoot, StringComparison.OrdinalIgnoreCase))
+                        break;
+                    source = Path.GetDirectoryName(source);
+                    dest = Path.GetDirectoryName(dest);
+                }
+            }
+        }
+
+        private void InitializeTransferCompleteSound()
+        {
+            transferCompleteSound = System.Media.SystemSounds.Asterisk;
+        }
+
+        private void PlayTransferCompleteSound()
+        {
+            try { transferCompleteSound?.Play(); } catch { }
         }
 
     }

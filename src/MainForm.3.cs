@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Windows.Forms;
 
 namespace MyMultiTool;
@@ -164,7 +166,7 @@ public partial class MainForm : Form
         var split = new SplitContainer
         {
             Dock = DockStyle.Fill,
-            Orientation = Orientation.Horizontal,
+            Orientation = Orientation.Vertical,
             SplitterWidth = 6,
             BackColor = Color.FromArgb(45, 45, 45)
         };
@@ -358,9 +360,32 @@ public partial class MainForm : Form
             EnsureListColumnsFill();
         };
 
+        // The tab's controls and browsing state live in one context, whose methods do the
+        // splitting, listing and navigating; the controls made further down join it there.
+        var context = new FileDatesTabContext
+        {
+            owner = this,
+            page = page,
+            split = split,
+            list = list,
+            upOverlay = upOverlay,
+            pathCombo = pathCombo,
+            browserState = browserState,
+            desiredLeftWidth = desiredLeftWidth,
+            minLeft = minLeft,
+            minRight = minRight
+        };
+        customFileDateTabContext = context;
+
+        // Folders open on a click or a double-click as Двоен-клик за отваряне says; Enter,
+        // Backspace, F5 and Ctrl+A work as in the other browsers.
+        list.MouseClick += context.ListMouseClick;
+        list.DoubleClick += context.ListDoubleClick;
+        list.KeyDown += context.ListKeyDown;
+
         // Position and size panes relative to the split container
-        split.HandleCreated += (s, e) => LayoutMainSplit(split);
-        split.SizeChanged += (s, e) => LayoutMainSplit(split);
+        split.HandleCreated += (s, e) => context.ApplySplitterDistance();
+        split.SizeChanged += (s, e) => context.ApplySplitterDistance();
 
         // Attach lazy loading: when the Custom File Date tab is selected, refresh the list once and mark it loaded.
         page.Enter += (s, e) =>
@@ -376,7 +401,7 @@ public partial class MainForm : Form
                 // Loaded is set before the refresh, so the list loads at most once on entering the
                 // tab, even when the refresh throws.
                 browserState.Loaded = true;
-                RefreshFileList();
+                context.RefreshList();
             }
             catch { }
         };
@@ -398,16 +423,17 @@ public partial class MainForm : Form
                 if (Directory.Exists(selectedPath))
                 {
                     browserState.CurrentPath = selectedPath;
-                    RefreshFileList();
+                    context.RefreshList();
                 }
             }
         };
 
         // Support clicking anywhere inside the row; Up overlay handles clicks within its bounds.
-        upOverlay.Click += (s, e) => NavigateToParentDirectory();
+        upOverlay.Click += (s, e) => context.NavigateUp();
 
-        // The predicate tells the sorter which items have the text "..".
-        var columnSortController = AttachFileBrowserTriStateSorting(list, item => item.Text == "..");
+        // The predicate tells the sorter which item is the up row, so that row stays first.
+        var columnSortController = AttachFileBrowserTriStateSorting(list, context.IsUpRow);
+        context.sortController = columnSortController;
 
         // Select-all context menu — provide the same "Избери всички" option as
         // the other left-pane list controls. Keep layout minimal: add the
@@ -447,7 +473,7 @@ public partial class MainForm : Form
                     // goes to the parent folder instead.
                     e.SuppressKeyPress = true;
                     e.Handled = true;
-                    NavigateToParentDirectory();
+                    context.NavigateUp();
                 }
                 catch { }
             }
@@ -508,7 +534,7 @@ public partial class MainForm : Form
 
         // Layout the left panel immediately after construction so that panel2 creation
         // happens after the split control has been laid out with a proper SplitterDistance.
-        try { LayoutMainSplit(split); } catch { }
+        try { context.ApplySplitterDistance(); } catch { }
 
         var rightPanel = new Panel { Dock = DockStyle.Fill, BackColor = Color.FromArgb(45, 45, 45) };
         var innerPanel = new Panel { Dock = DockStyle.Fill, BackColor = Color.FromArgb(45, 45, 45) };
@@ -647,6 +673,20 @@ public partial class MainForm : Form
         var errorsLbl = new Label { Text = T("Грешки: 0"), Location = new Point(marginLeft, y), AutoSize = true, ForeColor = Color.LawnGreen, Visible = false };
         y += 22;
 
+        context.chooseFolder = chooseFolder;
+        context.dayUpDown = dayUpDown;
+        context.monthUpDown = monthUpDown;
+        context.yearUpDown = yearUpDown;
+        context.hourUpDown = hourUpDown;
+        context.minUpDown = minUpDown;
+        context.secUpDown = secUpDown;
+        context.applyBtn = applyBtn;
+        context.chkLog = chkLog;
+        context.statusLbl = statusLbl;
+        context.changedLbl = changedLbl;
+        context.skippedLbl = skippedLbl;
+        context.errorsLbl = errorsLbl;
+
         // Reset UI to defaults
         customFileDateResetUiAction = () =>
         {
@@ -680,7 +720,7 @@ public partial class MainForm : Form
             {
                 browserState.CurrentPath = folder;
                 pathCombo.SelectedItem = folder;
-                RefreshFileList();
+                context.RefreshList();
             }
         };
 
@@ -724,9 +764,22 @@ public partial class MainForm : Form
                 // Remember settings so the UI restores on tab change
                 SaveCustomFileDateSettings();
 
-                // Only files directly in the folder are changed. Subfolders and their files are
-                // not touched.
-                string[] fileList = Directory.GetFiles(folder);
+                // Файлове under Промени takes the files directly in the folder, and with Подпапки
+                // also the files of every folder below it.
+                string[] fileList = !customFileDateSetFiles
+                    ? new string[0]
+                    : customFileDateSetSubfolders
+                        ? EnumerateFilesRecursive(folder).ToArray()
+                        : Directory.GetFiles(folder);
+
+                // Папка changes the chosen folder's own times and Подпапки those of every folder
+                // below it. They come after the files, since writing a JPEG's EXIF creates and
+                // deletes a temporary file in its folder.
+                var folderList = new List<string>();
+                if (customFileDateSetSubfolders)
+                    folderList.AddRange(EnumerateFoldersRecursive(folder).Skip(1));
+                if (customFileDateSetFolder)
+                    folderList.Add(folder);
 
                 bool wasListViewEnabled = false;
                 try
@@ -734,7 +787,7 @@ public partial class MainForm : Form
                     wasListViewEnabled = list.Enabled;
                     list.Enabled = false;
 
-                    int total = fileList.Length;
+                    int total = fileList.Length + folderList.Count;
                     int count = 0;
                     int skippedCount = 0;
                     int errorCount = 0;
@@ -821,11 +874,11 @@ public partial class MainForm : Form
                         {
                             try
                             {
-                                // Both timestamps are written as local time from timeStamp,
-                                // creation first. A failure on either call counts the file as an
-                                // error and logs the exception message.
-                                File.SetCreationTime(file, timeStamp);
-                                File.SetLastWriteTime(file, timeStamp);
+                                // The times chosen under Промени are written as local time,
+                                // with the parts chosen under Избери taken from timeStamp. A
+                                // failure counts the file as an error and logs the exception
+                                // message.
+                                SetCustomFileDateTimes(file, false, timeStamp);
                                 success = true;
                             }
                             catch (Exception ex)
@@ -838,6 +891,21 @@ public partial class MainForm : Form
                         else
                         {
                             skippedCount++;
+                        }
+                    }
+
+                    // Folders count among the processed items like files do.
+                    foreach (var dir in folderList)
+                    {
+                        count++;
+                        try
+                        {
+                            SetCustomFileDateTimes(dir, true, timeStamp);
+                        }
+                        catch (Exception ex)
+                        {
+                            errorCount++;
+                            logLines.Add($"error: {Path.GetFileName(dir)} ({ex.Message})");
                         }
                     }
 
@@ -1034,6 +1102,518 @@ public partial class MainForm : Form
         });
 
         return page;
+    }
+
+    // The tab's controls and browsing state, for the members below that refresh and count.
+    private FileDatesTabContext? customFileDateTabContext;
+
+    private NumericUpDown? customFileDateDayUpDown;
+    private NumericUpDown? customFileDateMonthUpDown;
+    private NumericUpDown? customFileDateYearUpDown;
+    private NumericUpDown? customFileDateHourUpDown;
+    private NumericUpDown? customFileDateMinUpDown;
+    private NumericUpDown? customFileDateSecUpDown;
+    private Action? customFileDateResetUiAction;
+
+    /// <summary>
+    /// Raised while the path combo is refilled, so its selection handler doesn't navigate.
+    /// </summary>
+    private bool suppressPathSelectionEvent;
+
+    private ToolStripMenuItem customFileDateDontRememberMenuItem;
+    private ToolStripMenuItem customFileDateRememberMenuItem;
+    private bool customFileDateDontChangeEnabled;
+
+    // Set while the pickers are filled in code, so their ValueChanged handlers leave the saved
+    // date and time alone.
+    private bool applyingCustomFileDateControls;
+
+    // Nothing sets these; they keep the run as its comments describe it.
+    private bool full_clear_buttons_after = false;
+    private bool undo_logic_upper_case = false;
+
+    private const string CustomFileDateUndoOperationKind = "CustomFileDate";
+
+    // The run being gathered, and the latest run kept in memory.
+    private string? memoryLogPendingKind;
+    private DateTime memoryLogPendingStart;
+    private int memoryLogEntryCount;
+    private string memoryLogLatestKey = "";
+    private string memoryLogLatestText = "";
+    private List<string> memoryLogLatestFileRows = new List<string>();
+    private List<string> memoryLogLatestSourceFiles = new List<string>();
+    private List<string> memoryLogLatestDestinationRows = new List<string>();
+    private int memorySuccessfulMutationCount;
+
+    // The last run's counts, kept so a language change can rewrite the counter labels.
+    private int customFileDateChangedCount;
+    private int customFileDateSkippedCount;
+    private int customFileDateErrorCount;
+
+    private string SelectFolder()
+    {
+        using var dialog = new FolderBrowserDialog { Description = T("Избери папка") };
+        return dialog.ShowDialog(this) == DialogResult.OK ? dialog.SelectedPath : "";
+    }
+
+    /// <summary>
+    /// False while the pickers hold no real date, such as 31.02.
+    /// </summary>
+    private bool TryReadCustomFileDatePickers(out DateTime picked)
+    {
+        picked = DateTime.MinValue;
+        if (customFileDateDayUpDown == null || customFileDateMonthUpDown == null || customFileDateYearUpDown == null ||
+            customFileDateHourUpDown == null || customFileDateMinUpDown == null || customFileDateSecUpDown == null)
+            return false;
+        try
+        {
+            picked = new DateTime((int)customFileDateYearUpDown.Value, (int)customFileDateMonthUpDown.Value, (int)customFileDateDayUpDown.Value,
+                (int)customFileDateHourUpDown.Value, (int)customFileDateMinUpDown.Value, (int)customFileDateSecUpDown.Value);
+            return true;
+        }
+        catch
+        {
+            return false;
+        }
+    }
+
+    private void SetCustomFileDateRememberMode(bool remember)
+    {
+        customFileDateRememberDateTimeEnabled = remember;
+        customFileDateDontRememberMenuItem.Checked = !remember;
+        customFileDateRememberMenuItem.Checked = remember;
+        // Turning Remember on keeps what the pickers show now.
+        if (remember && TryReadCustomFileDatePickers(out var picked))
+            customFileDateSavedDateTime = picked;
+        SaveSettings();
+    }
+
+    private void SaveCustomFileDateSettings() => SaveCustomFileDateSnapshotIfEnabled();
+
+    private void SaveCustomFileDateSnapshotIfEnabled()
+    {
+        if (!customFileDateRememberDateTimeEnabled || applyingCustomFileDateControls)
+            return;
+        if (!TryReadCustomFileDatePickers(out var picked))
+            return;
+        customFileDateSavedDateTime = picked;
+        if (settingsLoaded)
+            SaveSettings();
+    }
+
+    /// <summary>
+    /// Reads back only the saved date and time; the rest of the settings file stays as loaded.
+    /// </summary>
+    private void LoadCustomFileDateSettings()
+    {
+        const string key = "CustomFileDateSavedDateTime=";
+        try
+        {
+            if (!File.Exists(settingsFile))
+                return;
+            foreach (string line in File.ReadAllLines(settingsFile))
+            {
+                if (line.StartsWith(key, StringComparison.Ordinal) &&
+                    DateTime.TryParse(line.Substring(key.Length).Trim(), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out DateTime saved))
+                {
+                    customFileDateSavedDateTime = saved;
+                }
+            }
+        }
+        catch { }
+    }
+
+    /// <summary>
+    /// With Remember on the pickers show the saved date and time; otherwise today at 00:00:00.
+    /// </summary>
+    private void ApplyCustomFileDateRememberModeToControls()
+    {
+        if (customFileDateDayUpDown == null || customFileDateMonthUpDown == null || customFileDateYearUpDown == null ||
+            customFileDateHourUpDown == null || customFileDateMinUpDown == null || customFileDateSecUpDown == null)
+            return;
+
+        DateTime shown = customFileDateRememberDateTimeEnabled && customFileDateSavedDateTime != DateTime.MinValue
+            ? customFileDateSavedDateTime
+            : DateTime.Today;
+        applyingCustomFileDateControls = true;
+        try
+        {
+            customFileDateYearUpDown.Value = shown.Year;
+            customFileDateMonthUpDown.Value = shown.Month;
+            customFileDateDayUpDown.Value = shown.Day;
+            customFileDateHourUpDown.Value = shown.Hour;
+            customFileDateMinUpDown.Value = shown.Minute;
+            customFileDateSecUpDown.Value = shown.Second;
+        }
+        catch { }
+        finally
+        {
+            applyingCustomFileDateControls = false;
+        }
+    }
+
+    // The textbox of Не променяй shows a grey hint (the example, or the confirmation after Enter)
+    // until the user enters it.
+    private void ShowDontChangeHint(TextBox box, string hint)
+    {
+        box.Text = hint;
+        box.ForeColor = Color.Gray;
+    }
+
+    private void ClearDontChangeHint(object? sender)
+    {
+        if (sender is TextBox box && (box.Text == T("Пример: mp3") || box.Text == T("Добавено")))
+        {
+            box.Text = "";
+            box.ForeColor = SystemColors.WindowText;
+        }
+    }
+
+    private void DontChangeTextBox_MouseDown(object? sender, MouseEventArgs e) => ClearDontChangeHint(sender);
+
+    private void DontChangeTextBox_Click(object? sender, EventArgs e) => ClearDontChangeHint(sender);
+
+    private void DontChangeTextBox_Enter(object? sender, EventArgs e) => ClearDontChangeHint(sender);
+
+    private void DontChangeTextBox_Leave(object? sender, EventArgs e)
+    {
+        if (sender is TextBox box && string.IsNullOrWhiteSpace(box.Text))
+            ShowDontChangeHint(box, T("Пример: mp3"));
+    }
+
+    private void DontChangeTextBox_KeyDown(object? sender, KeyEventArgs e)
+    {
+        if (e.KeyCode != Keys.Enter || !(sender is TextBox box))
+            return;
+        // Enter would otherwise ding in a single-line box.
+        e.Handled = true;
+        e.SuppressKeyPress = true;
+        if (box.Text == T("Пример: mp3") || box.Text == T("Добавено"))
+            return;
+        AppendCustomExtensionsToFile(box.Text);
+        ShowDontChangeHint(box, T("Добавено"));
+    }
+
+    private void DontChange_EnabledClick(object? sender, EventArgs e)
+    {
+        SetDontChangeRuleEnabled(true);
+        CheckOnlyDontChangeItem(sender);
+    }
+
+    private void DontChange_DisabledClick(object? sender, EventArgs e)
+    {
+        SetDontChangeRuleEnabled(false);
+        CheckOnlyDontChangeItem(sender);
+    }
+
+    /// <summary>
+    /// Включено and Изключено are the only menu items of their drop-down, so checking the clicked
+    /// one unchecks the other.
+    /// </summary>
+    private static void CheckOnlyDontChangeItem(object? sender)
+    {
+        if (!(sender is ToolStripMenuItem clicked) || clicked.Owner == null)
+            return;
+        foreach (ToolStripItem item in clicked.Owner.Items)
+        {
+            if (item is ToolStripMenuItem menuItem)
+                menuItem.Checked = menuItem == clicked;
+        }
+    }
+
+    private void SetDontChangeRuleEnabled(bool enabled)
+    {
+        customFileDateDontChangeEnabled = enabled;
+        UpdateDontChangeRuleFile();
+    }
+
+    /// <summary>
+    /// While the rule is on its file exists next to the exe, so it can be found and edited there.
+    /// </summary>
+    private void UpdateDontChangeRuleFile()
+    {
+        if (customFileDateDontChangeEnabled)
+            EnsureCustomFileDateDataFileExists();
+    }
+
+    /// <summary>
+    /// With Не променяй on, the run leaves the files of the rule's extensions alone.
+    /// </summary>
+    private bool IsByNameLogic => customFileDateDontChangeEnabled;
+
+    private HashSet<string> LoadCustomFileDateExclusions()
+    {
+        var excluded = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        try
+        {
+            foreach (string line in File.ReadAllLines(customFileDateDontChangeFilePath, Encoding.UTF8))
+            {
+                string? ext = NormalizeCustomExtension2(line);
+                if (ext != null)
+                    excluded.Add(ext);
+            }
+        }
+        catch { }
+        return excluded;
+    }
+
+    /// <summary>
+    /// False for a file whose extension the rule file lists.
+    /// </summary>
+    private bool IsByNamePatternMatch(string fileName)
+    {
+        return !ExtensionMatchesExclusions(fileName, LoadCustomFileDateExclusions());
+    }
+
+    private string LoadCustomFileDateByPattern()
+    {
+        return string.Join(", ", LoadCustomFileDateExclusions().OrderBy(ext => ext, StringComparer.Ordinal));
+    }
+
+    /// <summary>
+    /// Takes the parts checked under Избери from the picked stamp and keeps the rest of the item's
+    /// own value. A mix that is no date, such as the own day 31 in a picked February, throws.
+    /// </summary>
+    private DateTime ComposeCustomFileDate(DateTime own, DateTime picked)
+    {
+        return new DateTime(
+            customFileDatePartYear ? picked.Year : own.Year,
+            customFileDatePartMonth ? picked.Month : own.Month,
+            customFileDatePartDay ? picked.Day : own.Day,
+            customFileDatePartHour ? picked.Hour : own.Hour,
+            customFileDatePartMin ? picked.Minute : own.Minute,
+            customFileDatePartSec ? picked.Second : own.Second);
+    }
+
+    /// <summary>
+    /// Writes the times checked under Промени (Created, Modified, Accessed) of a file or folder.
+    /// </summary>
+    private void SetCustomFileDateTimes(string path, bool isFolder, DateTime stamp)
+    {
+        DateTime created = isFolder ? Directory.GetCreationTime(path) : File.GetCreationTime(path);
+        DateTime modified = isFolder ? Directory.GetLastWriteTime(path) : File.GetLastWriteTime(path);
+        DateTime accessed = isFolder ? Directory.GetLastAccessTime(path) : File.GetLastAccessTime(path);
+
+        // Rewriting a JPEG for its EXIF date touches its file times, so it goes first, and the
+        // times that are not chosen are then written back as they were.
+        string ext = Path.GetExtension(path).ToLowerInvariant();
+        bool rewritten = !isFolder && customFileDateSetExif && (ext == ".jpg" || ext == ".jpeg") &&
+                         TrySetExifDateTimeOriginal(path, ComposeCustomFileDate(modified, stamp));
+
+        void Write(bool chosen, DateTime own, Action<string, DateTime> set)
+        {
+            if (chosen || rewritten)
+                set(path, chosen ? ComposeCustomFileDate(own, stamp) : own);
+        }
+
+        Write(customFileDateSetCreated, created, isFolder ? Directory.SetCreationTime : File.SetCreationTime);
+        Write(customFileDateSetModified, modified, isFolder ? Directory.SetLastWriteTime : File.SetLastWriteTime);
+        Write(customFileDateSetAccessed, accessed, isFolder ? Directory.SetLastAccessTime : File.SetLastAccessTime);
+    }
+
+    private static string RelativeToCustomFileDateFolder(string folder, string path)
+    {
+        return path.StartsWith(folder, StringComparison.OrdinalIgnoreCase)
+            ? path.Substring(folder.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)
+            : path;
+    }
+
+    /// <summary>
+    /// One row per file: its path below the folder, then its creation, last-write and last-access
+    /// times.
+    /// </summary>
+    private List<string> CaptureSourceFileListingForUndo(string[] files, string folder)
+    {
+        var rows = new List<string>();
+        foreach (string file in files)
+        {
+            try
+            {
+                rows.Add(string.Join("\t",
+                    RelativeToCustomFileDateFolder(folder, file),
+                    File.GetCreationTime(file).ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture),
+                    File.GetLastWriteTime(file).ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture),
+                    File.GetLastAccessTime(file).ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture)));
+            }
+            catch { }
+        }
+        return rows;
+    }
+
+    /// <summary>
+    /// The file rows of the list, without the up row and folders.
+    /// </summary>
+    private int GetListFileCountForUndo()
+    {
+        var context = customFileDateTabContext;
+        if (context == null)
+            return 0;
+        return context.list.Items.Cast<ListViewItem>().Count(item => item.Tag is string path && File.Exists(path));
+    }
+
+    /// <summary>
+    /// Counts the folder's files whose chosen times all carry the stamp, to the second.
+    /// </summary>
+    private int CountTargetMatches(string folder, DateTime stamp)
+    {
+        int matches = 0;
+        foreach (string file in Directory.GetFiles(folder))
+        {
+            try
+            {
+                if ((!customFileDateSetCreated || DateTimesEqualSeconds(File.GetCreationTime(file), stamp)) &&
+                    (!customFileDateSetModified || DateTimesEqualSeconds(File.GetLastWriteTime(file), stamp)) &&
+                    (!customFileDateSetAccessed || DateTimesEqualSeconds(File.GetLastAccessTime(file), stamp)))
+                {
+                    matches++;
+                }
+            }
+            catch { }
+        }
+        return matches;
+    }
+
+    private void MemoryLogBegin(string kind)
+    {
+        memoryLogPendingKind = kind;
+        memoryLogPendingStart = DateTime.Now;
+    }
+
+    private void MemoryLogDiscardPending()
+    {
+        memoryLogPendingKind = null;
+    }
+
+    /// <summary>
+    /// Keeps the run as the latest entry and, with Запази лог checked, writes it to a new text
+    /// file next to the exe. Returns the bytes written, 0 when no file was written.
+    /// </summary>
+    private int MemoryLogCommitSuccess(string kind, string title, string introLine, List<string> lines,
+        int processed, int total, int skipped, int errors, int verified, List<string> fileRows,
+        int verifyAttempted = 0, bool verifyBlockedByErrors = false)
+    {
+        var text = new StringBuilder();
+        text.AppendLine(title + " " + memoryLogPendingStart.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture));
+        text.AppendLine(introLine);
+        foreach (string line in lines)
+            text.AppendLine(line);
+        string verifiedText = verifyBlockedByErrors ? "-" : $"{verified}/{verifyAttempted}";
+        text.AppendLine($"Processed: {processed}/{total}, Skipped: {skipped}, Errors: {errors}, Verified: {verifiedText}");
+
+        int written = 0;
+        if (customFileDateSaveLogEnabled)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(text.ToString());
+            File.WriteAllBytes(BuildCustomFileDateDontChangeFilePath(DateTime.Now), bytes);
+            written = bytes.Length;
+        }
+
+        memoryLogEntryCount++;
+        memoryLogLatestKey = kind + "#" + memoryLogEntryCount.ToString(CultureInfo.InvariantCulture);
+        memoryLogLatestText = text.ToString();
+        memoryLogLatestFileRows = fileRows;
+        memoryLogLatestSourceFiles = new List<string>();
+        memoryLogLatestDestinationRows = new List<string>();
+        memoryLogPendingKind = null;
+        return written;
+    }
+
+    private string MemoryLogLatestEntryKey() => memoryLogLatestKey;
+
+    private void MemoryLogUpdateFileListSource(string entryKey, string[] files, string folder)
+    {
+        if (entryKey != memoryLogLatestKey)
+            return;
+        memoryLogLatestSourceFiles = files.Select(file => RelativeToCustomFileDateFolder(folder, file)).ToList();
+    }
+
+    /// <summary>
+    /// Records the folder's file rows as they are now; returns the folder, or "" for an entry that
+    /// is no longer the latest.
+    /// </summary>
+    private string MemoryLogUpdateFileListDestination(string entryKey, string folder)
+    {
+        if (entryKey != memoryLogLatestKey)
+            return "";
+        memoryLogLatestDestinationRows = CaptureSourceFileListingForUndo(Directory.GetFiles(folder), folder);
+        return folder;
+    }
+
+    private void MemoryRecordSuccessfulMutation()
+    {
+        memorySuccessfulMutationCount++;
+    }
+
+    /// <summary>
+    /// Hides the last run's counters until the next ones are set.
+    /// </summary>
+    private void NCBTempClearAfterSuccessStarted()
+    {
+        var context = customFileDateTabContext;
+        if (context == null)
+            return;
+        context.changedLbl.Visible = false;
+        context.skippedLbl.Visible = false;
+        context.errorsLbl.Visible = false;
+    }
+
+    /// <summary>
+    /// processed counts every item the run went through, skipped and failed ones included; the
+    /// changed ones are what is left of it.
+    /// </summary>
+    private void SetFileOpsCompletionCounters(int processed, int plannedTotal, int skipped, int errors)
+    {
+        customFileDateChangedCount = Math.Max(0, processed - skipped - errors);
+        customFileDateSkippedCount = skipped;
+        customFileDateErrorCount = errors;
+
+        var context = customFileDateTabContext;
+        if (context == null)
+            return;
+        UpdateOperationCounterLabelsText(context.changedLbl, context.skippedLbl, context.errorsLbl);
+        context.changedLbl.Visible = true;
+        context.skippedLbl.Visible = true;
+        context.errorsLbl.Visible = true;
+    }
+
+    private void UpdateOperationCounterLabelsText(Label changedLbl, Label skippedLbl, Label errorsLbl)
+    {
+        changedLbl.Text = TF("Променени: {0}", customFileDateChangedCount);
+        skippedLbl.Text = TF("Пропуснати: {0}", customFileDateSkippedCount);
+        errorsLbl.Text = TF("Грешки: {0}", customFileDateErrorCount);
+    }
+
+    /// <summary>
+    /// Refreshes the list and selects again the rows that were selected, or the given path when
+    /// none was.
+    /// </summary>
+    private void RefreshListKeepingSelection(string? path)
+    {
+        var context = customFileDateTabContext;
+        if (context == null)
+            return;
+        var keep = new HashSet<string>(context.list.SelectedItems.Cast<ListViewItem>()
+            .Select(item => item.Tag as string).OfType<string>(), StringComparer.OrdinalIgnoreCase);
+        if (keep.Count == 0 && !string.IsNullOrEmpty(path))
+            keep.Add(path!);
+
+        context.RefreshList();
+        foreach (ListViewItem item in context.list.Items)
+            item.Selected = item.Tag is string tag && keep.Contains(tag);
+    }
+
+    /// <summary>
+    /// A run logs through the MemoryLog members, so logChange asks for nothing more here.
+    /// </summary>
+    private void RefreshFileListAfterMutation(bool selectFirstAfterMutation, bool logChange)
+    {
+        RefreshListKeepingSelection(null);
+        var context = customFileDateTabContext;
+        if (selectFirstAfterMutation && context != null && context.list.Items.Count > 1)
+        {
+            context.list.SelectedItems.Clear();
+            context.list.Items[1].Selected = true;
+        }
     }
     #endregion
 }

@@ -166,34 +166,68 @@ public partial class MainForm : Form
         var topItemByDirectory = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         var displayNameByKey = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
-        tree.BeforeExpand += Tree_BeforeExpand;
-        tree.AfterSelect += Tree_AfterSelect;
+        // One ExplorerTab holds the tab's controls and state, so the handlers below and its own
+        // navigation read the same currentPath and history.
+        var explorer = new ExplorerTab
+        {
+            owner = this,
+            page = miniExplorerPage,
+            icons = icons,
+            iconIndexByKey = iconIndexByKey,
+            typeNameByKey = typeNameByKey,
+            displayNameByKey = displayNameByKey,
+            split = split,
+            desiredLeftPanelWidth = desiredLeftPanelWidth,
+            minLeftPanelWidth = minLeftPanelWidth,
+            minRightPanelWidth = minRightPanelWidth,
+            tree = tree,
+            list = list,
+            pathBox = pathBox,
+            backBtn = backBtn,
+            forwardBtn = forwardBtn,
+            upBtn = upBtn,
+            selectionStatusLabel = selectionStatusLabel,
+            itemsStatusLabel = itemsStatusLabel,
+            miniSortController = miniSortController,
+            history = history,
+            historyIndex = historyIndex,
+            suppressTreeSelect = suppressTreeSelect,
+            currentPath = currentPath,
+            selectedItemByDirectory = selectedItemByDirectory,
+            topItemByDirectory = topItemByDirectory
+        };
+        // The widths above are applied by ExplorerTab once each resize has settled; without it a
+        // split laid out before its final width keeps the squeezed proportion (seen under Mono).
+        split.SizeChanged += explorer.Split_ResizeDeferred;
+
+        tree.BeforeExpand += explorer.Tree_BeforeExpand;
+        tree.AfterSelect += explorer.Tree_AfterSelect;
         tree.KeyDown += (sender, args) =>
         {
             if (args.KeyCode == Keys.F5)
             {
                 // F5 in the tree prefers reloading the current path. The list handler below
                 // prefers RefreshCurrentListing when rows are selected.
-                if (!string.IsNullOrWhiteSpace(currentPath) && Directory.Exists(currentPath))
-                    NavigateTo(currentPath, false);
+                if (!string.IsNullOrWhiteSpace(explorer.currentPath) && Directory.Exists(explorer.currentPath))
+                    explorer.NavigateTo(explorer.currentPath, false);
                 else if (list.SelectedItems.Count > 0)
-                    RefreshCurrentListing();
+                    explorer.RefreshCurrentListing();
                 else if (tree.SelectedNode != null)
-                    NavigateTo(tree.SelectedNode.Tag?.ToString() ?? "", false);
+                    explorer.NavigateTo(tree.SelectedNode.Tag?.ToString() ?? "", false);
                 // Handled stops the key from reaching the TreeView's default handling.
                 args.Handled = true;
             }
             else if (args.KeyCode == Keys.Enter && tree.SelectedNode != null)
             {
                 string target = tree.SelectedNode.Tag?.ToString() ?? "";
-                NavigateTo(target);
+                explorer.NavigateTo(target, true);
                 args.Handled = true;
             }
         };
 
         // The known-folder API is tried first, with the .NET special-folder path as a fallback.
         // Either can be null.
-        string? desktopFsPathForMenu = TryGetKnownFolderPath(FOLDERID_Desktop) ?? GetFolderPathOrNull(Environment.SpecialFolder.DesktopDirectory);
+        string? desktopFsPathForMenu = TryGetKnownFolderPath(FOLDERID_Desktop) ?? TryGetSpecialFolderPath(Environment.SpecialFolder.DesktopDirectory);
 
         ContextMenuStrip fileMenu = new ContextMenuStrip();
         ToolStripMenuItem selectAllMenuItem = new ToolStripMenuItem(T("Select All"));
@@ -209,17 +243,24 @@ public partial class MainForm : Form
         fileMenu.Items.Add(new ToolStripSeparator());
         fileMenu.Items.Add(selectAllMenuItem);
         list.ContextMenuStrip = fileMenu;
+        explorer.openFolderMenuItem = openFolderMenuItem;
+        explorer.openFolderSeparator = openFolderSeparator;
+        explorer.copyToClipboard = copyToClipboard;
+        explorer.copyName = copyName;
+        explorer.copyPathName = copyPathName;
+        explorer.selectAllMenuItem = selectAllMenuItem;
+        explorer.desktopFsPathForMenu = desktopFsPathForMenu;
 
-        openFolderMenuItem.Click += (_, __) => OpenParentFolderForSelection();
-        copyName.Click += CopySelectedNamesToClipboard;
-        copyPathName.Click += CopySelectedPathsToClipboard;
+        openFolderMenuItem.Click += (_, __) => explorer.OpenParentFolderForSelection();
+        copyName.Click += explorer.CopyName_Click;
+        copyPathName.Click += explorer.CopyPathName_Click;
         selectAllMenuItem.Click += (_, __) =>
         {
             list.BeginUpdate();
             foreach (ListViewItem item in list.Items)
                 item.Selected = true;
             list.EndUpdate();
-            UpdateStatus();
+            explorer.UpdateSelectionStatus();
         };
         // Enabled states are recomputed on every open because the selection can change between
         // openings.
@@ -228,7 +269,7 @@ public partial class MainForm : Form
             bool hasSelection = list.SelectedItems.Count > 0;
             copyToClipboard.Enabled = hasSelection;
             selectAllMenuItem.Enabled = list.Items.Count > 0;
-            BuildOpenFolderMenu(hasSelection);
+            explorer.BuildOpenFolderMenu(hasSelection);
         };
 
         // A right-click on an unselected row makes it the only selection, so the menu acts on the
@@ -249,31 +290,31 @@ public partial class MainForm : Form
             }
             else if (args.Button == MouseButtons.XButton1)
             {
-                GoBack();
+                explorer.GoBack();
             }
             else if (args.Button == MouseButtons.XButton2)
             {
-                GoForward();
+                explorer.GoForward();
             }
         };
 
         list.SelectedIndexChanged += (_, __) =>
         {
             openFolderMenuItem.Enabled = list.SelectedItems.Count > 0;
-            UpdateStatus();
+            explorer.UpdateSelectionStatus();
         };
 
         list.KeyDown += (sender, args) =>
         {
             if (args.Alt && args.KeyCode == Keys.Right)
             {
-                GoForward();
+                explorer.GoForward();
                 args.Handled = true;
                 return;
             }
             if (args.Alt && args.KeyCode == Keys.Left)
             {
-                GoBack();
+                explorer.GoBack();
                 args.Handled = true;
                 return;
             }
@@ -290,16 +331,16 @@ public partial class MainForm : Form
             else if (args.KeyCode == Keys.F5)
             {
                 if (list.SelectedIndices.Count > 0)
-                    RefreshCurrentListing();
-                else if (!string.IsNullOrWhiteSpace(currentPath) && Directory.Exists(currentPath))
-                    NavigateTo(currentPath, false);
+                    explorer.RefreshCurrentListing();
+                else if (!string.IsNullOrWhiteSpace(explorer.currentPath) && Directory.Exists(explorer.currentPath))
+                    explorer.NavigateTo(explorer.currentPath, false);
                 else if (tree.SelectedNode != null)
-                    NavigateTo(tree.SelectedNode.Tag?.ToString() ?? "", false);
+                    explorer.NavigateTo(tree.SelectedNode.Tag?.ToString() ?? "", false);
                 args.Handled = true;
             }
             else if (args.KeyCode == Keys.Enter && list.SelectedIndices.Count > 0)
             {
-                OpenSelectedFolderOrFile();
+                explorer.OpenSelectedFolderOrFile();
                 args.Handled = true;
             }
         };
@@ -308,11 +349,11 @@ public partial class MainForm : Form
         {
             if (args.Button == MouseButtons.XButton1)
             {
-                GoBack();
+                explorer.GoBack();
             }
             else if (args.Button == MouseButtons.XButton2)
             {
-                GoForward();
+                explorer.GoForward();
             }
         };
 
@@ -320,27 +361,27 @@ public partial class MainForm : Form
         {
             if (args.Button == MouseButtons.XButton1)
             {
-                GoBack();
+                explorer.GoBack();
             }
             else if (args.Button == MouseButtons.XButton2)
             {
-                GoForward();
+                explorer.GoForward();
             }
         };
 
-        list.DoubleClick += (sender, args) => OpenSelectedFolderOrFile();
+        list.DoubleClick += (sender, args) => explorer.OpenSelectedFolderOrFile();
         pathBox.KeyDown += (sender, args) =>
         {
             if (args.KeyCode == Keys.Enter)
             {
-                NavigateTo(pathBox.Text);
+                explorer.NavigateTo(pathBox.Text, true);
                 args.Handled = true;
             }
         };
-        goBtn.Click += (_, __) => NavigateTo(pathBox.Text);
-        backBtn.Click += (_, __) => GoBack();
-        forwardBtn.Click += (_, __) => GoForward();
-        upBtn.Click += (_, __) => GoUp();
+        goBtn.Click += (_, __) => explorer.NavigateTo(pathBox.Text, true);
+        backBtn.Click += (_, __) => explorer.GoBack();
+        forwardBtn.Click += (_, __) => explorer.GoForward();
+        upBtn.Click += (_, __) => explorer.GoUp();
         // This puts focus on the list when the tab is entered so its keyboard shortcuts work
         // straight away.
         miniExplorerPage.Enter += (_, __) => { ActiveControl = list; };
@@ -349,7 +390,7 @@ public partial class MainForm : Form
         // the disposed page.
         void OnMiniExplorerPageDisposed(object? sender, EventArgs args)
         {
-            list.MouseWheel -= OnGlobalMouseWheel;
+            list.MouseWheel -= explorer.OnGlobalMouseWheel;
             miniExplorerPage.Disposed -= OnMiniExplorerPageDisposed;
         }
         miniExplorerPage.Disposed += OnMiniExplorerPageDisposed;
@@ -367,14 +408,25 @@ public partial class MainForm : Form
         RegisterLocalizedText(copyToClipboard, "Copy to Clipboard");
         RegisterLocalizedText(copyName, "Name");
         RegisterLocalizedText(copyPathName, "Path + Name");
-        localizationRefreshers.Add(RefreshMiniExplorerLocalization);
-        BuildTree();
-        string? desktop = GetFolderPathOrNull(Environment.SpecialFolder.DesktopDirectory);
+        localizationRefreshers.Add(explorer.RefreshMiniExplorerLocalization);
+        explorer.BuildTree();
+        string? desktop = TryGetSpecialFolderPath(Environment.SpecialFolder.DesktopDirectory);
         // "C:\\" is used only when no desktop path can be resolved.
-        NavigateTo(desktop ?? "C:\\", true);
+        explorer.NavigateTo(desktop ?? "C:\\", true);
 
         return miniExplorerPage;
     }
+
+    private Label clipboardStatusLabel = null!;
+    private Label clipboardFileLabel = null!;
+    private Button clipboardStartButton = null!;
+    private Button clipboardStopButton = null!;
+    // Null while logging is off. The clipboard is polled because Mono offers no clipboard change
+    // notification.
+    private Timer? clipboardTimer;
+    // The text last read, so a text that stays on the clipboard is looked at once, and whatever
+    // was there before Старт doesn't count as new.
+    private string clipboardLastText = "";
 
     private TabPage CreateClipboardTab()
     {
@@ -410,6 +462,93 @@ public partial class MainForm : Form
 
         clipboardPage.Controls.AddRange(new Control[] { lblClipboardInfo, lblClipboardStatus, lblClipboardFile, btnClipboardStart, btnClipboardStop });
         return clipboardPage;
+    }
+
+    private void StartClipboardLogging()
+    {
+        if (clipboardTimer != null)
+            return;
+
+        OpenClipboardLogFor(DateTime.Now);
+        clipboardLastText = ReadClipboardText();
+        clipboardTimer = new Timer { Interval = 500 };
+        clipboardTimer.Tick += (_, __) => LogClipboardText();
+        clipboardTimer.Start();
+        UpdateClipboardUiTexts();
+    }
+
+    private void StopClipboardLogging()
+    {
+        if (clipboardTimer == null)
+            return;
+
+        clipboardTimer.Stop();
+        clipboardTimer.Dispose();
+        clipboardTimer = null;
+        UpdateClipboardUiTexts();
+    }
+
+    private void UpdateClipboardUiTexts()
+    {
+        bool running = clipboardTimer != null;
+        clipboardStatusLabel.Text = running ? T("Статус: Включено") : T("Статус: Изключено");
+        clipboardFileLabel.Text = running ? TF("Файл: {0}", Path.GetFileName(clipboardLogFilePath)) : T("Файл: --");
+        clipboardStartButton.Enabled = !running;
+        clipboardStopButton.Enabled = running;
+    }
+
+    /// <summary>
+    /// Each day gets its own file, and a text seen on an earlier day is new again in it. True when
+    /// a new day's file was taken.
+    /// </summary>
+    private bool OpenClipboardLogFor(DateTime now)
+    {
+        if (clipboardLogDate == now.Date)
+            return false;
+
+        clipboardLogDate = now.Date;
+        clipboardLogFilePath = Path.Combine(AppContext.BaseDirectory, "Clipboard_" + clipboardLogDate.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) + ".txt");
+        clipboardSeenTexts.Clear();
+        clipboardEntries.Clear();
+        return true;
+    }
+
+    private static string ReadClipboardText()
+    {
+        // Another program may hold the clipboard for a moment; the next tick reads it again.
+        try
+        {
+            return Clipboard.ContainsText() ? Clipboard.GetText() : "";
+        }
+        catch
+        {
+            return "";
+        }
+    }
+
+    private void LogClipboardText()
+    {
+        string text = ReadClipboardText();
+        if (text.Length == 0 || text == clipboardLastText)
+            return;
+
+        clipboardLastText = text;
+        var now = DateTime.Now;
+        if (OpenClipboardLogFor(now))
+            UpdateClipboardUiTexts();
+        if (!clipboardSeenTexts.Add(text))
+            return;
+
+        var entry = new ClipboardLogEntry(now, text);
+        clipboardEntries.Add(entry);
+        clipboardLastTimestamp = entry.Timestamp;
+        try
+        {
+            File.AppendAllText(clipboardLogFilePath, "[" + entry.Timestamp.ToString("HH:mm:ss", CultureInfo.InvariantCulture) + "] " + entry.Text + Environment.NewLine);
+        }
+        catch
+        {
+        }
     }
 
     private TabPage CreateFpsTab()
@@ -569,6 +708,7 @@ public partial class MainForm : Form
         int digitPos = 0;
         string? lastCalculatedTime = null;
         bool lastCalculationError = false;
+        string? lastConvertedTime = null;
 
         // A click puts the caret back at the start with nothing selected.
         timeBox.MouseDown += (_, args) =>
@@ -603,6 +743,111 @@ public partial class MainForm : Form
         int gap = 6;
         Color keyColor = Color.DarkSlateBlue;
 
+        Button MkKey(string text, int column, int row, int columnSpan, Action action)
+        {
+            var key = new Button
+            {
+                Text = text,
+                Location = new Point(keypadX + column * (bw + gap), keypadY + row * (bh + gap)),
+                Size = new Size(bw * columnSpan + gap * (columnSpan - 1), bh),
+                BackColor = keyColor,
+                FlatStyle = FlatStyle.Flat
+            };
+            key.Click += (_, __) => action();
+            return key;
+        }
+
+        // Hours can exceed 23 and a result can exceed 99, so the text is split rather than read by
+        // TimeSpan.Parse, which takes "25:00:00" as 25 days. "Грешка!" reads as zero.
+        TimeSpan ReadTimeBox()
+        {
+            string[] parts = timeBox.Text.Split(':');
+            if (parts.Length == 3 && int.TryParse(parts[0], out int h) && int.TryParse(parts[1], out int m) && int.TryParse(parts[2], out int s))
+                return new TimeSpan(h, m, s);
+            return TimeSpan.Zero;
+        }
+
+        static string FormatTime(TimeSpan t) => $"{(int)t.TotalHours:D2}:{t.Minutes:D2}:{t.Seconds:D2}";
+
+        void StartNewEntry(string text)
+        {
+            timeBox.Text = text;
+            currentSegment = TimeSegment.Hours;
+            digitPos = 0;
+        }
+
+        // A digit fills the current segment's tens, then its ones, then moves on to the next
+        // segment; after the seconds it starts over at the hours.
+        void AppendDigit(char digit)
+        {
+            if (lastCalculatedTime != null || lastCalculationError)
+            {
+                lastCalculatedTime = null;
+                lastCalculationError = false;
+                StartNewEntry("00:00:00");
+            }
+
+            char[] chars = timeBox.Text.ToCharArray();
+            chars[(int)currentSegment * 3 + digitPos] = digit;
+            timeBox.Text = new string(chars);
+            if (++digitPos == 2)
+            {
+                digitPos = 0;
+                currentSegment = currentSegment == TimeSegment.Seconds ? TimeSegment.Hours : currentSegment + 1;
+            }
+        }
+
+        // A second operator first works out the pending one, so 1 + 2 - 3 runs left to right.
+        void SetOperator(char op)
+        {
+            if (pendingOp != null)
+            {
+                EvaluateCalculatorExpression();
+                if (lastCalculationError)
+                    return;
+            }
+
+            accumulator = ReadTimeBox();
+            pendingOp = op;
+            lastCalculatedTime = null;
+            lastCalculationError = false;
+            StartNewEntry("00:00:00");
+            RefreshCalculatorTabLocalization();
+        }
+
+        void EvaluateCalculatorExpression()
+        {
+            if (accumulator == null || pendingOp == null)
+                return;
+
+            TimeSpan result = pendingOp == '+' ? accumulator.Value + ReadTimeBox() : accumulator.Value - ReadTimeBox();
+            accumulator = null;
+            pendingOp = null;
+            lastCalculationError = result < TimeSpan.Zero;
+            lastCalculatedTime = lastCalculationError ? null : FormatTime(result);
+            StartNewEntry(lastCalculatedTime ?? T("Грешка!"));
+            RefreshCalculatorTabLocalization();
+        }
+
+        void ResetCalculator()
+        {
+            accumulator = null;
+            pendingOp = null;
+            lastCalculatedTime = null;
+            lastCalculationError = false;
+            StartNewEntry("00:00:00");
+            RefreshCalculatorTabLocalization();
+        }
+
+        void RefreshCalculatorTabLocalization()
+        {
+            if (lastCalculationError)
+                timeBox.Text = T("Грешка!");
+            opLabel.Text = pendingOp == null ? "" : TF("Операция: {0}", pendingOp.Value);
+            accLabel.Text = accumulator == null ? "" : TF("Памет: {0}", FormatTime(accumulator.Value));
+            res.Text = lastConvertedTime == null ? T("Резултат: 00:00:00") : TF("Резултат: {0}", lastConvertedTime);
+        }
+
         Button b7 = MkKey("7", 0, 0, 1, () => AppendDigit('7'));
         Button b8 = MkKey("8", 1, 0, 1, () => AppendDigit('8'));
         Button b9 = MkKey("9", 2, 0, 1, () => AppendDigit('9'));
@@ -620,9 +865,19 @@ public partial class MainForm : Form
 
         btnConv.Click += (_, __) =>
         {
-            if (TimeSpan.TryParse(txt.Text, out TimeSpan d))
+            // The box holds minutes, as its label says: decimal minutes ("60.5") or
+            // minutes:seconds ("60:30"). Other text leaves the previous result.
+            TimeSpan? d = null;
+            string[] parts = txt.Text.Trim().Split(':');
+            if (parts.Length == 2 && int.TryParse(parts[0], NumberStyles.None, CultureInfo.InvariantCulture, out int minutes) &&
+                int.TryParse(parts[1], NumberStyles.None, CultureInfo.InvariantCulture, out int seconds))
+                d = new TimeSpan(0, minutes, seconds);
+            else if (parts.Length == 1 && double.TryParse(parts[0], NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out double decimalMinutes))
+                d = TimeSpan.FromMinutes(decimalMinutes);
+            if (d != null)
             {
-                res.Text = TF("Резултат: {0}", $"{(int)d.TotalHours:D2}:{d.Minutes:D2}:{d.Seconds:D2}");
+                lastConvertedTime = FormatTime(d.Value);
+                res.Text = TF("Резултат: {0}", lastConvertedTime);
             }
         };
         BindEnterToButton(txt, btnConv);

@@ -106,7 +106,7 @@ namespace MyMultiTool
 
                 // "#.############" shows up to 12 decimals, and a zero result renders as an empty
                 // string.
-                res.Text = T("Резултат: " + result.ToString("#.############"));
+                res.Text = TF("Резултат: {0}", result.ToString("#.############"));
                 res.ForeColor = Color.LawnGreen;
             };
 
@@ -120,10 +120,26 @@ namespace MyMultiTool
 
             // After a language change the label shows the cached expression from the last
             // calculation, not just the number, or the placeholder if none ran.
-            localizationRefreshers.Add(() => { res.Text = lastPercentResult == "" ? T("Резултат: --") : T("Резултат: ") + lastPercentResult; });
+            localizationRefreshers.Add(() => { res.Text = lastPercentResult == "" ? T("Резултат: --") : TF("Резултат: {0}", lastPercentResult); });
 
             percentTab.Controls.AddRange(new Control[] { modeSelector, lX, inputX, lY, inputY, btn, res });
             return percentTab;
+        }
+
+        /// <summary>
+        /// Enter in the control clicks the button. The key press is suppressed so a single-line
+        /// box does not ding.
+        /// </summary>
+        private static void BindEnterToButton(Control control, Button button)
+        {
+            control.KeyDown += (_, e) =>
+            {
+                if (e.KeyCode != Keys.Enter)
+                    return;
+                e.Handled = true;
+                e.SuppressKeyPress = true;
+                button.PerformClick();
+            };
         }
 		
 		
@@ -1127,6 +1143,78 @@ namespace MyMultiTool
             }
         }
         
+        private static class NativeMethods
+        {
+            internal const int SW_HIDE = 0;
+            internal const int SW_SHOW = 5;
+
+            [DllImport("user32.dll")]
+            internal static extern bool ShowWindow(IntPtr hWnd, int nCmdShow);
+
+            [DllImport("user32.dll")]
+            internal static extern bool InvalidateRect(IntPtr hWnd, IntPtr lpRect, bool bErase);
+
+            /// <summary>
+            /// A ListView's column-header height in pixels, 0 when unknown.
+            /// </summary>
+            internal static int GetHeaderHeight(IntPtr listHandle)
+            {
+                // Locate the ListView column header bounds in list-local coordinates.
+                try
+                {
+                    // The header is a child window of the ListView with class SysHeader32. GetWindowRect
+                    // returns screen coordinates, but only the difference between them is used, so the
+                    // height comes out the same.
+                    var hHeader = FindWindowEx(listHandle, IntPtr.Zero, "SysHeader32", null);
+                    if (hHeader == IntPtr.Zero) return 0;
+                    if (!GetWindowRect(hHeader, out var w)) return 0;
+                    // Height only is all we need.
+                    var h = (w.Bottom - w.Top);
+                    if (h < 0) h = 0;
+                    return h;
+                }
+                catch { }
+                return 0;
+            }
+        }
+
+        /// <summary>
+        /// Parses the sizes FormatBytes, FormatBytesLocal and FormatBytesF write ("512 B",
+        /// "1.5 KB", "2,0 GB"); the number is read in the current culture first, as they write it,
+        /// then in the invariant one. Null when the text is no such size.
+        /// </summary>
+        internal static long? TryParseSizeToBytes(string? text)
+        {
+            if (string.IsNullOrWhiteSpace(text)) return null;
+            string[] parts = text!.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length != 2) return null;
+
+            string[] units = { "B", "KB", "MB", "GB", "TB" };
+            int power = Array.FindIndex(units, u => u.Equals(parts[1], StringComparison.OrdinalIgnoreCase));
+            if (power < 0) return null;
+
+            if (!double.TryParse(parts[0], NumberStyles.Float, CultureInfo.CurrentCulture, out double value) &&
+                !double.TryParse(parts[0], NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                return null;
+            return (long)Math.Round(value * Math.Pow(1024, power));
+        }
+
+        /// <summary>
+        /// Mini Explorer columns are Name, Date modified, Type, Size; nothing is pinned.
+        /// </summary>
+        private TriStateListViewSortController AttachMiniExplorerTriStateSorting(ListView list)
+        {
+            return new TriStateListViewSortController(list, _ => false, it => Directory.Exists(it.Tag as string), GetListViewSortKeyF);
+        }
+
+        /// <summary>
+        /// File-pane columns are Name, Size, Type, Date; isPinnedTop marks the ".." up row.
+        /// </summary>
+        private TriStateListViewSortController AttachFileBrowserTriStateSorting(ListView list, Func<ListViewItem, bool> isPinnedTop)
+        {
+            return new TriStateListViewSortController(list, isPinnedTop, it => Directory.Exists(it.Tag as string), GetListViewSortKey);
+        }
+
         private sealed partial class TriStateListViewSortController
         {
             private readonly ListView list;
@@ -1156,6 +1244,82 @@ namespace MyMultiTool
                 // The list's event keeps a reference to this controller, so it lives as long as
                 // the list.
                 list.ColumnClick += (s, e) => { OnColumnClick(e.Column); };
+            }
+
+            /// <summary>
+            /// Takes the current row order as the original one that the third click returns to,
+            /// and clears the column sort, since the list now shows that order.
+            /// </summary>
+            public void ResetBaseline()
+            {
+                baselineItems = list.Items.Cast<ListViewItem>().ToList();
+                baselineIndex = new Dictionary<ListViewItem, int>();
+                for (int i = 0; i < baselineItems.Count; i++)
+                    baselineIndex[baselineItems[i]] = i;
+                sortColumn = -1;
+                sortMode = 0;
+            }
+
+            /// <summary>
+            /// sortMode cycles 0 (original), 1 (ascending), 2 (descending); a new column starts
+            /// at ascending.
+            /// </summary>
+            public void OnColumnClick(int column)
+            {
+                if (column != sortColumn)
+                {
+                    sortColumn = column;
+                    sortMode = 1;
+                }
+                else
+                {
+                    sortMode = (sortMode + 1) % 3;
+                }
+
+                // Rows added after the last ResetBaseline have no original place and go last
+                // within their group.
+                var rows = list.Items.Cast<ListViewItem>()
+                    .Select(it => new
+                    {
+                        Item = it,
+                        Pinned = isPinnedTop(it),
+                        Folder = isFolder(it),
+                        Key = sortMode == 0 ? null : getKey(column, it),
+                        Base = baselineIndex.TryGetValue(it, out int b) ? b : int.MaxValue
+                    })
+                    .ToList();
+
+                rows.Sort((a, b) =>
+                {
+                    // Pinned rows keep their original order at the top in every mode.
+                    if (a.Pinned != b.Pinned) return a.Pinned ? -1 : 1;
+                    if (a.Pinned || sortMode == 0) return a.Base.CompareTo(b.Base);
+                    if (a.Folder != b.Folder) return a.Folder ? -1 : 1;
+                    int c = a.Key is string sa && b.Key is string sb
+                        ? string.Compare(sa, sb, StringComparison.CurrentCultureIgnoreCase)
+                        : a.Key!.CompareTo(b.Key);
+                    if (sortMode == 2) c = -c;
+                    // Equal keys fall back to the original order, so the sort is stable.
+                    return c != 0 ? c : a.Base.CompareTo(b.Base);
+                });
+
+                // Removing rows can drop their selection, so it is put back afterwards.
+                var selected = list.SelectedItems.Cast<ListViewItem>().ToList();
+                ListViewItem? focused = list.FocusedItem;
+                list.BeginUpdate();
+                try
+                {
+                    list.Items.Clear();
+                    list.Items.AddRange(rows.Select(r => r.Item).ToArray());
+                    foreach (var it in selected)
+                        it.Selected = true;
+                    if (focused != null)
+                        focused.Focused = true;
+                }
+                finally
+                {
+                    list.EndUpdate();
+                }
             }
         }		
 		

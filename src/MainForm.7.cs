@@ -11,6 +11,20 @@ public partial class MainForm : Form
 {
 private sealed partial class FilePaneContext
 {
+    public ListView list;
+    public FileBrowserState state;
+    public ComboBox pathCombo;
+    public Label upOverlay;
+    public Panel panel;
+    public TriStateListViewSortController? sortController;
+    public Func<string> otherPathGetter;
+    public bool updatingDrive;
+    /// <summary>
+    /// Holds this pane's own list, overlay and owner, so its up-row test and overlay placement
+    /// serve the pane as they serve the Custom File Date list.
+    /// </summary>
+    public FileDatesTabContext jx;
+    internal void UpdateUpOverlayBounds() => jx.UpdateUpOverlayBounds();
     internal void ApplyColumnWidths()
     {
         try
@@ -118,7 +132,7 @@ private sealed partial class FilePaneContext
                 var it = new ListViewItem(d.Name);
                 it.SubItems.Add("");
                 it.SubItems.Add(jx.owner.T("Папка"));
-                try { it.SubItems.Add(FormatDate(d.LastWriteTime)); } catch { it.SubItems.Add(""); }
+                try { it.SubItems.Add(FormatCreateDateExplorer(d.LastWriteTime)); } catch { it.SubItems.Add(""); }
                 it.Tag = d.FullName;
                 list.Items.Add(it);
                 folderCount++;
@@ -130,10 +144,10 @@ private sealed partial class FilePaneContext
                 if ((attrs & FileAttributes.System) != 0) continue;
                 if ((attrs & FileAttributes.Hidden) != 0) continue;
                 var it = new ListViewItem(f.Name);
-                try { it.SubItems.Add(FormatSize(f.Length)); } catch { it.SubItems.Add(""); }
+                try { it.SubItems.Add(FormatBytes(f.Length)); } catch { it.SubItems.Add(""); }
                 var ext = Path.GetExtension(f.Name) ?? "";
                 it.SubItems.Add(string.IsNullOrWhiteSpace(ext) ? jx.owner.T("Файл") : ext);
-                try { it.SubItems.Add(FormatDate(f.LastWriteTime)); } catch { it.SubItems.Add(""); }
+                try { it.SubItems.Add(FormatCreateDateExplorer(f.LastWriteTime)); } catch { it.SubItems.Add(""); }
                 it.Tag = f.FullName;
                 list.Items.Add(it);
                 fileCount++;
@@ -466,25 +480,10 @@ private sealed partial class FileDatesTabContext
     public TabPage page;
     internal int GetHeaderHeight()
     {
-        // Locate the ListView column header bounds in list-local coordinates.
-        try
-        {
-            // 0 is returned before the handle exists or when no header window is found. The
-            // overlay is then placed at the top of the list.
-            if (!list.IsHandleCreated) return 0;
-            // The header is a child window of the ListView with class SysHeader32. GetWindowRect
-            // returns screen coordinates, but only the difference between them is used, so the
-            // height comes out the same.
-            var hHeader = FindWindowEx(list.Handle, IntPtr.Zero, "SysHeader32", null);
-            if (hHeader == IntPtr.Zero) return 0;
-            if (!GetWindowRect(hHeader, out var w)) return 0;
-            // Height only is all we need.
-            var h = (w.Bottom - w.Top);
-            if (h < 0) h = 0;
-            return h;
-        }
-        catch { }
-        return 0;
+        // 0 is returned before the handle exists or when no header window is found. The
+        // overlay is then placed at the top of the list.
+        if (!list.IsHandleCreated) return 0;
+        return NativeMethods.GetHeaderHeight(list.Handle);
     }
     internal void UpdateUpOverlayBounds()
     {
@@ -559,12 +558,18 @@ private sealed partial class FileDatesTabContext
     internal void SplitLayout(object? s, EventArgs e) => ApplySplitterDistance();
     internal void RefreshList()
     {
+        // The tab's selection handler would navigate again on every change this refill makes,
+        // so it stands aside until the end. It reads PathEntries by the combo's index, so both
+        // are filled in the same order.
+        owner.suppressPathSelectionEvent = true;
         try
         {
             pathCombo.BeginUpdate();
             pathCombo.Items.Clear();
+            browserState.PathEntries.Clear();
             var cur = browserState.CurrentPath;
             pathCombo.Items.Add(cur);
+            browserState.PathEntries.Add(new FileBrowserState.PathEntry(cur));
             var added = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { cur };
             try
             {
@@ -574,16 +579,19 @@ private sealed partial class FileDatesTabContext
                     // RootDirectory.FullName.
                     if (!drive.IsReady) continue;
                     var name = drive.RootDirectory.FullName;
-                    if (added.Add(name)) pathCombo.Items.Add(name);
+                    if (added.Add(name))
+                    {
+                        pathCombo.Items.Add(name);
+                        browserState.PathEntries.Add(new FileBrowserState.PathEntry(name));
+                    }
                 }
             }
             catch { }
-            // This raises PathComboSelectionChanged for index 0, which that handler ignores. That
-            // check alone keeps this rebuild from navigating.
             pathCombo.SelectedIndex = 0;
             pathCombo.EndUpdate();
         }
         catch { }
+        finally { owner.suppressPathSelectionEvent = false; }
 
         list.BeginUpdate();
         list.Items.Clear();
@@ -602,11 +610,11 @@ private sealed partial class FileDatesTabContext
                 var di = new DirectoryInfo(cur);
                 foreach (var d in di.GetDirectories())
                 {
-                    try { if (IsHiddenOrSystemOrDevice(d.Attributes)) continue; } catch { continue; }
+                    try { if (IsHiddenOrSystem(d.Attributes)) continue; } catch { continue; }
                     var it = new ListViewItem(d.Name);
                     it.SubItems.Add("");
                     it.SubItems.Add(owner.T("Папка"));
-                    try { it.SubItems.Add(FormatDateText(d.LastWriteTime)); } catch { it.SubItems.Add(""); }
+                    try { it.SubItems.Add(FormatExplorerDateTime(d.LastWriteTime)); } catch { it.SubItems.Add(""); }
                     it.Tag = d.FullName;
                     list.Items.Add(it);
                     folderCount++;
@@ -618,12 +626,12 @@ private sealed partial class FileDatesTabContext
                 var di = new DirectoryInfo(cur);
                 foreach (var f in di.GetFiles())
                 {
-                    try { if (IsHiddenOrSystemOrDevice(f.Attributes)) continue; } catch { continue; }
+                    try { if (IsHiddenOrSystem(f.Attributes)) continue; } catch { continue; }
                     var it = new ListViewItem(f.Name);
-                    try { it.SubItems.Add(FormatSizeText(f.Length)); } catch { it.SubItems.Add(""); }
+                    try { it.SubItems.Add(FormatBytesLocal(f.Length)); } catch { it.SubItems.Add(""); }
                     var ext = Path.GetExtension(f.Name) ?? "";
                     it.SubItems.Add(string.IsNullOrWhiteSpace(ext) ? owner.T("Файл") : ext);
-                    try { it.SubItems.Add(FormatDateText(f.LastWriteTime)); } catch { it.SubItems.Add(""); }
+                    try { it.SubItems.Add(FormatExplorerDateTime(f.LastWriteTime)); } catch { it.SubItems.Add(""); }
                     it.Tag = f.FullName;
                     list.Items.Add(it);
                     fileCount++;

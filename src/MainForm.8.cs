@@ -11,6 +11,62 @@ namespace MyMultiTool
 {
     public partial class MainForm : Form
     {
+        private const uint FILE_ATTRIBUTE_NORMAL = 0x80;
+
+        // MAX_PATH and 80 are the fixed buffer sizes of the native SHFILEINFOW.
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        private struct SHFILEINFO
+        {
+            public IntPtr hIcon;
+            public int iIcon;
+            public uint dwAttributes;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+            public string szDisplayName;
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 80)]
+            public string szTypeName;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct RECT
+        {
+            public int Left;
+            public int Top;
+            public int Right;
+            public int Bottom;
+        }
+
+        [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
+        private static extern IntPtr SHGetFileInfo(string pszPath, uint dwFileAttributes, out SHFILEINFO psfi, uint cbFileInfo, uint uFlags);
+
+        // The PIDL form: with SHGFI_PIDL the first argument is an item ID list, not a path.
+        [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
+        private static extern IntPtr SHGetFileInfo(IntPtr pidl, uint dwFileAttributes, out SHFILEINFO psfi, uint cbFileInfo, uint uFlags);
+
+        [DllImport("shell32.dll", CharSet = CharSet.Unicode)]
+        private static extern int SHParseDisplayName(string pszName, IntPtr pbc, out IntPtr ppidl, uint sfgaoIn, out uint psfgaoOut);
+
+        [DllImport("shell32.dll")]
+        private static extern int SHGetKnownFolderIDList([MarshalAs(UnmanagedType.LPStruct)] Guid rfid, uint dwFlags, IntPtr hToken, out IntPtr ppidl);
+
+        [DllImport("shell32.dll")]
+        private static extern int SHGetKnownFolderPath(ref Guid rfid, uint dwFlags, IntPtr hToken, out IntPtr ppszPath);
+
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
+        [DllImport("ole32.dll")]
+        private static extern void CoTaskMemFree(IntPtr pv);
+
+        [DllImport("user32.dll")]
+        private static extern int GetScrollPos(IntPtr hWnd, int nBar);
+
+        [DllImport("user32.dll", CharSet = CharSet.Unicode)]
+        private static extern IntPtr FindWindowEx(IntPtr hwndParent, IntPtr hwndChildAfter, string? lpszClass, string? lpszWindow);
+
+        [DllImport("user32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool GetWindowRect(IntPtr hWnd, out RECT lpRect);
+
         private sealed partial class ExplorerTab
         {
             private const uint SHGFI_SMALLICON = 0x1;
@@ -347,7 +403,7 @@ namespace MyMultiTool
             {
                 // Known-folder entries live in iconIndexByKey and displayNameByKey under this key.
                 // AddKnownFolderNode reads the name back with the same key.
-                string key = KnownFolderKey(id);
+                string key = GetKnownFolderGuidToken(id);
                 int existing;
                 if (iconIndexByKey.TryGetValue(key, out existing))
                 {
@@ -705,7 +761,7 @@ namespace MyMultiTool
                 // the size part out.
                 if (bytes > 0)
                 {
-                    selectionStatusLabel.Text = owner.TF("{0} items selected   {1}", new object[] { count, HumanSize(bytes) });
+                    selectionStatusLabel.Text = owner.TF("{0} items selected   {1}", new object[] { count, FormatBytesF(bytes) });
                 }
                 else
                 {
@@ -841,7 +897,7 @@ namespace MyMultiTool
                         li.SubItems.Add(type);
                         string sz = "";
                         // A file that vanished or can't be read just shows no size.
-                        try { sz = HumanSize(new FileInfo(f.full).Length); } catch { sz = ""; }
+                        try { sz = FormatBytesF(new FileInfo(f.full).Length); } catch { sz = ""; }
                         li.SubItems.Add(sz);
                         li.Tag = f.full;
                         list.Items.Add(li);
@@ -872,7 +928,7 @@ namespace MyMultiTool
             {
                 // Every folder node created here gets the generic folder icon from the type cache.
                 int iconIndex = GetTypeIconIndex("", true);
-                return CreateFolderNode(text, path, iconIndex);
+                return CreateLazyTreeNode(text, path, iconIndex);
             }
 
             internal void ExpandTreeNode(TreeNode? node)
@@ -961,7 +1017,7 @@ namespace MyMultiTool
                 if (thisPc == null) return null;
 
                 // Already loaded?
-                TreeNode? existing = FindNodeByPath(thisPc.Nodes, path);
+                TreeNode? existing = FindExistingTreeNodeByPath(thisPc.Nodes, path);
                 if (existing != null)
                 {
                     try
@@ -986,7 +1042,7 @@ namespace MyMultiTool
                 // shown in the tree.
                 if (string.IsNullOrWhiteSpace(root)) return null;
 
-                TreeNode? rootNode = FindNodeByPath(thisPc.Nodes, root);
+                TreeNode? rootNode = FindExistingTreeNodeByPath(thisPc.Nodes, root);
                 if (rootNode == null) return null;
 
                 TreeNode cur = rootNode;
@@ -1000,7 +1056,7 @@ namespace MyMultiTool
                     acc = Path.Combine(acc, part);
                     // Expand current so children exist
                     ExpandTreeNode(cur);
-                    TreeNode? found = FindNodeByPath(cur.Nodes, acc);
+                    TreeNode? found = FindExistingTreeNodeByPath(cur.Nodes, acc);
                     // A folder missing from the tree, for instance a hidden one, gets a node
                     // created on the spot so the walk can continue.
                     if (found == null)
@@ -1106,7 +1162,7 @@ namespace MyMultiTool
                     TreeNode thisPc;
                     // GetShellIconIndex fills displayNameByKey for this key, so it must run before
                     // GetDisplayName reads the name back.
-                    string cpPath = ShellPathForClsid(CLSID_ThisPC);
+                    string cpPath = GetShellDisplayStringFromClsid(CLSID_ThisPC);
                     int pcIcon = GetShellIconIndex(cpPath);
                     string? pcName = GetDisplayName("<shell>" + cpPath);
                     thisPc = new TreeNode(string.IsNullOrWhiteSpace(pcName) ? owner.T("This PC") : pcName) { Name = "ThisPC" };
@@ -1115,7 +1171,7 @@ namespace MyMultiTool
                     // Quick access: use actual known folder locations (handles OneDrive and custom paths).
                     string desktopFs = TryGetKnownFolderPath(FOLDERID_Desktop) ?? TryGetSpecialFolderPath(Environment.SpecialFolder.DesktopDirectory);
                     string documentsFs = TryGetKnownFolderPath(FOLDERID_Documents) ?? TryGetSpecialFolderPath(Environment.SpecialFolder.MyDocuments);
-                    string downloadsFs = GetDownloadsFolderPath();
+                    string downloadsFs = GetDownloads();
                     string picturesFs = TryGetKnownFolderPath(FOLDERID_Pictures) ?? TryGetSpecialFolderPath(Environment.SpecialFolder.MyPictures);
                     string musicFs = TryGetKnownFolderPath(FOLDERID_Music) ?? TryGetSpecialFolderPath(Environment.SpecialFolder.MyMusic);
                     string videosFs = TryGetKnownFolderPath(FOLDERID_Videos) ?? TryGetSpecialFolderPath(Environment.SpecialFolder.MyVideos);
@@ -1147,7 +1203,7 @@ namespace MyMultiTool
                             int driveIcon = GetPathIconIndex(dfs);
                             string? driveName = GetDisplayName("<path>" + dfs);
                             if (driveIcon < 0) driveIcon = GetTypeIconIndex("", true);
-                            thisPc.Nodes.Add(CreateFolderNode(string.IsNullOrWhiteSpace(driveName) ? display : driveName, dfs, driveIcon));
+                            thisPc.Nodes.Add(CreateLazyTreeNode(string.IsNullOrWhiteSpace(driveName) ? display : driveName, dfs, driveIcon));
                         }
                     }
                     catch
@@ -1179,9 +1235,9 @@ namespace MyMultiTool
                 }
                 // A name is only cached here if GetKnownFolderIconIndex got one from the shell;
                 // otherwise fallbackText is shown.
-                string? gName = GetDisplayName(KnownFolderKey(folderId));
+                string? gName = GetDisplayName(GetKnownFolderGuidToken(folderId));
                 int icon = (gIcon >= 0) ? gIcon : GetTypeIconIndex("", true);
-                thisPc.Nodes.Add(CreateFolderNode(string.IsNullOrWhiteSpace(gName) ? fallbackText : gName, fsPath, icon));
+                thisPc.Nodes.Add(CreateLazyTreeNode(string.IsNullOrWhiteSpace(gName) ? fallbackText : gName, fsPath, icon));
             }
 
             internal void GoUp()
@@ -1363,6 +1419,79 @@ namespace MyMultiTool
             internal void CopyPathName_Click(object? s, EventArgs e)
             {
                 CopySelectedToClipboard(true);
+            }
+
+            internal void OpenSelectedFolderOrFile()
+            {
+                if (list.SelectedItems.Count == 0) return;
+                string? p = list.SelectedItems[0].Tag as string;
+                if (string.IsNullOrWhiteSpace(p)) return;
+                if (Directory.Exists(p))
+                {
+                    NavigateTo(p, true);
+                    return;
+                }
+                try
+                {
+                    // UseShellExecute hands the file to the program registered for its type.
+                    if (File.Exists(p))
+                        Process.Start(new ProcessStartInfo(p) { UseShellExecute = true });
+                }
+                catch
+                {
+                }
+            }
+
+            internal void OpenParentFolderForSelection()
+            {
+                if (list.SelectedItems.Count == 0) return;
+                string? p = list.SelectedItems[0].Tag as string;
+                if (string.IsNullOrWhiteSpace(p)) return;
+                try
+                {
+                    string? folder = Path.GetDirectoryName(p.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar));
+                    if (string.IsNullOrWhiteSpace(folder) || !Directory.Exists(folder)) return;
+                    Process.Start(new ProcessStartInfo("explorer.exe", "\"" + folder + "\"") { UseShellExecute = true });
+                }
+                catch
+                {
+                }
+            }
+
+            internal void BuildOpenFolderMenu(bool hasSelection)
+            {
+                // Without a selection there is no folder to show, so the item and its separator
+                // are hidden rather than left as a dead entry.
+                if (openFolderMenuItem != null) openFolderMenuItem.Visible = hasSelection;
+                if (openFolderSeparator != null) openFolderSeparator.Visible = hasSelection;
+            }
+
+            internal void RefreshCurrentListing()
+            {
+                // The selection is remembered first, so PopulateList puts it back on the reloaded
+                // rows.
+                RememberViewState();
+                PopulateList(currentPath ?? "");
+            }
+
+            internal void RefreshMiniExplorerLocalization()
+            {
+                try
+                {
+                    // Cached type names may be the translated fallbacks ("Папка", "Файл"), so they
+                    // are dropped; RefreshView then rebuilds the tree names and the status texts.
+                    typeNameByKey.Clear();
+                    RefreshView(false);
+                }
+                catch
+                {
+                }
+            }
+
+            internal void OnGlobalMouseWheel(object? sender, MouseEventArgs e)
+            {
+                // Nothing subscribes this handler: the ListView scrolls on the wheel by itself,
+                // and the page's Disposed handler only makes sure it is detached.
             }
         }
     }

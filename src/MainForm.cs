@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
@@ -873,7 +874,7 @@ namespace MyMultiTool
             // each of these can rebuild the tab strip.
             Shown += (s, e) =>
             {
-                if (mainTabs != null)
+                if (mainTabs != null && string.IsNullOrWhiteSpace(startupSelectedTabText))
                 {
                     mainTabs.SelectedIndex = 0;
                 }
@@ -890,7 +891,7 @@ namespace MyMultiTool
             };
 
             // The order added here fixes each tab's index. Index 0, the explorer, is the one Shown
-            // selects.
+            // selects when no start tab was saved.
             mainTabs.TabPages.Add(CreateMiniExplorerTab());
             mainTabs.TabPages.Add(CreateClipboardTab());
             mainTabs.TabPages.Add(CreateFileTransferTab());
@@ -939,6 +940,395 @@ namespace MyMultiTool
             // registered item gets its translated text.
             ApplyLocalization(false);
 
+        }
+
+        // Room for every tab's layout: the Custom File Date split needs about 470 px on the left and
+        // 160 px on the right, and the Време keypad about 470 px by 300 px.
+        private const int FixedWidth = 700;
+        private const int FixedHeight = 600;
+        // The Текст tab's 85 px button row holds two rows of buttons with 5 px between them.
+        private const int StandardButtonHeight = 40;
+        private const string RunAtStartupKeyPath = @"Software\Microsoft\Windows\CurrentVersion\Run";
+        private const string RunAtStartupValueName = "Mini Multi-Tool";
+
+        private TabControl mainTabs = null!;
+        private TabHeaderUpDownHook? tabHeaderUpDownHook;
+
+        // Settings; each menu handler saves them once the window has loaded.
+        private bool settingsLoaded;
+        private bool warnOnExitEnabled;
+        private bool minimizeToTrayEnabled;
+        private bool clipboardAutoStartEnabled;
+        private bool startWithWindowsEnabled;
+        private bool fileTransferSameDateTimeEnabled;
+        private bool customFileDateRememberDateTimeEnabled;
+        private string startupSelectedTabText = "";
+
+        // Set by the tray's Изход, so that closing exits instead of going back to the tray.
+        private bool trayExitRequested;
+        private bool isShuttingDown;
+
+        private string T(string key) => Localization.Translate(key);
+
+        private string TF(string key, params object[] args) => Localization.Format(key, args);
+
+        private void RegisterLocalizedText(object item, string key)
+        {
+            localizationRefreshers.Add(() =>
+            {
+                if (item is Control control)
+                {
+                    control.Text = T(key);
+                }
+                else if (item is ToolStripItem toolStripItem)
+                {
+                    toolStripItem.Text = T(key);
+                }
+            });
+        }
+
+        private void RegisterLocalizedColumn(ColumnHeader column, string key)
+        {
+            localizationRefreshers.Add(() => column.Text = T(key));
+        }
+
+        private void RegisterLocalizedComboItems(ComboBox combo, params string[] keys)
+        {
+            void Fill()
+            {
+                // The handlers read SelectedIndex, so a language change keeps the chosen entry.
+                int selected = combo.SelectedIndex;
+                combo.BeginUpdate();
+                combo.Items.Clear();
+                foreach (string key in keys)
+                {
+                    combo.Items.Add(T(key));
+                }
+                combo.SelectedIndex = selected >= 0 && selected < keys.Length ? selected : 0;
+                combo.EndUpdate();
+            }
+
+            Fill();
+            localizationRefreshers.Add(Fill);
+        }
+
+        private void ApplyLocalization(bool saveSettings)
+        {
+            foreach (Action refresh in localizationRefreshers)
+            {
+                try
+                {
+                    refresh();
+                }
+                catch
+                {
+                    // one control that can't take its text must not stop the rest
+                }
+            }
+
+            // NotifyIcon.Text takes at most 63 characters.
+            trayIcon.Text = Text.Length > 63 ? Text.Substring(0, 63) : Text;
+
+            if (saveSettings)
+            {
+                SaveSettings();
+            }
+        }
+
+        private void SetLanguage(UiLanguage language)
+        {
+            Localization.SetLanguage(language);
+            foreach (var entry in languageMenuEntries)
+            {
+                entry.Value.Checked = entry.Key == language;
+            }
+            ApplyLocalization(true);
+        }
+
+        /// <summary>
+        /// Every yes/no setting under its key in settings.txt, read and written through one table.
+        /// </summary>
+        private Dictionary<string, (Func<bool> Get, Action<bool> Set)> BoolSettings()
+        {
+            return new Dictionary<string, (Func<bool> Get, Action<bool> Set)>
+            {
+                ["WarnOnExit"] = (() => warnOnExitEnabled, v => warnOnExitEnabled = v),
+                ["MinimizeToTray"] = (() => minimizeToTrayEnabled, v => minimizeToTrayEnabled = v),
+                ["ClipboardAutoStart"] = (() => clipboardAutoStartEnabled, v => clipboardAutoStartEnabled = v),
+                ["StartWithWindows"] = (() => startWithWindowsEnabled, v => startWithWindowsEnabled = v),
+                ["SingleClickOpen"] = (() => fileBrowserSingleClickOpenEnabled, v => fileBrowserSingleClickOpenEnabled = v),
+                ["FileTransferSameDateTime"] = (() => fileTransferSameDateTimeEnabled, v => fileTransferSameDateTimeEnabled = v),
+                ["CustomFileDateSetCreated"] = (() => customFileDateSetCreated, v => customFileDateSetCreated = v),
+                ["CustomFileDateSetModified"] = (() => customFileDateSetModified, v => customFileDateSetModified = v),
+                ["CustomFileDateSetAccessed"] = (() => customFileDateSetAccessed, v => customFileDateSetAccessed = v),
+                ["CustomFileDateSetFolder"] = (() => customFileDateSetFolder, v => customFileDateSetFolder = v),
+                ["CustomFileDateSetSubfolders"] = (() => customFileDateSetSubfolders, v => customFileDateSetSubfolders = v),
+                ["CustomFileDateSetFiles"] = (() => customFileDateSetFiles, v => customFileDateSetFiles = v),
+                ["CustomFileDateSetExif"] = (() => customFileDateSetExif, v => customFileDateSetExif = v),
+                ["CustomFileDatePartDay"] = (() => customFileDatePartDay, v => customFileDatePartDay = v),
+                ["CustomFileDatePartMonth"] = (() => customFileDatePartMonth, v => customFileDatePartMonth = v),
+                ["CustomFileDatePartYear"] = (() => customFileDatePartYear, v => customFileDatePartYear = v),
+                ["CustomFileDatePartHour"] = (() => customFileDatePartHour, v => customFileDatePartHour = v),
+                ["CustomFileDatePartMin"] = (() => customFileDatePartMin, v => customFileDatePartMin = v),
+                ["CustomFileDatePartSec"] = (() => customFileDatePartSec, v => customFileDatePartSec = v),
+                ["CustomFileDateRememberDateTime"] = (() => customFileDateRememberDateTimeEnabled, v => customFileDateRememberDateTimeEnabled = v)
+            };
+        }
+
+        private void LoadSettings()
+        {
+            var flags = BoolSettings();
+            foreach (string line in File.ReadAllLines(settingsFile))
+            {
+                int separator = line.IndexOf('=');
+                if (separator <= 0)
+                {
+                    continue;
+                }
+
+                string key = line.Substring(0, separator).Trim();
+                string value = line.Substring(separator + 1).Trim();
+                if (flags.TryGetValue(key, out var flag) && bool.TryParse(value, out bool on))
+                {
+                    flag.Set(on);
+                }
+                else if (key == "Language")
+                {
+                    Localization.TrySetLanguage(value);
+                }
+                else if (key == "LastTab")
+                {
+                    startupSelectedTabText = value;
+                }
+                else if (key == "CustomFileDateSavedDateTime" &&
+                         DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out DateTime saved))
+                {
+                    customFileDateSavedDateTime = saved;
+                }
+                else if (key == "WindowBounds")
+                {
+                    string[] parts = value.Split(',');
+                    if (parts.Length == 4 &&
+                        int.TryParse(parts[0], out int x) && int.TryParse(parts[1], out int y) &&
+                        int.TryParse(parts[2], out int width) && int.TryParse(parts[3], out int height))
+                    {
+                        lastNormalLocation = new Point(x, y);
+                        lastNormalSize = new Size(width, height);
+                    }
+                }
+            }
+
+            // The Settings menu items exist already; their handlers are attached later, so this
+            // does not save.
+            warnOnExitMenuItem.Checked = warnOnExitEnabled;
+            minimizeToTrayMenuItem.Checked = minimizeToTrayEnabled;
+            clipboardAutoStartMenuItem.Checked = clipboardAutoStartEnabled;
+            fileBrowserDoubleClickToOpenMenuItem.Checked = !fileBrowserSingleClickOpenEnabled;
+            startWithWindowsMenuItem.Checked = startWithWindowsEnabled;
+        }
+
+        private void SaveSettings()
+        {
+            try
+            {
+                var lines = BoolSettings().Select(flag => flag.Key + "=" + flag.Value.Get()).ToList();
+                lines.Add("Language=" + Localization.CurrentLanguage);
+                lines.Add("LastTab=" + startupSelectedTabText);
+                lines.Add("CustomFileDateSavedDateTime=" + customFileDateSavedDateTime.ToString("o", CultureInfo.InvariantCulture));
+                lines.Add($"WindowBounds={lastNormalLocation.X},{lastNormalLocation.Y},{lastNormalSize.Width},{lastNormalSize.Height}");
+                File.WriteAllLines(settingsFile, lines);
+            }
+            catch
+            {
+                // ignore settings save errors
+            }
+        }
+
+        private void MainForm_Load(object? sender, EventArgs e)
+        {
+            if (lastNormalSize.Width > 0 && lastNormalSize.Height > 0)
+            {
+                Location = lastNormalLocation;
+            }
+
+            settingsLoaded = true;
+
+            if (clipboardAutoStartEnabled)
+            {
+                StartClipboardLogging();
+            }
+
+            LoadFileTransferStateIfNeeded();
+        }
+
+        private void MainForm_FormClosing(object? sender, FormClosingEventArgs e)
+        {
+            if (e.CloseReason != CloseReason.UserClosing)
+            {
+                trayExitRequested = true;
+            }
+
+            if (!trayExitRequested && minimizeToTrayEnabled)
+            {
+                e.Cancel = true;
+                HideToTray();
+                return;
+            }
+
+            if (warnOnExitEnabled && !ConfirmExit())
+            {
+                e.Cancel = true;
+                trayExitRequested = false;
+                return;
+            }
+
+            isShuttingDown = true;
+            // A page without a Name is kept by its Text, which the start also matches.
+            TabPage? selectedTab = mainTabs.SelectedTab;
+            startupSelectedTabText = selectedTab == null ? "" : (selectedTab.Name.Length > 0 ? selectedTab.Name : selectedTab.Text);
+            SaveSettings();
+            StopClipboardLogging();
+            if (fileTransferRunning)
+            {
+                fileTransferCts?.Cancel();
+                SaveFileTransferState();
+            }
+            trayIcon.Visible = false;
+        }
+
+        /// <summary>
+        /// A MessageBox can't translate its buttons, so the question has a small dialog of its own.
+        /// </summary>
+        private bool ConfirmExit()
+        {
+            using var dialog = new Form
+            {
+                Text = T("Потвърждение"),
+                FormBorderStyle = FormBorderStyle.FixedDialog,
+                StartPosition = FormStartPosition.CenterParent,
+                MinimizeBox = false,
+                MaximizeBox = false,
+                ShowInTaskbar = false,
+                ClientSize = new Size(340, 110)
+            };
+            var message = new Label { Text = T("Сигурни ли сте, че искате да излезете?"), Location = new Point(15, 15), Size = new Size(310, 40) };
+            var yes = new Button { Text = T("Да"), DialogResult = DialogResult.Yes, Location = new Point(150, 68), Size = new Size(80, 28) };
+            var no = new Button { Text = T("Не"), DialogResult = DialogResult.No, Location = new Point(245, 68), Size = new Size(80, 28) };
+            dialog.Controls.AddRange(new Control[] { message, yes, no });
+            dialog.AcceptButton = yes;
+            dialog.CancelButton = no;
+            return dialog.ShowDialog(Visible ? this : null) == DialogResult.Yes;
+        }
+
+        private void MainForm_Resize(object? sender, EventArgs e)
+        {
+            if (WindowState == FormWindowState.Minimized && minimizeToTrayEnabled)
+            {
+                HideToTray();
+            }
+        }
+
+        private void MainForm_LocationChanged(object? sender, EventArgs e)
+        {
+            if (WindowState == FormWindowState.Normal)
+            {
+                lastNormalLocation = Location;
+            }
+        }
+
+        private void MainForm_SizeChanged(object? sender, EventArgs e)
+        {
+            if (WindowState == FormWindowState.Normal)
+            {
+                lastNormalSize = Size;
+            }
+        }
+
+        private void HideToTray()
+        {
+            Hide();
+            trayIcon.Visible = true;
+        }
+
+        private void RestoreFromTray()
+        {
+            Show();
+            WindowState = FormWindowState.Normal;
+            Activate();
+            trayIcon.Visible = false;
+        }
+
+        private static void SetRunAtStartup(bool enabled)
+        {
+            using RegistryKey key = Registry.CurrentUser.CreateSubKey(RunAtStartupKeyPath);
+            if (enabled)
+            {
+                key.SetValue(RunAtStartupValueName, "\"" + Application.ExecutablePath + "\"");
+            }
+            else
+            {
+                key.DeleteValue(RunAtStartupValueName, false);
+            }
+        }
+
+        /// <summary>
+        /// The tab strip is one row; when its headers don't fit, the native control adds an up-down
+        /// child whose arrows scroll it. That child is hooked so each click re-checks the arrows.
+        /// </summary>
+        private void HideTabHeaders(TabControl tabs)
+        {
+            try
+            {
+                if (!tabs.IsHandleCreated)
+                {
+                    return;
+                }
+
+                IntPtr upDown = FindWindowEx(tabs.Handle, IntPtr.Zero, "msctls_updown32", null);
+                if (upDown != IntPtr.Zero)
+                {
+                    tabHeaderUpDownHook ??= new TabHeaderUpDownHook(this, tabs);
+                    tabHeaderUpDownHook.Attach(upDown);
+                }
+                AdjustTabHeaderScrollButtons(tabs);
+            }
+            catch
+            {
+                // no native up-down window here
+            }
+        }
+
+        /// <summary>
+        /// The arrows stay shown while any header lies outside the strip, so every tab can be
+        /// reached; they are hidden once all headers fit.
+        /// </summary>
+        private void AdjustTabHeaderScrollButtons(TabControl tabs)
+        {
+            try
+            {
+                IntPtr upDown = FindWindowEx(tabs.Handle, IntPtr.Zero, "msctls_updown32", null);
+                if (upDown == IntPtr.Zero || tabs.TabCount == 0)
+                {
+                    return;
+                }
+
+                bool overflow = tabs.GetTabRect(0).Left < 0 || tabs.GetTabRect(tabs.TabCount - 1).Right > tabs.ClientSize.Width;
+                NativeMethods.ShowWindow(upDown, overflow ? NativeMethods.SW_SHOW : NativeMethods.SW_HIDE);
+            }
+            catch
+            {
+            }
+        }
+
+        private void ScheduleUpDownRedraw(IntPtr upDownHandle)
+        {
+            try
+            {
+                BeginInvoke(new Action(() => NativeMethods.InvalidateRect(upDownHandle, IntPtr.Zero, true)));
+            }
+            catch
+            {
+            }
         }
     }
 }

@@ -1,0 +1,10 @@
+namespace MyMultiTool;
+
+internal enum FileTransferStatus
+{
+    Pending,
+    InProgress,
+    Completed,
+    Skipped,
+    Error
+}
