@@ -830,7 +830,7 @@ namespace MyMultiTool
         private Label? fileTransferFilesValueLabel;
         private Label? fileTransferElapsedLabel;
         private System.Windows.Forms.Timer? fileTransferUiTimer;
-        private System.Media.SystemSound? transferCompleteSound;
+        private System.Media.SoundPlayer? transferCompleteSound;
 
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
@@ -1276,9 +1276,19 @@ namespace MyMultiTool
             }
         }
 
+        /// <summary>
+        /// Windows' own "tada" sound, loaded once here so the end of a run does not wait for the
+        /// file. Where it is missing (Mono has no Windows folder) there is simply no sound.
+        /// </summary>
         private void InitializeTransferCompleteSound()
         {
-            transferCompleteSound = System.Media.SystemSounds.Asterisk;
+            try
+            {
+                var player = new System.Media.SoundPlayer(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Windows), "Media", "tada.wav"));
+                player.Load();
+                transferCompleteSound = player;
+            }
+            catch { }
         }
 
         private void PlayTransferCompleteSound()

@@ -383,8 +383,8 @@ public partial class MainForm : Form
         forwardBtn.Click += (_, __) => explorer.GoForward();
         upBtn.Click += (_, __) => explorer.GoUp();
         // This puts focus on the list when the tab is entered so its keyboard shortcuts work
-        // straight away.
-        miniExplorerPage.Enter += (_, __) => { ActiveControl = list; };
+        // straight away; a click into the path box keeps the focus there, so a path can be typed.
+        miniExplorerPage.Enter += (_, __) => { if (ActiveControl != pathBox) ActiveControl = list; };
 
         // The handler removes the wheel subscription and then itself, so nothing stays attached to
         // the disposed page.

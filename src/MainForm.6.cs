@@ -1166,12 +1166,21 @@ namespace MyMultiTool
                     // returns screen coordinates, but only the difference between them is used, so the
                     // height comes out the same.
                     var hHeader = FindWindowEx(listHandle, IntPtr.Zero, "SysHeader32", null);
-                    if (hHeader == IntPtr.Zero) return 0;
-                    if (!GetWindowRect(hHeader, out var w)) return 0;
-                    // Height only is all we need.
-                    var h = (w.Bottom - w.Top);
-                    if (h < 0) h = 0;
-                    return h;
+                    if (hHeader != IntPtr.Zero && GetWindowRect(hHeader, out var w))
+                    {
+                        // Height only is all we need.
+                        var h = (w.Bottom - w.Top);
+                        if (h < 0) h = 0;
+                        return h;
+                    }
+                }
+                catch { }
+                // Where the header is no native window (Mono draws its own), the first row starts
+                // right below it.
+                try
+                {
+                    if (Control.FromHandle(listHandle) is ListView list && list.Items.Count > 0)
+                        return Math.Max(0, list.GetItemRect(0).Top);
                 }
                 catch { }
                 return 0;

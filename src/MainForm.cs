@@ -441,7 +441,9 @@ namespace MyMultiTool
             cfdDontChangeTextBox = new ToolStripTextBox
             {
                 AutoSize = false,
-                Width = 110
+                Width = 110,
+                Text = dontChangeIsPlaceholder ? dontChangePlaceholder : "",
+                ForeColor = Color.Gray
             };
 
             // The On/Off pair is not CheckOnClick either. The click handlers decide which one is
@@ -462,6 +464,10 @@ namespace MyMultiTool
             cfdDontChangeTextBox.TextBox.Enter += DontChangeTextBox_Enter;
             cfdDontChangeTextBox.TextBox.Leave += DontChangeTextBox_Leave;
             cfdDontChangeTextBox.TextBox.KeyDown += DontChangeTextBox_KeyDown;
+            // Where the drop-down takes Enter's KeyDown to close itself (as under Mono), the box
+            // still sees the KeyUp; after a KeyDown that added them, the box shows its hint and
+            // the KeyUp adds nothing.
+            cfdDontChangeTextBox.TextBox.KeyUp += DontChangeTextBox_KeyDown;
 
             // The rule file is refreshed before the state is forced Off, and the On/Off items are
             // set explicitly afterwards. The menu therefore shows Off even if something above

@@ -127,7 +127,7 @@ public class FileTransferTests
         WithPanes((form, src, dst) =>
         {
             var big = Path.Combine(src, "big.bin");
-            File.WriteAllBytes(big, Bytes(48 * 1024 * 1024, 2));
+            File.WriteAllBytes(big, Bytes(8 * 1024 * 1024, 2));
             Navigate(form, true, src);
             Select(form, "big.bin");
             Press(form, "Добави");
@@ -140,7 +140,7 @@ public class FileTransferTests
             var held = Length();
             Ui.Pump(400);
             Assert.Equal(held, Length());
-            Assert.True(held < 48 * 1024 * 1024);
+            Assert.True(held < 8 * 1024 * 1024);
 
             PauseItem(form).PerformClick();
             Assert.Equal("Пауза", PauseItem(form).Text);
@@ -159,7 +159,7 @@ public class FileTransferTests
             Assert.True(Ui.PumpUntil(() => Idle(form)));
             Assert.False(Ui.FindMenuItem(form, "Стоп", "File Transfer")!.Enabled);
             Assert.NotEqual("100%", Progress(form)[0]);
-            Assert.True(Length() < 48 * 1024 * 1024);
+            Assert.True(Length() < 8 * 1024 * 1024);
         });
     }
 
