@@ -262,12 +262,12 @@ public class CustomFileDateTests
             Menu(form, "Запази дата/час", "Запази");
             Assert.False(Ui.FindMenuItem(form, "Не помни дата/час")!.Checked);
             Pick(form, picked);
-        });
+        }, restartFollows: true);
         Ui.WithMainForm(form =>
         {
             Assert.Equal(picked, Picked(form));
             Menu(form, "Не помни дата/час", "Запази");
-        }, keepSettings: true);
+        }, keepSettings: true, restartFollows: true);
         Ui.WithMainForm(form => Assert.Equal(DateTime.Today, Picked(form)), keepSettings: true);
     }
 

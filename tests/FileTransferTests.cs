@@ -53,7 +53,7 @@ public class FileTransferTests
     /// A source folder (a.txt, b.bin, sub\deep\c.txt) shown in the left pane and an empty target
     /// folder in the right one; both are deleted afterwards.
     /// </summary>
-    private static void WithPanes(Action<MainForm, string, string> body, bool keepSettings = false)
+    private static void WithPanes(Action<MainForm, string, string> body)
     {
         var root = Ui.NewTempDir();
         try
@@ -71,7 +71,7 @@ public class FileTransferTests
                 Navigate(form, false, dst);
                 body(form, src, dst);
                 Ui.PumpUntil(() => Idle(form), 5000);
-            }, keepSettings);
+            });
         }
         finally
         {

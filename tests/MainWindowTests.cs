@@ -36,7 +36,7 @@ public class MainWindowTests
             Assert.NotNull(Ui.FindMenuItem(form, "Minimize To Tray"));
             Assert.True(Menu(form, "English").Checked);
             Assert.False(Menu(form, "Български").Checked);
-        });
+        }, restartFollows: true);
         Ui.WithMainForm(form =>
         {
             Assert.Equal("Settings", form.MainMenuStrip!.Items[0].Text);
@@ -78,7 +78,7 @@ public class MainWindowTests
             Menu(first, "Минимизирай в Системен трей").Checked = false;
             Ui.Tab(first, "Units");
             first.Close();
-        });
+        }, restartFollows: true);
         Ui.WithMainForm(form =>
         {
             var tabs = Ui.AllControls(form).OfType<TabControl>().First();
@@ -86,7 +86,6 @@ public class MainWindowTests
             Assert.True(Menu(form, "Двоен-клик за отваряне").Checked);
             Assert.True(Menu(form, "Стартирай Clipboard").Checked);
         }, keepSettings: true);
-        Ui.DeleteAppFiles();
     }
 
     [Fact]

@@ -65,10 +65,11 @@ internal static class Ui
     }
 
     /// <summary>
-    /// Opens the main window on a clean settings state, runs the test body, and closes it for
-    /// good; the files the program writes next to the exe are removed afterwards.
+    /// Opens the main window on a clean settings state (or, with keepSettings, on what the last
+    /// window saved), runs the test body, and closes it for good; the files the program writes
+    /// next to the exe are removed afterwards unless a restart follows.
     /// </summary>
-    public static void WithMainForm(Action<MainForm> body, bool keepSettings = false)
+    public static void WithMainForm(Action<MainForm> body, bool keepSettings = false, bool restartFollows = false)
     {
         Run(() =>
         {
@@ -87,6 +88,8 @@ internal static class Ui
             finally
             {
                 ForceClose(form);
+                if (!restartFollows)
+                    DeleteAppFiles();
             }
         });
     }
