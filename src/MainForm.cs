@@ -1154,6 +1154,7 @@ namespace MyMultiTool
         {
             if (lastNormalSize.Width > 0 && lastNormalSize.Height > 0)
             {
+                StartPosition = FormStartPosition.Manual;
                 Location = lastNormalLocation;
             }
 
@@ -1234,18 +1235,19 @@ namespace MyMultiTool
             }
         }
 
+        // Either change records the whole normal-state place: the size is set before these
+        // handlers are attached, so a move alone must record it too. Until the window has loaded,
+        // the moves are the start's own (centring), not a place to keep.
         private void MainForm_LocationChanged(object? sender, EventArgs e)
         {
-            if (WindowState == FormWindowState.Normal)
-            {
-                lastNormalLocation = Location;
-            }
+            MainForm_SizeChanged(sender, e);
         }
 
         private void MainForm_SizeChanged(object? sender, EventArgs e)
         {
-            if (WindowState == FormWindowState.Normal)
+            if (settingsLoaded && WindowState == FormWindowState.Normal)
             {
+                lastNormalLocation = Location;
                 lastNormalSize = Size;
             }
         }

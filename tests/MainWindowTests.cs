@@ -11,6 +11,12 @@ public class MainWindowTests
 {
     private static ToolStripMenuItem Menu(MainForm form, string text) => Ui.FindMenuItem(form, text)!;
 
+    private static ToolStripItem TrayItem(MainForm form, string text)
+    {
+        var trayMenu = (ContextMenuStrip)typeof(MainForm).GetField("trayMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(form)!;
+        return trayMenu.Items.Cast<ToolStripItem>().First(i => i.Text == text);
+    }
+
     [Fact]
     public void Opens_with_its_menu_and_the_twelve_tabs_in_order()
     {
@@ -49,42 +55,28 @@ public class MainWindowTests
     }
 
     [Fact]
-    public void Settings_and_the_last_tab_survive_a_restart()
+    public void Settings_the_last_tab_and_the_window_place_survive_a_restart()
     {
         string[] items = { "Двоен-клик за отваряне", "Стартирай Clipboard", "Предупреждение при Изход", "Минимизирай в Системен трей" };
-        Ui.WithMainForm(first =>
+        Ui.WithMainForm(form =>
         {
             foreach (var text in items)
-                Menu(first, text).PerformClick();
-            Ui.Tab(first, "Units");
+                Menu(form, text).PerformClick();
+            Ui.Tab(form, "Units");
+            form.Location = new System.Drawing.Point(123, 77);
 
-            // A second window reads what the first saved, as the next start does.
-            var second = new MainForm();
-            try
-            {
-                second.Show();
-                Ui.Pump(50);
-                foreach (var text in items)
-                    Assert.True(Menu(second, text).Checked, text);
-                Assert.False(Menu(second, "Стартиране с Windows").Checked);
-            }
-            finally
-            {
-                Ui.ForceClose(second);
-            }
-
-            // A real exit keeps the tab the window closed on.
-            Menu(first, "Предупреждение при Изход").Checked = false;
-            Menu(first, "Минимизирай в Системен трей").Checked = false;
-            Ui.Tab(first, "Units");
-            first.Close();
+            // The tray's Изход is the exit that neither hides to the tray nor skips the warning.
+            Ui.WhenFormOpens("Потвърждение", dialog => Ui.Button(dialog, "Да").PerformClick());
+            TrayItem(form, "Изход").PerformClick();
+            Assert.True(form.IsDisposed || !form.Visible);
         }, restartFollows: true);
         Ui.WithMainForm(form =>
         {
-            var tabs = Ui.AllControls(form).OfType<TabControl>().First();
-            Assert.Equal("Units", tabs.SelectedTab.Name);
-            Assert.True(Menu(form, "Двоен-клик за отваряне").Checked);
-            Assert.True(Menu(form, "Стартирай Clipboard").Checked);
+            foreach (var text in items)
+                Assert.True(Menu(form, text).Checked, text);
+            Assert.False(Menu(form, "Стартиране с Windows").Checked);
+            Assert.Equal("Units", Ui.AllControls(form).OfType<TabControl>().First().SelectedTab.Name);
+            Assert.Equal(new System.Drawing.Point(123, 77), form.Location);
         }, keepSettings: true);
     }
 
@@ -119,9 +111,8 @@ public class MainWindowTests
         Ui.WithMainForm(form =>
         {
             Menu(form, "Минимизирай в Системен трей").PerformClick();
-            var trayMenu = (ContextMenuStrip)typeof(MainForm).GetField("trayMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(form)!;
-            var show = trayMenu.Items.Cast<ToolStripItem>().First(i => i.Text == "Покажи");
-            var exit = trayMenu.Items.Cast<ToolStripItem>().First(i => i.Text == "Изход");
+            var show = TrayItem(form, "Покажи");
+            var exit = TrayItem(form, "Изход");
 
             // Without a window manager Xvfb can't minimise, so the tray is reached by closing.
             form.Close();
