@@ -223,17 +223,18 @@ public class ExplorerTests
     }
 
     [Fact]
-    public void Sizes_parse_in_the_current_cultures_decimal_mark_and_the_invariant_one()
+    public void Size_sort_keys_read_the_current_cultures_decimal_mark_and_the_invariant_one()
     {
         var culture = Thread.CurrentThread.CurrentCulture;
+        IComparable Key(string size) => MainForm.GetListViewSortKey(1, new ListViewItem(new[] { "f", size }));
         try
         {
             Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
-            Assert.Equal(1536L, MainForm.TryParseSizeToBytes("1,5 KB"));
-            Assert.Equal(1536L, MainForm.TryParseSizeToBytes("1.5 KB"));
-            Assert.Equal(1L << 40, MainForm.TryParseSizeToBytes("1,0 TB"));
-            Assert.Null(MainForm.TryParseSizeToBytes(""));
-            Assert.Null(MainForm.TryParseSizeToBytes("12 XB"));
+            Assert.Equal(1536L, Key("1,5 KB"));
+            Assert.Equal(1536L, Key("1.5 KB"));
+            Assert.Equal(1L << 40, Key("1,0 TB"));
+            Assert.Equal(-1L, Key(""));
+            Assert.Equal(-1L, Key("12 XB"));
         }
         finally
         {
