@@ -1206,19 +1206,11 @@ public partial class MainForm : Form
     /// </summary>
     private void LoadCustomFileDateSettings()
     {
-        const string key = "CustomFileDateSavedDateTime=";
+        const string key = "CustomFileDateSavedDateTime";
         try
         {
-            if (!File.Exists(settingsFile))
-                return;
-            foreach (string line in File.ReadAllLines(settingsFile))
-            {
-                if (line.StartsWith(key, StringComparison.Ordinal) &&
-                    DateTime.TryParse(line.Substring(key.Length).Trim(), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out DateTime saved))
-                {
-                    customFileDateSavedDateTime = saved;
-                }
-            }
+            if (File.Exists(settingsFile) && ReadSettingsFile().TryGetValue(key, out string? value))
+                ApplySetting(key, value);
         }
         catch { }
     }

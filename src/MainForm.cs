@@ -1084,43 +1084,15 @@ namespace MyMultiTool
         private void LoadSettings()
         {
             var flags = BoolSettings();
-            foreach (string line in File.ReadAllLines(settingsFile))
+            foreach (var setting in ReadSettingsFile())
             {
-                int separator = line.IndexOf('=');
-                if (separator <= 0)
-                {
-                    continue;
-                }
-
-                string key = line.Substring(0, separator).Trim();
-                string value = line.Substring(separator + 1).Trim();
-                if (flags.TryGetValue(key, out var flag) && bool.TryParse(value, out bool on))
+                if (flags.TryGetValue(setting.Key, out var flag) && bool.TryParse(setting.Value, out bool on))
                 {
                     flag.Set(on);
                 }
-                else if (key == "Language")
+                else
                 {
-                    Localization.TrySetLanguage(value);
-                }
-                else if (key == "LastTab")
-                {
-                    startupSelectedTabText = value;
-                }
-                else if (key == "CustomFileDateSavedDateTime" &&
-                         DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out DateTime saved))
-                {
-                    customFileDateSavedDateTime = saved;
-                }
-                else if (key == "WindowBounds")
-                {
-                    string[] parts = value.Split(',');
-                    if (parts.Length == 4 &&
-                        int.TryParse(parts[0], out int x) && int.TryParse(parts[1], out int y) &&
-                        int.TryParse(parts[2], out int width) && int.TryParse(parts[3], out int height))
-                    {
-                        lastNormalLocation = new Point(x, y);
-                        lastNormalSize = new Size(width, height);
-                    }
+                    ApplySetting(setting.Key, setting.Value);
                 }
             }
 
@@ -1131,6 +1103,54 @@ namespace MyMultiTool
             clipboardAutoStartMenuItem.Checked = clipboardAutoStartEnabled;
             fileBrowserDoubleClickToOpenMenuItem.Checked = !fileBrowserSingleClickOpenEnabled;
             startWithWindowsMenuItem.Checked = startWithWindowsEnabled;
+        }
+
+        /// <summary>
+        /// The settings file's key=value lines; a later line with the same key wins.
+        /// </summary>
+        private Dictionary<string, string> ReadSettingsFile()
+        {
+            var settings = new Dictionary<string, string>(StringComparer.Ordinal);
+            foreach (string line in File.ReadAllLines(settingsFile))
+            {
+                int separator = line.IndexOf('=');
+                if (separator > 0)
+                {
+                    settings[line.Substring(0, separator).Trim()] = line.Substring(separator + 1).Trim();
+                }
+            }
+            return settings;
+        }
+
+        /// <summary>
+        /// Takes one setting other than the yes/no ones; a value that doesn't parse keeps the default.
+        /// </summary>
+        private void ApplySetting(string key, string value)
+        {
+            if (key == "Language")
+            {
+                Localization.TrySetLanguage(value);
+            }
+            else if (key == "LastTab")
+            {
+                startupSelectedTabText = value;
+            }
+            else if (key == "CustomFileDateSavedDateTime" &&
+                     DateTime.TryParse(value, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out DateTime saved))
+            {
+                customFileDateSavedDateTime = saved;
+            }
+            else if (key == "WindowBounds")
+            {
+                string[] parts = value.Split(',');
+                if (parts.Length == 4 &&
+                    int.TryParse(parts[0], out int x) && int.TryParse(parts[1], out int y) &&
+                    int.TryParse(parts[2], out int width) && int.TryParse(parts[3], out int height))
+                {
+                    lastNormalLocation = new Point(x, y);
+                    lastNormalSize = new Size(width, height);
+                }
+            }
         }
 
         private void SaveSettings()
