@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -15,15 +14,10 @@ public class CustomFileDateTests
     private static readonly DateTime Old = new DateTime(2010, 5, 17, 8, 9, 10);
     private static readonly DateTime Stamp = new DateTime(2021, 3, 4, 5, 6, 7);
 
-    private static object? Field(object target, string name) =>
-        target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance)!.GetValue(target);
+    private static object Context(MainForm form) => Ui.Field(form, "customFileDateTabContext")!;
 
-    private static object Context(MainForm form) => Field(form, "customFileDateTabContext")!;
+    private static T Ctl<T>(MainForm form, string name) => (T)Ui.Field(Context(form), name)!;
 
-    private static T Ctl<T>(MainForm form, string name) => (T)Field(Context(form), name)!;
-
-    private static void Raise(Control control, string method, EventArgs e) =>
-        typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(control, new object[] { e });
 
     private static ListView List(MainForm form) => Ctl<ListView>(form, "list");
 
@@ -33,7 +27,7 @@ public class CustomFileDateTests
     private static void Browse(MainForm form, string dir)
     {
         State(form).CurrentPath = dir;
-        Raise(List(form), "OnKeyDown", new KeyEventArgs(Keys.F5));
+        Ui.Raise(List(form), "OnKeyDown", new KeyEventArgs(Keys.F5));
     }
 
     private static void SelectRow(MainForm form, string text)
@@ -166,12 +160,12 @@ public class CustomFileDateTests
         WithWork((form, work) =>
         {
             var box = Ui.FindMenuItem(form, "Не променяй")!.DropDownItems.OfType<ToolStripTextBox>().Single().TextBox;
-            Raise(box, "OnLeave", EventArgs.Empty);
+            Ui.Raise(box, "OnLeave", EventArgs.Empty);
             Assert.Equal("Пример: mp3", box.Text);
-            Raise(box, "OnEnter", EventArgs.Empty);
+            Ui.Raise(box, "OnEnter", EventArgs.Empty);
             Assert.Equal("", box.Text);
             box.Text = "mp3";
-            Raise(box, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+            Ui.Raise(box, "OnKeyDown", new KeyEventArgs(Keys.Enter));
             Assert.Equal("Добавено", box.Text);
             Assert.Contains("*.mp3", File.ReadAllLines(Path.Combine(Ui.AppDir, "Don't change.txt")));
 
@@ -290,7 +284,7 @@ public class CustomFileDateTests
         WithWork((form, work) =>
         {
             var list = List(form);
-            Raise(list, "OnDoubleClick", EventArgs.Empty);
+            Ui.Raise(list, "OnDoubleClick", EventArgs.Empty);
             Assert.Equal(work, State(form).CurrentPath);
             Assert.Contains(list.Items.Cast<ListViewItem>(), i => i.Text == "a.txt");
 
@@ -301,7 +295,7 @@ public class CustomFileDateTests
 
             // The ".." row goes up, and the folder just left is selected again.
             SelectRow(form, list.Items[0].Text);
-            Raise(list, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+            Ui.Raise(list, "OnKeyDown", new KeyEventArgs(Keys.Enter));
             Assert.Equal(Path.GetDirectoryName(work), State(form).CurrentPath);
             Assert.Equal("work", list.SelectedItems[0].Text);
 

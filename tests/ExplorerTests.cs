@@ -14,8 +14,6 @@ public class ExplorerTests
 {
     private const BindingFlags Hidden = BindingFlags.NonPublic | BindingFlags.Instance;
 
-    private static void Raise(object target, string method, EventArgs args) =>
-        target.GetType().GetMethod(method, Hidden)!.Invoke(target, new object[] { args });
 
     /// <summary>The Mini Explorer opened on a temp folder of two folders and three files.</summary>
     private sealed class Ex
@@ -30,7 +28,7 @@ public class ExplorerTests
         public string[] Names => List.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
         public string ItemsStatus => Ui.Find<Label>(Page, l => l.TextAlign == System.Drawing.ContentAlignment.MiddleLeft).Text;
         public string SelectionStatus => Ui.Find<Label>(Page, l => l.TextAlign == System.Drawing.ContentAlignment.MiddleRight).Text;
-        public void Key(Control c, Keys keys) => Raise(c, "OnKeyDown", new KeyEventArgs(keys));
+        public void Key(Control c, Keys keys) => Ui.Raise(c, "OnKeyDown", new KeyEventArgs(keys));
         public Button Btn(string text) => Ui.Button(Page, text);
 
         public void Go(string path)
@@ -135,14 +133,14 @@ public class ExplorerTests
                 act();
                 Assert.Equal(expected, ex.PathBox.Text);
             }
-            Step(() => { ex.Select("a_dir"); Raise(ex.List, "OnDoubleClick", EventArgs.Empty); }, a);
+            Step(() => { ex.Select("a_dir"); Ui.Raise(ex.List, "OnDoubleClick", EventArgs.Empty); }, a);
             Assert.Empty(ex.Names);
             Step(() => ex.Btn("◀").PerformClick(), ex.Dir);
             Step(() => ex.Btn("▶").PerformClick(), a);
             Step(() => ex.Key(ex.List, Keys.Alt | Keys.Left), ex.Dir);
             Step(() => ex.Key(ex.List, Keys.Alt | Keys.Right), a);
-            Step(() => Raise(ex.List, "OnMouseDown", new MouseEventArgs(MouseButtons.XButton1, 1, 5, 5, 0)), ex.Dir);
-            Step(() => Raise(ex.List, "OnMouseDown", new MouseEventArgs(MouseButtons.XButton2, 1, 5, 5, 0)), a);
+            Step(() => Ui.Raise(ex.List, "OnMouseDown", new MouseEventArgs(MouseButtons.XButton1, 1, 5, 5, 0)), ex.Dir);
+            Step(() => Ui.Raise(ex.List, "OnMouseDown", new MouseEventArgs(MouseButtons.XButton2, 1, 5, 5, 0)), a);
             Step(() => ex.Btn("▲").PerformClick(), ex.Dir);
             // Up selects the folder just left.
             Assert.Equal(new[] { "a_dir" }, ex.List.SelectedItems.Cast<ListViewItem>().Select(i => i.Text));
@@ -173,7 +171,7 @@ public class ExplorerTests
         {
             void Click(int col, params string[] expected)
             {
-                Raise(ex.List, "OnColumnClick", new ColumnClickEventArgs(col));
+                Ui.Raise(ex.List, "OnColumnClick", new ColumnClickEventArgs(col));
                 Assert.Equal(expected, ex.Names);
             }
             Click(3, "a_dir", "b_dir", "b.txt", "c.txt", "a.log");
@@ -206,7 +204,7 @@ public class ExplorerTests
                 sorter.GetType().GetMethod("ResetBaseline")!.Invoke(sorter, null);
                 void Click(int col, string order)
                 {
-                    Raise(list, "OnColumnClick", new ColumnClickEventArgs(col));
+                    Ui.Raise(list, "OnColumnClick", new ColumnClickEventArgs(col));
                     Assert.Equal(order, string.Join(" ", list.Items.Cast<ListViewItem>().Select(i => i.Text)));
                 }
                 Click(0, ".. y_dir z_dir a.txt b.txt");
@@ -284,10 +282,10 @@ public class ExplorerTests
             {
                 var menu = ex.List.ContextMenuStrip!;
                 var open = ex.Menu("Open Folder");
-                Raise(menu, "OnOpening", new CancelEventArgs());
+                Ui.Raise(menu, "OnOpening", new CancelEventArgs());
                 Assert.False(open.Available);
                 ex.Select("b.txt");
-                Raise(menu, "OnOpening", new CancelEventArgs());
+                Ui.Raise(menu, "OnOpening", new CancelEventArgs());
                 Assert.True(open.Available);
                 open.PerformClick();
                 Assert.True(Ui.PumpUntil(() => File.Exists(output) && File.ReadAllText(output).Trim() == ex.Dir));

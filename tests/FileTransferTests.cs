@@ -9,14 +9,11 @@ namespace MyMultiTool.Tests;
 
 public class FileTransferTests
 {
-    private static object? Field(object target, string name) =>
-        target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance)!.GetValue(target);
+    private static object Pane(MainForm form, bool left) => Ui.Field(form, left ? "fileTransferLeftPane" : "fileTransferRightPane")!;
 
-    private static object Pane(MainForm form, bool left) => Field(form, left ? "fileTransferLeftPane" : "fileTransferRightPane")!;
+    private static ListView PaneList(MainForm form, bool left) => (ListView)Ui.Field(Pane(form, left), "list")!;
 
-    private static ListView PaneList(MainForm form, bool left) => (ListView)Field(Pane(form, left), "list")!;
-
-    private static ListView Queue(MainForm form) => (ListView)Field(form, "fileTransferQueueView")!;
+    private static ListView Queue(MainForm form) => (ListView)Ui.Field(form, "fileTransferQueueView")!;
 
     private static void Navigate(MainForm form, bool left, string path) =>
         Pane(form, left).GetType().GetMethod("NavigateTo", BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(Pane(form, left), new object[] { path });
@@ -28,15 +25,15 @@ public class FileTransferTests
     }
 
     /// <summary>Presses a button of the left pane, where the tests select their sources.</summary>
-    private static void Press(MainForm form, string text) => Ui.Button((Control)Field(Pane(form, true), "panel")!, text).PerformClick();
+    private static void Press(MainForm form, string text) => Ui.Button((Control)Ui.Field(Pane(form, true), "panel")!, text).PerformClick();
 
     private static void Menu(MainForm form, string text) => Ui.FindMenuItem(form, text, "File Transfer")!.PerformClick();
 
-    private static ToolStripMenuItem PauseItem(MainForm form) => (ToolStripMenuItem)Field(form, "fileTransferPauseMenuItem")!;
+    private static ToolStripMenuItem PauseItem(MainForm form) => (ToolStripMenuItem)Ui.Field(form, "fileTransferPauseMenuItem")!;
 
     /// <summary>The run has ended and its end has reached the menu (Старт is enabled again).</summary>
     private static bool Idle(MainForm form) =>
-        !(bool)Field(form, "fileTransferRunning")! && ((ToolStripMenuItem)Field(form, "fileTransferStartMenuItem")!).Enabled;
+        !(bool)Ui.Field(form, "fileTransferRunning")! && ((ToolStripMenuItem)Ui.Field(form, "fileTransferStartMenuItem")!).Enabled;
 
     private static string[] Progress(MainForm form) => Queue(form).Items.Cast<ListViewItem>().Select(i => i.SubItems[2].Text).ToArray();
 
@@ -96,7 +93,7 @@ public class FileTransferTests
             Assert.True(Ui.PumpUntil(() => AllDone(form)));
             AssertCopied(src, dst);
             Assert.Equal(3, Queue(form).Items.Count);
-            Assert.Equal(100, ((ProgressBar)Field(form, "fileTransferOverallProgressBar")!).Value);
+            Assert.Equal(100, ((ProgressBar)Ui.Field(form, "fileTransferOverallProgressBar")!).Value);
             // Папки counts the folders still to finish, so a finished run shows 0.
             Assert.Equal("Папки:     0 Файлове:      3 Остават:      0", TabText(form, "fileTransferFilesValueLabel"));
             Assert.True(Ui.PumpUntil(() => PaneList(form, false).Items.Cast<ListViewItem>().Any(i => i.Text == "sub"), 3000));
@@ -104,7 +101,7 @@ public class FileTransferTests
         });
     }
 
-    private static string TabText(MainForm form, string field) => ((Control)Field(form, field)!).Text;
+    private static string TabText(MainForm form, string field) => ((Control)Ui.Field(form, field)!).Text;
 
     [Fact]
     public void AddThenStartCopies()
@@ -293,15 +290,15 @@ public class FileTransferTests
     {
         WithPanes((form, src, dst) =>
         {
-            var split = (Control)Field(form, "fileTransferSplit")!;
+            var split = (Control)Ui.Field(form, "fileTransferSplit")!;
             Select(form, "a.txt");
             Press(form, "Прехвърли");
             Assert.False(split.Visible);
-            Assert.True(((Control)Field(form, "fileTransferStatusBar")!).Visible);
+            Assert.True(((Control)Ui.Field(form, "fileTransferStatusBar")!).Visible);
             Assert.True(Ui.PumpUntil(() => AllDone(form)));
             Menu(form, "Затвори");
             Assert.True(split.Visible);
-            Assert.Equal(112, ((Control)Field(form, "fileTransferQueuePanel")!).Height);
+            Assert.Equal(112, ((Control)Ui.Field(form, "fileTransferQueuePanel")!).Height);
         });
     }
 }

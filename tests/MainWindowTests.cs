@@ -13,7 +13,7 @@ public class MainWindowTests
 
     private static ToolStripItem TrayItem(MainForm form, string text)
     {
-        var trayMenu = (ContextMenuStrip)typeof(MainForm).GetField("trayMenu", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)!.GetValue(form)!;
+        var trayMenu = (ContextMenuStrip)Ui.Field(form, "trayMenu")!;
         return trayMenu.Items.Cast<ToolStripItem>().First(i => i.Text == text);
     }
 

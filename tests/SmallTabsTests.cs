@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -35,8 +34,7 @@ public class SmallTabsTests
     private static void PressEnter(Control control)
     {
         var args = new KeyEventArgs(Keys.Enter);
-        typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic)!
-            .Invoke(control, new object[] { args });
+        Ui.Raise(control, "OnKeyDown", args);
         Assert.True(args.SuppressKeyPress, "Enter must not ding");
     }
 

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -186,6 +187,14 @@ internal static class Ui
         };
         timer.Start();
     }
+
+    /// <summary>A field of the program's, private ones included.</summary>
+    public static object? Field(object target, string name) =>
+        target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance)!.GetValue(target);
+
+    /// <summary>Raises a control's protected On… method, as the keyboard or mouse would.</summary>
+    public static void Raise(object target, string method, EventArgs args) =>
+        target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance)!.Invoke(target, new object[] { args });
 
     public static string NewTempDir()
     {

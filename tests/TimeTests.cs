@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -57,8 +56,7 @@ public class TimeTests
         WithCalculator(c =>
         {
             c.Press("010000-000001");
-            typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance)!
-                .Invoke(c.Box, new object[] { new KeyEventArgs(Keys.Enter) });
+            Ui.Raise(c.Box, "OnKeyDown", new KeyEventArgs(Keys.Enter));
             Assert.Equal("00:59:59", c.Box.Text);
         });
     }
