@@ -5,7 +5,7 @@ Label l1=new Label{Text=Localization.Translate("Licence: Freeware!"),Font=new Fo
 // the context menu.
 TextBox mail=new TextBox{Text="contact@mail.example",ReadOnly=true,BorderStyle=BorderStyle.None,BackColor=Color.FromArgb(240,240,240),ForeColor=Color.Blue,Font=new Font("Arial",11),Size=new Size(300,20),Location=new Point(0,100),TextAlign=HorizontalAlignment.Center,TabStop=false}; mail.Enter+=(s,e)=>ActiveControl=null;
 // Clipboard.SetText throws on an empty string, so the copy is skipped when the box is empty.
-ContextMenuStrip cms=new ContextMenuStrip(); ToolStripMenuItem mi=new ToolStripMenuItem(Localization.Translate("Копирай имейл")); mi.Click+=(s,e)=>{if(!string.IsNullOrEmpty(mail.Text))Clipboard.SetText(mail.Text);}; cms.Items.Add(mi); mail.ContextMenuStrip=cms;
+ContextMenuStrip cms=new ContextMenuStrip(); ToolStripMenuItem mi=new ToolStripMenuItem(Localization.Translate("Копирай имейл")); mi.Click+=(s,e)=>{if(!string.IsNullOrEmpty(mail.Text))Clipboard.SetText(mail.Text);}; cms.Items.Add(mi); mail.ContextMenuStrip=cms; mail.ContextMenu=null;
 Controls.Add(l1); Controls.Add(l2); Controls.Add(mail);
 AddLnk("YouTube","https://www.youtube.com/@ExampleChannel",140); AddLnk(Localization.Translate("Почерпи шоколад"),"https://www.paypal.com/paypalme/ExampleDonations",175); AddLnk(Localization.Translate("Home Page"),"https://homepage.example",210);
 Button b=new Button{Text=Localization.Translate("Затвори"),Location=new Point(100,260),Size=new Size(100,35)}; b.Click+=(s,e)=>Close(); Controls.Add(b);}

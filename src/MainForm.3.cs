@@ -1100,6 +1100,9 @@ public partial class MainForm : Form
         localizationRefreshers.Add(() => {
             try { UpdateOperationCounterLabelsText(changedLbl, skippedLbl, errorsLbl); } catch { }
         });
+        // The ".." row's type text "Нагоре" is written when the list is filled, and IsUpRow
+        // compares with the current language, so a language change lists a loaded folder again.
+        localizationRefreshers.Add(() => { if (browserState.Loaded) RefreshListKeepingSelection(null); });
 
         return page;
     }

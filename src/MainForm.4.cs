@@ -719,9 +719,9 @@ public partial class MainForm : Form
         };
         timeBox.Leave += (_, __) =>
         {
-            // The display is reset on focus loss only while no operand or operator is pending, so
-            // an unfinished expression survives.
-            if (accumulator == null && pendingOp == null)
+            // The display is reset on focus loss only while no operand or operator is pending and
+            // no result is on show, so an unfinished expression and a result survive.
+            if (accumulator == null && pendingOp == null && lastCalculatedTime == null)
                 timeBox.Text = "00:00:00";
         };
         // Typed characters are swallowed, so the box changes only through the keypad. Enter is
@@ -866,14 +866,15 @@ public partial class MainForm : Form
         btnConv.Click += (_, __) =>
         {
             // The box holds minutes, as its label says: decimal minutes ("60.5") or
-            // minutes:seconds ("60:30"). Other text leaves the previous result.
+            // minutes:seconds ("60:30"). Other text, or more minutes than a TimeSpan holds, leaves
+            // the previous result.
             TimeSpan? d = null;
             string[] parts = txt.Text.Trim().Split(':');
             if (parts.Length == 2 && int.TryParse(parts[0], NumberStyles.None, CultureInfo.InvariantCulture, out int minutes) &&
                 int.TryParse(parts[1], NumberStyles.None, CultureInfo.InvariantCulture, out int seconds))
                 d = new TimeSpan(0, minutes, seconds);
             else if (parts.Length == 1 && double.TryParse(parts[0], NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out double decimalMinutes))
-                d = TimeSpan.FromMinutes(decimalMinutes);
+                try { d = TimeSpan.FromMinutes(decimalMinutes); } catch (OverflowException) { }
             if (d != null)
             {
                 lastConvertedTime = FormatTime(d.Value);

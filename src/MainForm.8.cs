@@ -497,6 +497,12 @@ namespace MyMultiTool
                         PopulateList(path);
                         SelectTreePath(path);
                     }
+                    else
+                    {
+                        // With no folder open (Този компютър) PopulateList's status for no folder
+                        // is written again, in the current language.
+                        itemsStatusLabel.Text = owner.T("0 items");
+                    }
                 }
                 catch
                 {

@@ -468,6 +468,13 @@ namespace MyMultiTool
             // still sees the KeyUp; after a KeyDown that added them, the box shows its hint and
             // the KeyUp adds nothing.
             cfdDontChangeTextBox.TextBox.KeyUp += DontChangeTextBox_KeyDown;
+            // ClearDontChangeHint and Enter compare with the hint in the current language, so a
+            // grey hint on show is written again in the new one.
+            localizationRefreshers.Add(() =>
+            {
+                if (cfdDontChangeTextBox.TextBox.ForeColor == Color.Gray)
+                    ShowDontChangeHint(cfdDontChangeTextBox.TextBox, T("Пример: mp3"));
+            });
 
             // The rule file is refreshed before the state is forced Off, and the On/Off items are
             // set explicitly afterwards. The menu therefore shows Off even if something above

@@ -127,11 +127,22 @@ public class CustomFileDateTests
             Assert.True(Ctl<Label>(form, "changedLbl").Visible);
             Assert.True(List(form).Items.Cast<ListViewItem>().Single(i => i.Selected).Text == "work");
 
-            // The counters follow the language.
+            // The counters follow the language, and the list is listed again in it: ".." stays
+            // first under a descending sort, Ctrl+A leaves it out, and a run takes the chosen folder.
             Ui.FindMenuItem(form, "English")!.PerformClick();
             try
             {
                 Assert.Equal("Changed: 5", Text(form, "changedLbl"));
+                var list = List(form);
+                Ui.Raise(list, "OnColumnClick", new ColumnClickEventArgs(0));
+                Ui.Raise(list, "OnColumnClick", new ColumnClickEventArgs(0));
+                Assert.Equal("work", list.Items[1].Text);
+                Ui.Raise(list, "OnKeyDown", new KeyEventArgs(Keys.Control | Keys.A));
+                Assert.Equal(new[] { "work" }, list.SelectedItems.Cast<ListViewItem>().Select(i => i.Text));
+                Touch(work, Old);
+                Apply(form);
+                Assert.Equal(Stamp, Directory.GetLastWriteTime(work));
+                Assert.Equal("Status: Done!", Text(form, "statusLbl"));
             }
             finally
             {

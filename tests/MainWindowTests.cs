@@ -34,24 +34,45 @@ public class MainWindowTests
     [Fact]
     public void Language_menu_switches_every_text_and_the_choice_survives_a_restart()
     {
-        Ui.WithMainForm(form =>
+        // The Не променяй hint, and Mini Explorer's status on This PC, where it starts when Mono
+        // finds no desktop folder.
+        TextBox DontChangeBox(MainForm form) => Ui.MenuItems(form.MainMenuStrip!.Items).SelectMany(i => i.DropDownItems.OfType<ToolStripTextBox>()).Single().TextBox;
+        string ExplorerStatus(MainForm form) => Ui.Find<Label>(Ui.Tab(form, "MiniExplorer"), l => l.TextAlign == System.Drawing.ContentAlignment.MiddleLeft).Text;
+        Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", Path.Combine(Path.GetTempPath(), "mmt-no-desktop"));
+        try
         {
-            Menu(form, "English").PerformClick();
-            Assert.Equal("Settings", form.MainMenuStrip!.Items[0].Text);
-            Assert.Equal("Text", Ui.Tab(form, "Text").Text);
-            Assert.NotNull(Ui.FindMenuItem(form, "Minimize To Tray"));
-            Assert.True(Menu(form, "English").Checked);
-            Assert.False(Menu(form, "Български").Checked);
-        }, restartFollows: true);
-        Ui.WithMainForm(form =>
+            Ui.WithMainForm(form =>
+            {
+                Menu(form, "English").PerformClick();
+                Assert.Equal("Settings", form.MainMenuStrip!.Items[0].Text);
+                Assert.Equal("Text", Ui.Tab(form, "Text").Text);
+                Assert.NotNull(Ui.FindMenuItem(form, "Minimize To Tray"));
+                Assert.True(Menu(form, "English").Checked);
+                Assert.False(Menu(form, "Български").Checked);
+                Assert.Equal("0 items", ExplorerStatus(form));
+                var box = DontChangeBox(form);
+                Assert.Equal("Example: mp3", box.Text);
+                Ui.Raise(box, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+                Assert.False(File.Exists(Path.Combine(Ui.AppDir, "Don't change.txt")));
+                Ui.Raise(box, "OnEnter", EventArgs.Empty);
+                Assert.Equal("", box.Text);
+            }, restartFollows: true);
+            Ui.WithMainForm(form =>
+            {
+                Assert.Equal("Settings", form.MainMenuStrip!.Items[0].Text);
+                Assert.True(Menu(form, "English").Checked);
+                Menu(form, "Български").PerformClick();
+                Assert.Equal("Настройки", form.MainMenuStrip!.Items[0].Text);
+                Assert.Equal("Текст", Ui.Tab(form, "Text").Text);
+                Assert.False(Menu(form, "English").Checked);
+                Assert.Equal("0 елемента", ExplorerStatus(form));
+                Assert.Equal("Пример: mp3", DontChangeBox(form).Text);
+            }, keepSettings: true);
+        }
+        finally
         {
-            Assert.Equal("Settings", form.MainMenuStrip!.Items[0].Text);
-            Assert.True(Menu(form, "English").Checked);
-            Menu(form, "Български").PerformClick();
-            Assert.Equal("Настройки", form.MainMenuStrip!.Items[0].Text);
-            Assert.Equal("Текст", Ui.Tab(form, "Text").Text);
-            Assert.False(Menu(form, "English").Checked);
-        }, keepSettings: true);
+            Environment.SetEnvironmentVariable("XDG_DESKTOP_DIR", null);
+        }
     }
 
     [Fact]

@@ -53,10 +53,16 @@ public class SmallTabsTests
 
             Ui.Button(page, "Копирай").PerformClick();
             Assert.Equal("Hello World", Clipboard.GetText());
-            // The "copied" tip shows and then closes by itself.
-            Func<bool> tipShown = () => Application.OpenForms.Cast<Form>().Any(f => f.Controls.OfType<Label>().Any(l => l.Text == "Копирано!"));
-            Assert.True(tipShown());
-            Assert.True(Ui.PumpUntil(() => !tipShown(), 5000));
+            // The "copied" tip shows, in the chosen language, and then closes by itself.
+            Func<string, bool> tipShown = text => Application.OpenForms.Cast<Form>().Any(f => f.Controls.OfType<Label>().Any(l => l.Text == text));
+            Assert.True(tipShown("Копирано!"));
+            Assert.True(Ui.PumpUntil(() => !tipShown("Копирано!"), 5000));
+            var form = (MainForm)page.FindForm();
+            Ui.FindMenuItem(form, "English")!.PerformClick();
+            Ui.Button(page, "Copy").PerformClick();
+            Assert.True(tipShown("Copied!"));
+            Assert.True(Ui.PumpUntil(() => !tipShown("Copied!"), 5000));
+            Ui.FindMenuItem(form, "Български")!.PerformClick();
 
             Ui.Button(page, "Изтрий").PerformClick();
             Assert.Equal("", txt.Text);
@@ -206,6 +212,9 @@ public class SmallTabsTests
             Ui.Button(page, "ИЗЧИСЛИ").PerformClick();
             Assert.Equal("Резултат: Невалиден вход!", res.Text);
             Assert.Equal(Color.Red, res.ForeColor);
+            Ui.FindMenuItem((MainForm)page.FindForm(), "English")!.PerformClick();
+            Ui.Button(page, Localization.Translate("ИЗЧИСЛИ")).PerformClick();
+            Assert.Equal("Result: Invalid input!", res.Text);
         });
     }
 }

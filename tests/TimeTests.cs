@@ -45,19 +45,25 @@ public class TimeTests
             Assert.Equal("Памет: 01:30:00", c.LabelStarting("Памет"));
             c.Press("004530=");
             Assert.Equal("02:15:30", c.Box.Text);
+            c.Press("+000030=");
+            Assert.Equal("02:16:00", c.Box.Text);
             Assert.Equal("", c.LabelStarting("Операция"));
             Assert.Equal("", c.LabelStarting("Памет"));
         });
     }
 
     [Fact]
-    public void SubtractsWithEnterInTheBox()
+    public void SubtractsWithEnterInTheBoxAndGoesOnFromTheResult()
     {
         WithCalculator(c =>
         {
             c.Press("010000-000001");
             Ui.Raise(c.Box, "OnKeyDown", new KeyEventArgs(Keys.Enter));
             Assert.Equal("00:59:59", c.Box.Text);
+            // Clicking + after Enter takes the focus out of the box; the result stays the operand.
+            Ui.Raise(c.Box, "OnLeave", EventArgs.Empty);
+            c.Press("+000001=");
+            Assert.Equal("01:00:00", c.Box.Text);
         });
     }
 
@@ -98,6 +104,7 @@ public class TimeTests
             Assert.Equal("Резултат: 02:00:15", Convert("120:15"));
             Assert.Equal("Резултат: 02:00:15", Convert("abc"));
             Assert.Equal("Резултат: 02:00:15", Convert("1.2.3"));
+            Assert.Equal("Резултат: 02:00:15", Convert("20000000000"));
             Assert.Equal("Резултат: 01:00:30", Convert("60:30"));
         });
     }
