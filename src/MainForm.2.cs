@@ -707,7 +707,8 @@ namespace MyMultiTool
                             RequestFileTransferBrowserRefresh();
                         }
                     }
-                    catch (Exception ex)
+                    // A stop goes on to the outer catch, which leaves the statuses as they are.
+                    catch (Exception ex) when (!(ex is OperationCanceledException))
                     {
                         item.Status = FileTransferStatus.Error;
                         item.LastError = ex.Message;

@@ -910,7 +910,7 @@ public partial class MainForm : Form
                     }
 
                     // Clear button queue after successful Apply (runs before custom-derived step is recorded).
-                    if (full_clear_buttons_after == true)
+                    if (full_clear_buttons_after == true && errorCount == 0)
                         NCBTempClearAfterSuccessStarted();
 
                     // Skipped files do not fail the step; only write errors do.
@@ -1039,8 +1039,8 @@ public partial class MainForm : Form
                         }
                     }
 
-                    // Compute planned totals
-                    int plannedTotal = count + skippedCount + errorCount;
+                    // Compute planned totals; count already holds the skipped and failed items.
+                    int plannedTotal = count;
 
                     // Counter lines outcomes
                     SetFileOpsCompletionCounters(count, plannedTotal, skippedCount, errorCount);

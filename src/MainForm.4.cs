@@ -357,18 +357,6 @@ public partial class MainForm : Form
             }
         };
 
-        list.MouseUp += (sender, args) =>
-        {
-            if (args.Button == MouseButtons.XButton1)
-            {
-                explorer.GoBack();
-            }
-            else if (args.Button == MouseButtons.XButton2)
-            {
-                explorer.GoForward();
-            }
-        };
-
         list.DoubleClick += (sender, args) => explorer.OpenSelectedFolderOrFile();
         pathBox.KeyDown += (sender, args) =>
         {

@@ -147,6 +147,9 @@ public partial class MainForm : Form
                 // values as they were.
                 double v1 = double.Parse(t1.Text.Replace(',', '.'), CultureInfo.InvariantCulture);
                 double v2 = double.Parse(t2.Text.Replace(',', '.'), CultureInfo.InvariantCulture);
+                // A card at 0 FPS gives no percentage, so it leaves the label as a parse error does.
+                if (Math.Min(v1, v2) <= 0)
+                    return;
                 double diff = Math.Abs(v1 - v2);
                 // The percentage is measured against the slower card. For 60 and 45 FPS the
                 // difference is 15, and 15 / 45 × 100 gives 33.3%.
@@ -191,6 +194,7 @@ public partial class MainForm : Form
 
         // Null until the first successful calculation. The refresher then shows the placeholder.
         double? lastNetResult = null;
+        string lastNetUnit = "";
 
         btn.Click += (_, _) =>
         {
@@ -202,7 +206,9 @@ public partial class MainForm : Form
                 double bytes = mode.SelectedIndex == 0 ? v / 8 : (mode.SelectedIndex == 1 ? v * 8 : v * 1000 / 8);
                 lastNetResult = bytes;
                 // The unit is Mbps only for the MB/s → Mbps mode. Both other modes produce MB/s.
-                res.Text = TF("Резултат: {0} {1}", bytes.ToString("F2"), mode.SelectedIndex == 1 ? "Mbps" : "MB/s");
+                // It is kept with the result, since the mode may change before a language switch.
+                lastNetUnit = mode.SelectedIndex == 1 ? "Mbps" : "MB/s";
+                res.Text = TF("Резултат: {0} {1}", bytes.ToString("F2"), lastNetUnit);
             }
             catch { }
         };
@@ -214,7 +220,7 @@ public partial class MainForm : Form
         localizationRefreshers.Add(() =>
         {
             res.Text = lastNetResult.HasValue
-                ? TF("Резултат: {0} {1}", lastNetResult.Value.ToString("F2"), mode.SelectedIndex == 1 ? "Mbps" : "MB/s")
+                ? TF("Резултат: {0} {1}", lastNetResult.Value.ToString("F2"), lastNetUnit)
                 : T("Резултат: --");
         });
         page.Controls.AddRange(new Control[] { lbl, val, mode, btn, res });
@@ -240,6 +246,7 @@ public partial class MainForm : Form
         var lbl = new Label { Text = T("Стойност:"), Location = new Point(20, 25) };
 
         double? lastDataResult = null;
+        string lastDataUnit = "";
         btn.Click += (_, _) =>
         {
             try
@@ -250,8 +257,10 @@ public partial class MainForm : Form
                 double[] factors = { 0.125, 1, 1024, Math.Pow(1024, 2), Math.Pow(1024, 3), Math.Pow(1024, 4), Math.Pow(1024, 5) };
                 double bytes = v * factors[cbFrom.SelectedIndex] / factors[cbTo.SelectedIndex];
                 lastDataResult = bytes;
-                // cbTo.Text is the unit name from the units array and is shown as is.
-                res.Text = TF("Резултат: {0} {1}", bytes.ToString("F4"), cbTo.Text);
+                // cbTo.Text is the unit name from the units array and is shown as is. It is kept
+                // with the result, since the target may change before a language switch.
+                lastDataUnit = cbTo.Text;
+                res.Text = TF("Резултат: {0} {1}", bytes.ToString("F4"), lastDataUnit);
             }
             catch { }
         };
@@ -266,7 +275,7 @@ public partial class MainForm : Form
         localizationRefreshers.Add(() =>
         {
             res.Text = lastDataResult.HasValue
-                ? TF("Резултат: {0} {1}", lastDataResult.Value.ToString("F4"), cbTo.Text)
+                ? TF("Резултат: {0} {1}", lastDataResult.Value.ToString("F4"), lastDataUnit)
                 : T("Резултат: --");
         });
         page.Controls.AddRange(new Control[] { lbl, val, lblOt, cbFrom, lblV, cbTo, btn, res });
@@ -326,7 +335,7 @@ public partial class MainForm : Form
                 result = Math.Round(result, 2, MidpointRounding.AwayFromZero);
                 lastValueText = result.ToString("F2");
                 lastUnit = unit;
-                res.Text = TF("Резултат: {0} {1}", lastValueText, unit);
+                res.Text = TF("Резултат: {0} {1}", lastValueText, T(unit));
                 // The metres button exists only for the two foot/centimetre modes and stays hidden
                 // for every other mode.
                 if (mode.SelectedIndex == 4)
@@ -353,7 +362,7 @@ public partial class MainForm : Form
             // Remembered so a language refresh keeps showing metres rather than switching back to
             // the converted unit.
             showingMeters = true;
-            res.Text = TF("Резултат: {0} {1}", lastMeters.ToString("F2"), "м");
+            res.Text = TF("Резултат: {0} {1}", lastMeters.ToString("F2"), T("м"));
         };
         BindEnterToButton(val, btn);
         BindEnterToButton(mode, btn);
@@ -364,9 +373,9 @@ public partial class MainForm : Form
         localizationRefreshers.Add(() =>
         {
             if (showingMeters)
-                res.Text = TF("Резултат: {0} {1}", lastMeters.ToString("F2"), "м");
+                res.Text = TF("Резултат: {0} {1}", lastMeters.ToString("F2"), T("м"));
             else if (lastValueText.Length > 0)
-                res.Text = TF("Резултат: {0} {1}", lastValueText, lastUnit);
+                res.Text = TF("Резултат: {0} {1}", lastValueText, T(lastUnit));
             else
                 res.Text = T("Резултат: --");
         });

@@ -658,11 +658,12 @@ namespace MyMultiTool
                     if (TryReadExifDateTimeOriginal(path, out readBack) && DateTimesEqualSeconds(readBack, dt))
                         return false;
 
-                    // The results are not checked, so the save below still runs if a tag could not
-                    // be set.
-                    TrySetPropertyItem(img, 306,   bytes); // DateTime (LastModify)
-                    TrySetPropertyItem(img, 36867, bytes); // DateTimeOriginal
-                    TrySetPropertyItem(img, 36868, bytes); // DateTimeDigitized
+                    // The save below runs once any tag is set. With none set, as in an image
+                    // without property items, the file is not re-encoded.
+                    bool tagSet = TrySetPropertyItem(img, 306,   bytes); // DateTime (LastModify)
+                    tagSet |= TrySetPropertyItem(img, 36867, bytes); // DateTimeOriginal
+                    tagSet |= TrySetPropertyItem(img, 36868, bytes); // DateTimeDigitized
+                    if (!tagSet) return false;
 
                     ImageCodecInfo? jpegCodec = null;
                     EncoderParameters eps;

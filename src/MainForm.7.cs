@@ -119,39 +119,43 @@ private sealed partial class FilePaneContext
         {
             var di = new DirectoryInfo(state.CurrentPath);
             try { parentPath = di.Parent?.FullName; } catch { parentPath = null; }
-            // An exception here or in GetFiles leaves whatever rows were already added, and the up
-            // row is not inserted either.
-            foreach (var d in di.GetDirectories())
+            // An exception here or in GetFiles leaves whatever rows were already added. The up
+            // row and its counts below still follow this folder.
+            try
             {
-                FileAttributes attrs;
-                // Entries whose attributes can't be read are skipped, as are hidden and system
-                // entries. The counts cover listed rows only.
-                try { attrs = d.Attributes; } catch { continue; }
-                if ((attrs & FileAttributes.System) != 0) continue;
-                if ((attrs & FileAttributes.Hidden) != 0) continue;
-                var it = new ListViewItem(d.Name);
-                it.SubItems.Add("");
-                it.SubItems.Add(jx.owner.T("Папка"));
-                try { it.SubItems.Add(FormatCreateDateExplorer(d.LastWriteTime)); } catch { it.SubItems.Add(""); }
-                it.Tag = d.FullName;
-                list.Items.Add(it);
-                folderCount++;
+                foreach (var d in di.GetDirectories())
+                {
+                    FileAttributes attrs;
+                    // Entries whose attributes can't be read are skipped, as are hidden and system
+                    // entries. The counts cover listed rows only.
+                    try { attrs = d.Attributes; } catch { continue; }
+                    if ((attrs & FileAttributes.System) != 0) continue;
+                    if ((attrs & FileAttributes.Hidden) != 0) continue;
+                    var it = new ListViewItem(d.Name);
+                    it.SubItems.Add("");
+                    it.SubItems.Add(jx.owner.T("Папка"));
+                    try { it.SubItems.Add(FormatCreateDateExplorer(d.LastWriteTime)); } catch { it.SubItems.Add(""); }
+                    it.Tag = d.FullName;
+                    list.Items.Add(it);
+                    folderCount++;
+                }
+                foreach (var f in di.GetFiles())
+                {
+                    FileAttributes attrs;
+                    try { attrs = f.Attributes; } catch { continue; }
+                    if ((attrs & FileAttributes.System) != 0) continue;
+                    if ((attrs & FileAttributes.Hidden) != 0) continue;
+                    var it = new ListViewItem(f.Name);
+                    try { it.SubItems.Add(FormatBytes(f.Length)); } catch { it.SubItems.Add(""); }
+                    var ext = Path.GetExtension(f.Name) ?? "";
+                    it.SubItems.Add(string.IsNullOrWhiteSpace(ext) ? jx.owner.T("Файл") : ext);
+                    try { it.SubItems.Add(FormatCreateDateExplorer(f.LastWriteTime)); } catch { it.SubItems.Add(""); }
+                    it.Tag = f.FullName;
+                    list.Items.Add(it);
+                    fileCount++;
+                }
             }
-            foreach (var f in di.GetFiles())
-            {
-                FileAttributes attrs;
-                try { attrs = f.Attributes; } catch { continue; }
-                if ((attrs & FileAttributes.System) != 0) continue;
-                if ((attrs & FileAttributes.Hidden) != 0) continue;
-                var it = new ListViewItem(f.Name);
-                try { it.SubItems.Add(FormatBytes(f.Length)); } catch { it.SubItems.Add(""); }
-                var ext = Path.GetExtension(f.Name) ?? "";
-                it.SubItems.Add(string.IsNullOrWhiteSpace(ext) ? jx.owner.T("Файл") : ext);
-                try { it.SubItems.Add(FormatCreateDateExplorer(f.LastWriteTime)); } catch { it.SubItems.Add(""); }
-                it.Tag = f.FullName;
-                list.Items.Add(it);
-                fileCount++;
-            }
+            catch { }
 
             try
             {

@@ -226,16 +226,16 @@ public class CustomFileDateTests
             Menu(form, "Папка", "Промени");
             Menu(form, "Подпапки", "Промени");
             Apply(form);
-            // libgdiplus neither reads EXIF from a stream nor writes it, so under Mono the test sees
-            // the photo rewritten, and its times set after that.
+            // libgdiplus neither reads EXIF from a stream nor writes it, so under Mono the photo has
+            // no tag to set: it is left as it was, and only its times are set.
             var photo = Path.Combine(work, "photo.jpg");
-            Assert.NotEqual(Jpeg(), File.ReadAllBytes(photo));
+            Assert.Equal(Jpeg(), File.ReadAllBytes(photo));
             Assert.Equal(Stamp, File.GetLastWriteTime(photo));
             Assert.Equal(Stamp, File.GetLastWriteTime(Path.Combine(work, "a.txt")));
             Assert.Equal(Old, File.GetLastWriteTime(Path.Combine(work, "sub", "c.txt")));
             Assert.Equal(Old, Directory.GetLastWriteTime(Path.Combine(work, "sub")));
-            // Rewriting the photo passes through a temporary file in work, which moves its time.
-            Assert.NotEqual(Stamp, Directory.GetLastWriteTime(work));
+            // No temporary file passed through work, so its time is as it was.
+            Assert.Equal(Old, Directory.GetLastWriteTime(work));
         }, work => File.WriteAllBytes(Path.Combine(work, "photo.jpg"), Jpeg()));
     }
 

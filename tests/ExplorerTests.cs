@@ -147,6 +147,9 @@ public class ExplorerTests
             Step(() => { ex.Select("b_dir"); ex.Key(ex.List, Keys.Enter); }, b);
             Step(() => ex.Tree.SelectedNode = ex.Tree.SelectedNode.Parent, ex.Dir);
             Step(() => { ex.PathBox.Text = a; ex.Key(ex.PathBox, Keys.Enter); }, a);
+            // A side button's press and release make one step.
+            var side = new MouseEventArgs(MouseButtons.XButton1, 1, 5, 5, 0);
+            Step(() => { Ui.Raise(ex.List, "OnMouseDown", side); Ui.Raise(ex.List, "OnMouseUp", side); }, ex.Dir);
         });
     }
 

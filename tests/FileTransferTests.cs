@@ -161,6 +161,19 @@ public class FileTransferTests
     }
 
     [Fact]
+    public void AFolderThatCanNoLongerBeListedStillShowsItsUpRow()
+    {
+        WithPanes((form, src, dst) =>
+        {
+            Directory.Delete(src, true);
+            Ui.Raise(PaneList(form, true), "OnKeyDown", new KeyEventArgs(Keys.F5));
+            var up = Assert.Single(PaneList(form, true).Items.Cast<ListViewItem>());
+            Assert.Equal(".. 0", up.Text);
+            Assert.Equal(Path.GetDirectoryName(src), up.Tag);
+        });
+    }
+
+    [Fact]
     public void ShorterDestinationBringsTheResumeChoice()
     {
         WithPanes((form, src, dst) =>

@@ -215,6 +215,10 @@ public class SmallTabsTests
             Ui.FindMenuItem((MainForm)page.FindForm(), "English")!.PerformClick();
             Ui.Button(page, Localization.Translate("ИЗЧИСЛИ")).PerformClick();
             Assert.Equal("Result: Invalid input!", res.Text);
+
+            // Each mode keeps a label of its own in Turkish too.
+            Ui.FindMenuItem((MainForm)page.FindForm(), "Türkçe")!.PerformClick();
+            Assert.Equal(3, mode.Items.Cast<object>().Select(i => i.ToString()).Distinct().Count());
         });
     }
 }
