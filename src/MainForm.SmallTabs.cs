@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using MyMultiTool.Uncompression;
 
 namespace MyMultiTool;
 
@@ -63,7 +62,7 @@ public partial class MainForm : Form
             {
                 Clipboard.SetText(txt.Text);
                 // The tooltip appears 40 px above the cursor so it does not sit under the pointer.
-                Trans_Timer.Show(T("Копирано!"), new Point(Control.MousePosition.X, Control.MousePosition.Y - 40));
+                TransientTip.Show(T("Копирано!"), new Point(Control.MousePosition.X, Control.MousePosition.Y - 40));
             }
         };
 

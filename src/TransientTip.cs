@@ -2,12 +2,12 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace MyMultiTool.Uncompression;
+namespace MyMultiTool;
 
 /// <summary>
 /// A short-lived tip shown at a screen point, e.g. "Копирано!" after Текст → Копирай.
 /// </summary>
-internal static class Trans_Timer
+internal static class TransientTip
 {
     private const int VisibleMilliseconds = 1200;
 
