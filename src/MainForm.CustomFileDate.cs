@@ -1343,7 +1343,7 @@ public partial class MainForm : Form
         {
             foreach (string line in File.ReadAllLines(customFileDateDontChangeFilePath, Encoding.UTF8))
             {
-                string? ext = NormalizeCustomExtension2(line);
+                string? ext = NormalizeExclusionExtension(line);
                 if (ext != null)
                     excluded.Add(ext);
             }

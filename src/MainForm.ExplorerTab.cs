@@ -767,7 +767,7 @@ namespace MyMultiTool
                 // the size part out.
                 if (bytes > 0)
                 {
-                    selectionStatusLabel.Text = owner.TF("{0} items selected   {1}", new object[] { count, FormatBytesF(bytes) });
+                    selectionStatusLabel.Text = owner.TF("{0} items selected   {1}", new object[] { count, FormatBytesUpToTerabytes(bytes) });
                 }
                 else
                 {
@@ -903,7 +903,7 @@ namespace MyMultiTool
                         li.SubItems.Add(type);
                         string sz = "";
                         // A file that vanished or can't be read just shows no size.
-                        try { sz = FormatBytesF(new FileInfo(f.full).Length); } catch { sz = ""; }
+                        try { sz = FormatBytesUpToTerabytes(new FileInfo(f.full).Length); } catch { sz = ""; }
                         li.SubItems.Add(sz);
                         li.Tag = f.full;
                         list.Items.Add(li);

@@ -222,7 +222,7 @@ namespace MyMultiTool
             // не разрешаваме wildcards/path символи в amask
             if (s.IndexOfAny(new[] { '\\', '/', ':', '*', '?', '<', '>', '|' }) >= 0) return null;
 
-            // Returns the "*.ext" form. NormalizeCustomExtension2 returns ".ext", which is the
+            // Returns the "*.ext" form. NormalizeExclusionExtension returns ".ext", which is the
             // form ExtensionMatchesExclusions compares against.
             return "*." + s.ToLowerInvariant();
         }
@@ -310,7 +310,7 @@ namespace MyMultiTool
                 // Дата на създаване: строго dd.MM.yyyy HH:mm
                 string s = "";
                 try { s = (it.SubItems.Count > 3 ? it.SubItems[3].Text : "") ?? ""; } catch { s = ""; }
-                // The exact format must match FormatCreateDateExplorer; any other text sorts as
+                // The exact format must match FormatExplorerDateTime; any other text sorts as
                 // MinValue.
                 if (DateTime.TryParseExact(s.Trim(), "dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime dt))
                     return dt;
@@ -325,7 +325,7 @@ namespace MyMultiTool
         /// The column layout differs from GetListViewSortKey: 1 is the date, 2 the type and 3 the
         /// size.
         /// </summary>
-        internal static IComparable GetListViewSortKeyF(int col, ListViewItem it)
+        internal static IComparable GetMiniExplorerSortKey(int col, ListViewItem it)
         {
             if (col == 0) return it.Text ?? "";
 
@@ -380,9 +380,9 @@ namespace MyMultiTool
         /// <summary>
         /// The invariant culture keeps the '.' and ':' separators whatever the user's locale.
         /// </summary>
-        internal static string FormatCreateDateExplorer(DateTime dt)
+        internal static string FormatExplorerDateTime(DateTime dt)
         {
-            // Пример по спецификация: 27.02.2025 11:15
+            // Пример: 27.02.2025 11:15
             return dt.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture);
         }
 
@@ -391,22 +391,6 @@ namespace MyMultiTool
             return (a & (FileAttributes.Hidden | FileAttributes.System)) != 0;
         }
 
-        internal static string FormatBytesLocal(long bytes)
-        {
-            if (bytes < 1024) return $"{bytes} B";
-            double kb = bytes / 1024.0;
-            if (kb < 1024) return $"{kb:F1} KB";
-            double mb = kb / 1024.0;
-            if (mb < 1024) return $"{mb:F1} MB";
-            double gb = mb / 1024.0;
-            return $"{gb:F1} GB";
-        }
-
-        internal static string FormatExplorerDateTime(DateTime dt)
-        {
-            // Пример по спецификация: 27.02.2025 11:15
-            return dt.ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture);
-        }
         /// <summary>
         /// Picks the first unused "(i)" so each run gets a new file next to the executable. Day 5
         /// and month 3 give the token "5.3." followed by the year.
@@ -440,7 +424,7 @@ namespace MyMultiTool
         /// Gives a lowercase ".ext" or null. "*.MKV" gives ".mkv". "* . mkv" loses its "*", and the
         /// last-dot cut leaves " mkv", which the trim turns into ".mkv".
         /// </summary>
-        internal static string? NormalizeCustomExtension2(string raw)
+        internal static string? NormalizeExclusionExtension(string raw)
         {
            
             string s = raw.Trim();
@@ -638,9 +622,9 @@ namespace MyMultiTool
                 using (System.Drawing.Image img = System.Drawing.Image.FromStream(fs, true, true))
                 {
                     // 1) Вземаме СЪЩЕСТВУВАЩИТЕ EXIF стойности като string-repr
-                    string dtReadable = TryGetPropertyTextF(img, 306);
-                    string dtOriginal = TryGetPropertyTextF(img, 36867);
-                    string dtDigitized = TryGetPropertyTextF(img, 36868);
+                    string? dtReadable = TryGetPropertyText(img, 306);
+                    string? dtOriginal = TryGetPropertyText(img, 36867);
+                    string? dtDigitized = TryGetPropertyText(img, 36868);
 
                     // 2) Ако НИТО ЕДИН не е различен - НИЩО
                     if (string.Equals(dtReadable, exifText, StringComparison.Ordinal) &&
@@ -727,34 +711,6 @@ namespace MyMultiTool
             }
 
             return false;
-        }
-
-        /// <summary>
-        /// Same as TryGetPropertyText. It returns null for a missing or empty tag.
-        /// </summary>
-        internal static string TryGetPropertyTextF(System.Drawing.Image image, int id)
-        {
-            try
-            {
-                System.Drawing.Imaging.PropertyItem pi = null;
-                try
-                {
-                    pi = image.GetPropertyItem(id);
-                }
-                catch
-                {
-                    // липсващ tag -> null
-                    pi = null;
-                }
-                if (pi == null || pi.Value == null || pi.Value.Length == 0) return null;
-
-                return Encoding.ASCII.GetString(pi.Value).TrimEnd('\0', ' ');
-            }
-            catch
-            {
-            }
-
-            return null;
         }
 
         /// <summary>
@@ -846,12 +802,6 @@ namespace MyMultiTool
             return ex.Message;
         }
 
-        internal static bool DateTimesEqualSecondsF(DateTime a, DateTime b)
-        {
-            // Ползваме: year/month/day/hour/min/sec
-            return a.Year == b.Year && a.Month == b.Month && a.Day == b.Day &&
-                   a.Hour == b.Hour && a.Minute == b.Minute && a.Second == b.Second;
-        }
 		
         internal static string? TryGetSpecialFolderPath(Environment.SpecialFolder sf)
         {
@@ -921,15 +871,10 @@ namespace MyMultiTool
             return "shell:::{" + clsid.ToString("D") + "}";
         }
 		
-        internal static bool IsHiddenOrSystemF(FileAttributes a)
-        {
-            return (a & (FileAttributes.Hidden | FileAttributes.System)) != 0;
-        }
-
         /// <summary>
         /// Adds a TB step, so 1024^4 bytes gives "1.0 TB".
         /// </summary>
-        internal static string FormatBytesF(long bytes)
+        internal static string FormatBytesUpToTerabytes(long bytes)
         {
             if (bytes < 1024) return $"{bytes} B";
             double kb = bytes / 1024.0;
@@ -1189,7 +1134,7 @@ namespace MyMultiTool
         }
 
         /// <summary>
-        /// Parses the sizes FormatBytes, FormatBytesLocal and FormatBytesF write ("512 B",
+        /// Parses the sizes FormatBytes and FormatBytesUpToTerabytes write ("512 B",
         /// "1.5 KB", "2,0 GB"); the number is read in the current culture first, as they write it,
         /// then in the invariant one. Null when the text is no such size.
         /// </summary>
@@ -1214,7 +1159,7 @@ namespace MyMultiTool
         /// </summary>
         private TriStateListViewSortController AttachMiniExplorerTriStateSorting(ListView list)
         {
-            return new TriStateListViewSortController(list, _ => false, it => Directory.Exists(it.Tag as string), GetListViewSortKeyF);
+            return new TriStateListViewSortController(list, _ => false, it => Directory.Exists(it.Tag as string), GetMiniExplorerSortKey);
         }
 
         /// <summary>

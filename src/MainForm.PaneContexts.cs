@@ -134,7 +134,7 @@ private sealed partial class FilePaneContext
                     var it = new ListViewItem(d.Name);
                     it.SubItems.Add("");
                     it.SubItems.Add(jx.owner.T("Папка"));
-                    try { it.SubItems.Add(FormatCreateDateExplorer(d.LastWriteTime)); } catch { it.SubItems.Add(""); }
+                    try { it.SubItems.Add(FormatExplorerDateTime(d.LastWriteTime)); } catch { it.SubItems.Add(""); }
                     it.Tag = d.FullName;
                     list.Items.Add(it);
                     folderCount++;
@@ -149,7 +149,7 @@ private sealed partial class FilePaneContext
                     try { it.SubItems.Add(FormatBytes(f.Length)); } catch { it.SubItems.Add(""); }
                     var ext = Path.GetExtension(f.Name) ?? "";
                     it.SubItems.Add(string.IsNullOrWhiteSpace(ext) ? jx.owner.T("Файл") : ext);
-                    try { it.SubItems.Add(FormatCreateDateExplorer(f.LastWriteTime)); } catch { it.SubItems.Add(""); }
+                    try { it.SubItems.Add(FormatExplorerDateTime(f.LastWriteTime)); } catch { it.SubItems.Add(""); }
                     it.Tag = f.FullName;
                     list.Items.Add(it);
                     fileCount++;
@@ -632,7 +632,7 @@ private sealed partial class FileDatesTabContext
                 {
                     try { if (IsHiddenOrSystem(f.Attributes)) continue; } catch { continue; }
                     var it = new ListViewItem(f.Name);
-                    try { it.SubItems.Add(FormatBytesLocal(f.Length)); } catch { it.SubItems.Add(""); }
+                    try { it.SubItems.Add(FormatBytes(f.Length)); } catch { it.SubItems.Add(""); }
                     var ext = Path.GetExtension(f.Name) ?? "";
                     it.SubItems.Add(string.IsNullOrWhiteSpace(ext) ? owner.T("Файл") : ext);
                     try { it.SubItems.Add(FormatExplorerDateTime(f.LastWriteTime)); } catch { it.SubItems.Add(""); }

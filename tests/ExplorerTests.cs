@@ -125,7 +125,7 @@ public class ExplorerTests
             Assert.Equal("500 B", file.SubItems[3].Text);
             Assert.Equal("", ex.List.Items[0].SubItems[3].Text);
             ex.Select("a.log", "c.txt", "a_dir");
-            Assert.Equal(Localization.Format("{0} items selected   {1}", 3, MainForm.FormatBytesF(3500)), ex.SelectionStatus);
+            Assert.Equal(Localization.Format("{0} items selected   {1}", 3, MainForm.FormatBytesUpToTerabytes(3500)), ex.SelectionStatus);
 
             string a = Path.Combine(ex.Dir, "a_dir"), b = Path.Combine(ex.Dir, "b_dir");
             void Step(Action act, string expected)
@@ -263,7 +263,7 @@ public class ExplorerTests
         {
             ex.Menu("Select All").PerformClick();
             Assert.Equal(5, ex.List.SelectedItems.Count);
-            Assert.Equal(Localization.Format("{0} items selected   {1}", 5, MainForm.FormatBytesF(3510)), ex.SelectionStatus);
+            Assert.Equal(Localization.Format("{0} items selected   {1}", 5, MainForm.FormatBytesUpToTerabytes(3510)), ex.SelectionStatus);
             ex.Select();
             ex.Key(ex.List, Keys.Control | Keys.A);
             Assert.Equal(5, ex.List.SelectedItems.Count);
