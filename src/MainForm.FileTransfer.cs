@@ -992,8 +992,8 @@ namespace MyMultiTool
                 Padding = new Padding(4, 0, 0, 0)
             };
             list.Controls.Add(pane.upOverlay);
-            pane.jx = new FileDatesTabContext { owner = this, list = list, upOverlay = pane.upOverlay };
-            pane.sortController = AttachFileBrowserTriStateSorting(list, pane.jx.IsUpRow);
+            pane.listContext = new FileDatesTabContext { owner = this, list = list, upOverlay = pane.upOverlay };
+            pane.sortController = AttachFileBrowserTriStateSorting(list, pane.listContext.IsUpRow);
 
             pane.pathCombo.DrawItem += pane.PathComboDrawItem;
             pane.pathCombo.DropDown += pane.PathComboDropDown;

@@ -23,8 +23,8 @@ private sealed partial class FilePaneContext
     /// Holds this pane's own list, overlay and owner, so its up-row test and overlay placement
     /// serve the pane as they serve the Custom File Date list.
     /// </summary>
-    public FileDatesTabContext jx;
-    internal void UpdateUpOverlayBounds() => jx.UpdateUpOverlayBounds();
+    public FileDatesTabContext listContext;
+    internal void UpdateUpOverlayBounds() => listContext.UpdateUpOverlayBounds();
     internal void ApplyColumnWidths()
     {
         try
@@ -133,7 +133,7 @@ private sealed partial class FilePaneContext
                     if ((attrs & FileAttributes.Hidden) != 0) continue;
                     var it = new ListViewItem(d.Name);
                     it.SubItems.Add("");
-                    it.SubItems.Add(jx.owner.T("Папка"));
+                    it.SubItems.Add(listContext.owner.T("Папка"));
                     try { it.SubItems.Add(FormatExplorerDateTime(d.LastWriteTime)); } catch { it.SubItems.Add(""); }
                     it.Tag = d.FullName;
                     list.Items.Add(it);
@@ -148,7 +148,7 @@ private sealed partial class FilePaneContext
                     var it = new ListViewItem(f.Name);
                     try { it.SubItems.Add(FormatBytes(f.Length)); } catch { it.SubItems.Add(""); }
                     var ext = Path.GetExtension(f.Name) ?? "";
-                    it.SubItems.Add(string.IsNullOrWhiteSpace(ext) ? jx.owner.T("Файл") : ext);
+                    it.SubItems.Add(string.IsNullOrWhiteSpace(ext) ? listContext.owner.T("Файл") : ext);
                     try { it.SubItems.Add(FormatExplorerDateTime(f.LastWriteTime)); } catch { it.SubItems.Add(""); }
                     it.Tag = f.FullName;
                     list.Items.Add(it);
@@ -165,11 +165,11 @@ private sealed partial class FilePaneContext
                     // Any count other than 1 takes the second word form. For example, 3 folders
                     // and 1 file give one text with both parts joined, 2 folders and no files give
                     // only the folder part, and an empty folder gives "0".
-                    if (folderCount > 0) text = $"{folderCount} {(folderCount == 1 ? jx.owner.T("папка") : jx.owner.T("папки"))}";
+                    if (folderCount > 0) text = $"{folderCount} {(folderCount == 1 ? listContext.owner.T("папка") : listContext.owner.T("папки"))}";
                     if (fileCount > 0)
                     {
-                        if (text.Length > 0) text += jx.owner.T(" и ");
-                        text += $"{fileCount} {(fileCount == 1 ? jx.owner.T("файл") : jx.owner.T("файла"))}";
+                        if (text.Length > 0) text += listContext.owner.T(" и ");
+                        text += $"{fileCount} {(fileCount == 1 ? listContext.owner.T("файл") : listContext.owner.T("файла"))}";
                     }
                     if (text.Length == 0) text = "0";
                     return text;
@@ -183,7 +183,7 @@ private sealed partial class FilePaneContext
 
                 var upItem = new ListViewItem(upOverlay.Text);
                 upItem.SubItems.Add("");
-                upItem.SubItems.Add(jx.owner.T("Нагоре"));
+                upItem.SubItems.Add(listContext.owner.T("Нагоре"));
                 upItem.SubItems.Add("");
                 upItem.Tag = canUp ? parentPath : null;
                 // The up row is inserted after filling, so it always sits at index 0 above folders
@@ -281,7 +281,7 @@ private sealed partial class FilePaneContext
         {
             foreach (ListViewItem it in list.Items)
             {
-                it.Selected = !jx.IsUpRow(it);
+                it.Selected = !listContext.IsUpRow(it);
             }
         }
         catch
@@ -298,8 +298,8 @@ private sealed partial class FilePaneContext
         if (hit.Item == null) return;
 
         // The up row navigates even when single-click opening is turned off.
-        if (jx.IsUpRow(hit.Item)) { NavigateUp(); return; }
-        if (!jx.owner.fileBrowserSingleClickOpenEnabled) return;
+        if (listContext.IsUpRow(hit.Item)) { NavigateUp(); return; }
+        if (!listContext.owner.fileBrowserSingleClickOpenEnabled) return;
 
         var tag = hit.Item.Tag as string;
         if (tag == null) return;
@@ -335,7 +335,7 @@ private sealed partial class FilePaneContext
         // Double-click and Enter act only when exactly one row is selected.
         if (list.SelectedItems.Count != 1) return;
         var it = list.SelectedItems[0];
-        if (jx.IsUpRow(it)) { NavigateUp(); return; }
+        if (listContext.IsUpRow(it)) { NavigateUp(); return; }
         var tag = it.Tag as string;
         if (tag == null) return;
         if (!Directory.Exists(tag)) return;
@@ -377,7 +377,7 @@ private sealed partial class FilePaneContext
         {
             if (list.SelectedItems.Count != 1) return;
             var it = list.SelectedItems[0];
-            if (jx.IsUpRow(it)) { NavigateUp(); e.Handled = true; e.SuppressKeyPress = true; return; }
+            if (listContext.IsUpRow(it)) { NavigateUp(); e.Handled = true; e.SuppressKeyPress = true; return; }
             var tag = it.Tag as string;
             if (tag == null) return;
             if (!Directory.Exists(tag)) return;
@@ -430,13 +430,13 @@ private sealed partial class FilePaneContext
         var srcs = new List<string>();
         foreach (ListViewItem it in list.SelectedItems)
         {
-            if (jx.IsUpRow(it)) continue;
+            if (listContext.IsUpRow(it)) continue;
             var tag = it.Tag as string;
             if (tag != null) srcs.Add(tag);
         }
-        var items = jx.owner.BuildQueueItems(srcs, other);
-        jx.owner.AddToFileTransferQueue(items);
-        if (startAfter) jx.owner.StartFileTransfer();
+        var items = listContext.owner.BuildQueueItems(srcs, other);
+        listContext.owner.AddToFileTransferQueue(items);
+        if (startAfter) listContext.owner.StartFileTransfer();
     }
     internal void CopyAndStartClicked(object? s, EventArgs e) => QueueSelectedTransfer(true);
     internal void AddToQueueClicked(object? s, EventArgs e) => QueueSelectedTransfer(false);
