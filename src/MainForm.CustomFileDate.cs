@@ -99,10 +99,8 @@ public partial class MainForm : Form
                     tb.ReadOnly = false;
                     tb.BackColor = nud.BackColor;
 
-                    int btnWidth = upDownButtonsWidth;
-
                     // If the click is on the up/down arrows, let the control behave normally
-                    if (e.Location.X >= nud.Width - btnWidth)
+                    if (e.Location.X >= nud.Width - upDownButtonsWidth)
                     {
                         return;
                     }
@@ -160,7 +158,7 @@ public partial class MainForm : Form
         var page = new TabPage(T("Custom File Date"));
         page.BackColor = Color.FromArgb(45, 45, 45);
         // Use a stable internal name so other code that looks up this tab by name
-        // (e.g. "Custom") can find it (restoring "Last date" behavior).
+        // (e.g. "Custom") can find it.
         page.Name = "CustomFileDate";
 
         var split = new SplitContainer
@@ -200,13 +198,13 @@ public partial class MainForm : Form
             BorderStyle = BorderStyle.FixedSingle
         };
 
-        int waveColWidth = 80;       // Размер
+        int sizeColWidth = 80;       // Размер
         int typeColWidth = 75;       // Тип
         int dateColWidth = 120;      // Date modified
         int nameColWidth = 160;      // Име
 
         var colName = list.Columns.Add(T("Име"), nameColWidth);
-        var colWave = list.Columns.Add(T("Размер"), waveColWidth);
+        var colSize = list.Columns.Add(T("Размер"), sizeColWidth);
         var colType = list.Columns.Add(T("Тип"), typeColWidth);
         var colDate = list.Columns.Add(T("Date modified"), dateColWidth);
 
@@ -293,7 +291,7 @@ public partial class MainForm : Form
 
         // Set up resizing of panels between left (Custom File Date) and right (Actions).
         // desiredLeftWidth is the minimum width so the panel keeps showing its full content.
-        int desiredLeftWidth = nameColWidth + waveColWidth + typeColWidth + dateColWidth + SystemInformation.VerticalScrollBarWidth + 14;
+        int desiredLeftWidth = nameColWidth + sizeColWidth + typeColWidth + dateColWidth + SystemInformation.VerticalScrollBarWidth + 14;
         // Panel1 keeps its width when the window resizes, so the extra space goes to the action
         // pane.
         split.FixedPanel = FixedPanel.Panel1;
@@ -321,7 +319,7 @@ public partial class MainForm : Form
                 // step throws.
                 adjustingNameColumn = true;
 
-                int totalFixed = waveColWidth + typeColWidth + dateColWidth;
+                int totalFixed = sizeColWidth + typeColWidth + dateColWidth;
                 int available = list.ClientSize.Width;
 
                 // account for vertical scrollbar to avoid horizontal scrollbars
@@ -432,8 +430,7 @@ public partial class MainForm : Form
         upOverlay.Click += (s, e) => context.NavigateUp();
 
         // The predicate tells the sorter which item is the up row, so that row stays first.
-        var columnSortController = AttachFileBrowserTriStateSorting(list, context.IsUpRow);
-        context.sortController = columnSortController;
+        context.sortController = AttachFileBrowserTriStateSorting(list, context.IsUpRow);
 
         // Select-all context menu — provide the same "Избери всички" option as
         // the other left-pane list controls. Keep layout minimal: add the
@@ -541,24 +538,21 @@ public partial class MainForm : Form
         innerPanel.AutoScroll = true;
         rightPanel.Controls.Add(innerPanel);
         var bluePurple = Color.DarkSlateBlue;
-        var fontMono = new Font("Consolas", 9F, FontStyle.Regular);
 
         int marginLeft = 10;
         int y = 10;
         int labelHeight = 26;
         int smallMargin = 8;
-        int messageLabelWidth = 175;
+        int actionButtonWidth = 175;
         int contentLeftInset = 12;
         int buttonPaddingRight = 12;
-        int standardButtonHeight = StandardButtonHeight;
         int yearUpDownWidth = 56;
 
-        // Button 1
         var chooseFolder = new Button
         {
             Text = T("Избери папка..."),
             Location = new Point(marginLeft, y),
-            Size = new Size(messageLabelWidth, StandardButtonHeight),
+            Size = new Size(actionButtonWidth, StandardButtonHeight),
             BackColor = bluePurple,
             FlatStyle = FlatStyle.Flat,
             TextAlign = ContentAlignment.MiddleLeft,
@@ -571,9 +565,9 @@ public partial class MainForm : Form
         y += labelHeight;
         // Day allows 31 for every month. Invalid combinations are caught only when the date is
         // built on apply.
-        var dayUpDown = new WrapNumericUpDown { Location = new Point(marginLeft, y), Width = standardButtonHeight, Minimum = 1, Maximum = 31, Value = DateTime.Now.Day, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
-        var monthUpDown = new WrapNumericUpDown { Location = new Point(marginLeft + standardButtonHeight + 6, y), Width = standardButtonHeight, Minimum = 1, Maximum = 12, Value = DateTime.Now.Month, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
-        var yearUpDown = new NumericUpDown { Location = new Point(marginLeft + (standardButtonHeight + 6) * 2, y), Width = yearUpDownWidth, Minimum = 1900, Maximum = 2100, Value = DateTime.Now.Year, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
+        var dayUpDown = new WrapNumericUpDown { Location = new Point(marginLeft, y), Width = StandardButtonHeight, Minimum = 1, Maximum = 31, Value = DateTime.Now.Day, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
+        var monthUpDown = new WrapNumericUpDown { Location = new Point(marginLeft + StandardButtonHeight + 6, y), Width = StandardButtonHeight, Minimum = 1, Maximum = 12, Value = DateTime.Now.Month, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
+        var yearUpDown = new NumericUpDown { Location = new Point(marginLeft + (StandardButtonHeight + 6) * 2, y), Width = yearUpDownWidth, Minimum = 1900, Maximum = 2100, Value = DateTime.Now.Year, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
 
         // assign the page-level fields (used by helper functions)
         customFileDateDayUpDown = dayUpDown;
@@ -594,9 +588,9 @@ public partial class MainForm : Form
         // Time (hour/min/sec)
         var timeLabel = new Label { Text = T("Час:"), Location = new Point(marginLeft, y + 4), AutoSize = true };
         y += labelHeight;
-        var hourUpDown = new WrapNumericUpDown { Location = new Point(marginLeft, y), Width = standardButtonHeight, Minimum = 0, Maximum = 23, Value = 0, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
-        var minUpDown = new WrapNumericUpDown { Location = new Point(marginLeft + standardButtonHeight + 6, y), Width = standardButtonHeight, Minimum = 0, Maximum = 59, Value = 0, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
-        var secUpDown = new WrapNumericUpDown { Location = new Point(marginLeft + (standardButtonHeight + 6) * 2, y), Width = standardButtonHeight, Minimum = 0, Maximum = 59, Value = 0, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
+        var hourUpDown = new WrapNumericUpDown { Location = new Point(marginLeft, y), Width = StandardButtonHeight, Minimum = 0, Maximum = 23, Value = 0, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
+        var minUpDown = new WrapNumericUpDown { Location = new Point(marginLeft + StandardButtonHeight + 6, y), Width = StandardButtonHeight, Minimum = 0, Maximum = 59, Value = 0, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
+        var secUpDown = new WrapNumericUpDown { Location = new Point(marginLeft + (StandardButtonHeight + 6) * 2, y), Width = StandardButtonHeight, Minimum = 0, Maximum = 59, Value = 0, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, TextAlign = HorizontalAlignment.Center };
 
         // assign time controls
         customFileDateHourUpDown = hourUpDown;
@@ -624,12 +618,11 @@ public partial class MainForm : Form
 
         ApplyCustomFileDateRememberModeToControls();
 
-        // Button 3
         var applyBtn = new Button
         {
             Text = T("Смени дата/час"),
             Location = new Point(marginLeft, y),
-            Size = new Size(messageLabelWidth, StandardButtonHeight),
+            Size = new Size(actionButtonWidth, StandardButtonHeight),
             BackColor = bluePurple,
             FlatStyle = FlatStyle.Flat,
             TextAlign = ContentAlignment.MiddleLeft,
@@ -840,12 +833,12 @@ public partial class MainForm : Form
                         if (isByName)
                         {
                             // "by name" mode: only process files whose name matches the pattern
-                            string nameInPopup = Path.GetFileName(file);
+                            string fileName = Path.GetFileName(file);
                             string nameWithoutExt = Path.GetFileNameWithoutExtension(file);
                             // In by-name mode a hidden file is processed when its name matches.
                             // Names that do not match are logged without their extension.
                             skipByHidden = false; // don't skip hidden files in by-name mode
-                            skipByName = !IsByNamePatternMatch(nameInPopup);
+                            skipByName = !IsByNamePatternMatch(fileName);
                             if (skipByName)
                             {
                                 logLines.Add($"skipped: {nameWithoutExt}");
@@ -909,9 +902,9 @@ public partial class MainForm : Form
                         }
                     }
 
-                    // Clear button queue after successful Apply (runs before custom-derived step is recorded).
-                    if (full_clear_buttons_after == true && errorCount == 0)
-                        NCBTempClearAfterSuccessStarted();
+                    // Hide the counters after a successful Apply (runs before the undo step is recorded).
+                    if (hideCountersAfterSuccess && errorCount == 0)
+                        HideCustomFileDateCounters();
 
                     // Skipped files do not fail the step; only write errors do.
                     bool stepOk = errorCount == 0;
@@ -958,13 +951,11 @@ public partial class MainForm : Form
                     bool verifyBlockedByErrors = errorCount > 0;
                     var fileRows = CaptureSourceFileListingForUndo(fileList, folder);
 
-                    int savedBytes = 0;
                     string entryKey = "";
-                    string destChanged = "";
 
                     // Undo data is kept only when no file failed and a source folder is known.
                     // Otherwise the pending log is dropped.
-                    if (stepOk && canSnapshotSource && !undo_logic_upper_case)
+                    if (stepOk && canSnapshotSource && !undoLogDisabled)
                     {
                         try
                         {
@@ -976,7 +967,7 @@ public partial class MainForm : Form
                             else
                                 introLine += " | Filter by name - " + LoadCustomFileDateByPattern();
 
-                            savedBytes = MemoryLogCommitSuccess(
+                            MemoryLogCommitSuccess(
                                 CustomFileDateUndoOperationKind, "Дата/Час (Custom)",
                                 introLine, logLines,
                                 virtualProcessed, virtualTotal, skippedCount, errorCount, verify,
@@ -986,7 +977,7 @@ public partial class MainForm : Form
                             // attached to that key.
                             entryKey = MemoryLogLatestEntryKey();
                             MemoryLogUpdateFileListSource(entryKey, fileList, folder);
-                            destChanged = MemoryLogUpdateFileListDestination(entryKey, folder);
+                            MemoryLogUpdateFileListDestination(entryKey, folder);
                             MemoryRecordSuccessfulMutation();
                         }
                         catch
@@ -1084,7 +1075,7 @@ public partial class MainForm : Form
         // Register control-level Text localization refreshers so UI strings update when language changes
         RegisterLocalizedText(page, "Custom File Date");
         RegisterLocalizedColumn(colName, "Име");
-        RegisterLocalizedColumn(colWave, "Размер");
+        RegisterLocalizedColumn(colSize, "Размер");
         RegisterLocalizedColumn(colType, "Тип");
         RegisterLocalizedColumn(colDate, "Date modified");
         RegisterLocalizedText(ctxSelectAll, "Избери всички");
@@ -1132,8 +1123,8 @@ public partial class MainForm : Form
     private bool applyingCustomFileDateControls;
 
     // Nothing sets these; they keep the run as its comments describe it.
-    private bool full_clear_buttons_after = false;
-    private bool undo_logic_upper_case = false;
+    private bool hideCountersAfterSuccess = false;
+    private bool undoLogDisabled = false;
 
     private const string CustomFileDateUndoOperationKind = "CustomFileDate";
 
@@ -1499,7 +1490,7 @@ public partial class MainForm : Form
         if (customFileDateSaveLogEnabled)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(text.ToString());
-            File.WriteAllBytes(BuildCustomFileDateDontChangeFilePath(DateTime.Now), bytes);
+            File.WriteAllBytes(BuildCustomFileDateLogFilePath(DateTime.Now), bytes);
             written = bytes.Length;
         }
 
@@ -1542,7 +1533,7 @@ public partial class MainForm : Form
     /// <summary>
     /// Hides the last run's counters until the next ones are set.
     /// </summary>
-    private void NCBTempClearAfterSuccessStarted()
+    private void HideCustomFileDateCounters()
     {
         var context = customFileDateTabContext;
         if (context == null)

@@ -395,7 +395,7 @@ namespace MyMultiTool
         /// Picks the first unused "(i)" so each run gets a new file next to the executable. Day 5
         /// and month 3 give the token "5.3." followed by the year.
         /// </summary>
-        internal static string BuildCustomFileDateDontChangeFilePath(DateTime nowLocal)
+        internal static string BuildCustomFileDateLogFilePath(DateTime nowLocal)
         {
 		    
             // Съкратено до d.M.yyyy (без водещи нули)
