@@ -269,7 +269,7 @@ public partial class MainForm : Form
             bool hasSelection = list.SelectedItems.Count > 0;
             copyToClipboard.Enabled = hasSelection;
             selectAllMenuItem.Enabled = list.Items.Count > 0;
-            explorer.BuildOpenFolderMenu(hasSelection);
+            explorer.UpdateOpenFolderMenu(hasSelection);
         };
 
         // A right-click on an unselected row makes it the only selection, so the menu acts on the

@@ -1464,7 +1464,7 @@ namespace MyMultiTool
                 }
             }
 
-            internal void BuildOpenFolderMenu(bool hasSelection)
+            internal void UpdateOpenFolderMenu(bool hasSelection)
             {
                 // Without a selection there is no folder to show, so the item and its separator
                 // are hidden rather than left as a dead entry.

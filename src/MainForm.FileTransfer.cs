@@ -22,7 +22,6 @@ namespace MyMultiTool
         {
             void UpdateText()
             {
-                int totalFolders;
                 List<FileTransferQueueItem> snap;
                 int total, remaining;
                 lock (fileTransferLock)
@@ -47,9 +46,8 @@ namespace MyMultiTool
                 }
                 // The folder count shows only groups that still have an item not Completed or
                 // Skipped. Pending and Error items keep their group counted.
-                totalFolders = remainingTasks.Count;
                 if (fileTransferFilesValueLabel != null)
-                    fileTransferFilesValueLabel.Text = TF("Папки: {0,5} Файлове: {1,6} Остават: {2,6}", totalFolders, total, remaining);
+                    fileTransferFilesValueLabel.Text = TF("Папки: {0,5} Файлове: {1,6} Остават: {2,6}", remainingTasks.Count, total, remaining);
                 if (fileTransferFoldersValueLabel != null)
                     fileTransferFoldersValueLabel.Text = "";
                 UpdateFileTransferRightInfoWidth();

@@ -202,12 +202,12 @@ public partial class MainForm : Form
                 double v = double.Parse(val.Text.Replace(',', '.'), CultureInfo.InvariantCulture);
                 // Index order follows the combo items. Mbps / 8 gives MB/s, MB/s × 8 gives Mbps,
                 // and Gbps × 1000 / 8 gives MB/s, so 1 Gbps is 125 MB/s.
-                double bytes = mode.SelectedIndex == 0 ? v / 8 : (mode.SelectedIndex == 1 ? v * 8 : v * 1000 / 8);
-                lastNetResult = bytes;
+                double result = mode.SelectedIndex == 0 ? v / 8 : (mode.SelectedIndex == 1 ? v * 8 : v * 1000 / 8);
+                lastNetResult = result;
                 // The unit is Mbps only for the MB/s → Mbps mode. Both other modes produce MB/s.
                 // It is kept with the result, since the mode may change before a language switch.
                 lastNetUnit = mode.SelectedIndex == 1 ? "Mbps" : "MB/s";
-                res.Text = TF("Резултат: {0} {1}", bytes.ToString("F2"), lastNetUnit);
+                res.Text = TF("Резултат: {0} {1}", result.ToString("F2"), lastNetUnit);
             }
             catch { }
         };
@@ -231,9 +231,9 @@ public partial class MainForm : Form
         var page = new TabPage(T("Данни")) { BackColor = Color.FromArgb(45, 45, 45), Name = "Data" };
 
         var val = new TextBox { Location = new Point(20, 50), Width = 100, Font = inputFont, BackColor = Color.FromArgb(60, 60, 60), ForeColor = Color.White, BorderStyle = BorderStyle.FixedSingle };
-        var lblOt = new Label { Text = T("от"), Location = new Point(125, 56), AutoSize = true };
+        var lblFrom = new Label { Text = T("от"), Location = new Point(125, 56), AutoSize = true };
         var cbFrom = new ComboBox { Location = new Point(150, 52), Width = 80, DropDownStyle = ComboBoxStyle.DropDownList, Font = new Font("Segoe UI", 10) };
-        var lblV = new Label { Text = T("в"), Location = new Point(238, 56), AutoSize = true };
+        var lblTo = new Label { Text = T("в"), Location = new Point(238, 56), AutoSize = true };
         var cbTo = new ComboBox { Location = new Point(260, 52), Width = 80, DropDownStyle = ComboBoxStyle.DropDownList, Font = new Font("Segoe UI", 10) };
         string[] units = { "bit", "Byte", "KB", "MB", "GB", "TB", "PB" };
         // The default conversion is MB to GB.
@@ -254,12 +254,12 @@ public partial class MainForm : Form
                 // Sizes in bytes, indexed in the same order as units: bit is 1/8 byte and each
                 // step up is ×1024. For example, 1 GB to MB is 1 × 1024³ / 1024² = 1024.
                 double[] factors = { 0.125, 1, 1024, Math.Pow(1024, 2), Math.Pow(1024, 3), Math.Pow(1024, 4), Math.Pow(1024, 5) };
-                double bytes = v * factors[cbFrom.SelectedIndex] / factors[cbTo.SelectedIndex];
-                lastDataResult = bytes;
+                double result = v * factors[cbFrom.SelectedIndex] / factors[cbTo.SelectedIndex];
+                lastDataResult = result;
                 // cbTo.Text is the unit name from the units array and is shown as is. It is kept
                 // with the result, since the target may change before a language switch.
                 lastDataUnit = cbTo.Text;
-                res.Text = TF("Резултат: {0} {1}", bytes.ToString("F4"), lastDataUnit);
+                res.Text = TF("Резултат: {0} {1}", result.ToString("F4"), lastDataUnit);
             }
             catch { }
         };
@@ -268,8 +268,8 @@ public partial class MainForm : Form
         BindEnterToButton(cbTo, btn);
         RegisterLocalizedText(page, "Данни");
         RegisterLocalizedText(lbl, "Стойност:");
-        RegisterLocalizedText(lblOt, "от");
-        RegisterLocalizedText(lblV, "в");
+        RegisterLocalizedText(lblFrom, "от");
+        RegisterLocalizedText(lblTo, "в");
         RegisterLocalizedText(btn, "ПРЕОБРАЗУВАЙ");
         localizationRefreshers.Add(() =>
         {
@@ -277,7 +277,7 @@ public partial class MainForm : Form
                 ? TF("Резултат: {0} {1}", lastDataResult.Value.ToString("F4"), lastDataUnit)
                 : T("Резултат: --");
         });
-        page.Controls.AddRange(new Control[] { lbl, val, lblOt, cbFrom, lblV, cbTo, btn, res });
+        page.Controls.AddRange(new Control[] { lbl, val, lblFrom, cbFrom, lblTo, cbTo, btn, res });
         return page;
     }
 

@@ -883,8 +883,8 @@ namespace MyMultiTool
                 BackColor = SystemColors.Control
             };
 
-            // Tab headers are hidden again on Shown, HandleCreated, Resize and tab change, because
-            // each of these can rebuild the tab strip.
+            // The tab strip's scroll arrows are checked again on Shown, HandleCreated, Resize and
+            // tab change, because each of these can rebuild the tab strip.
             Shown += (s, e) =>
             {
                 if (mainTabs != null && string.IsNullOrWhiteSpace(startupSelectedTabText))
@@ -892,15 +892,15 @@ namespace MyMultiTool
                     mainTabs.SelectedIndex = 0;
                 }
 
-                HideTabHeaders(mainTabs);
+                UpdateTabHeaderScrollButtons(mainTabs);
             };
 
-            mainTabs.HandleCreated += (s, e) => HideTabHeaders(mainTabs);
-            mainTabs.Resize += (s, e) => HideTabHeaders(mainTabs);
+            mainTabs.HandleCreated += (s, e) => UpdateTabHeaderScrollButtons(mainTabs);
+            mainTabs.Resize += (s, e) => UpdateTabHeaderScrollButtons(mainTabs);
 
             mainTabs.SelectedIndexChanged += (s, e) =>
             {
-                HideTabHeaders(mainTabs);
+                UpdateTabHeaderScrollButtons(mainTabs);
             };
 
             // The order added here fixes each tab's index. Index 0, the explorer, is the one Shown
@@ -1310,7 +1310,7 @@ namespace MyMultiTool
         /// The tab strip is one row; when its headers don't fit, the native control adds an up-down
         /// child whose arrows scroll it. That child is hooked so each click re-checks the arrows.
         /// </summary>
-        private void HideTabHeaders(TabControl tabs)
+        private void UpdateTabHeaderScrollButtons(TabControl tabs)
         {
             try
             {
