@@ -241,7 +241,7 @@ namespace MyMultiTool
                     return cached;
                 }
 
-                uint attrs = isDirectory ? (uint)FILE_ATTRIBUTE_DIRECTORY : (uint)FILE_ATTRIBUTE_NORMAL;
+                uint attrs = isDirectory ? FILE_ATTRIBUTE_DIRECTORY : FILE_ATTRIBUTE_NORMAL;
                 uint flags = SHGFI_USEFILEATTRIBUTES | SHGFI_TYPENAME;
 
                 SHFILEINFO info;

@@ -145,7 +145,7 @@ namespace MyMultiTool
             {
                 // Progress is weighted by bytes, not file count. Example: a finished 100 MB file
                 // plus 150 of 300 MB gives 250/400 = 62.5%, shown as 63 with AwayFromZero.
-                overall = (int)Math.Round((double)doneBytes * 100.0 / totalBytes, MidpointRounding.AwayFromZero);
+                overall = (int)Math.Round(doneBytes * 100.0 / totalBytes, MidpointRounding.AwayFromZero);
                 // ProgressBar.Value throws outside Minimum..Maximum, so the result is clamped to
                 // 0..100.
                 overall = Math.Max(0, Math.Min(100, overall));

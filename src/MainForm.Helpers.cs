@@ -295,8 +295,7 @@ namespace MyMultiTool
                 // Големина: string → long байтове; unknown → -1
                 string s = "";
                 try { s = (it.SubItems.Count > 1 ? it.SubItems[1].Text : "") ?? ""; } catch { s = ""; }
-                long? bytes = TryParseSizeToBytes(s);
-                return bytes ?? -1L;
+                return TryParseSizeToBytes(s) ?? -1L;
             }
 
             if (col == 2)

@@ -176,8 +176,7 @@ private sealed partial class FilePaneContext
                 }
 
                 bool canUp = !string.IsNullOrWhiteSpace(parentPath) && Directory.Exists(parentPath);
-                var mainText = ".. " + JoinOverlayParts();
-                upOverlay.Text = mainText;
+                upOverlay.Text = ".. " + JoinOverlayParts();
                 upOverlay.ForeColor = canUp ? list.ForeColor : Color.Gray;
                 upOverlay.Cursor = canUp ? Cursors.Hand : Cursors.Default;
 
@@ -605,8 +604,7 @@ private sealed partial class FileDatesTabContext
         try
         {
             var cur = browserState.CurrentPath;
-            string? parent = null; try { parent = Directory.GetParent(cur)?.FullName; } catch { parent = null; }
-            parentPath = parent;
+            try { parentPath = Directory.GetParent(cur)?.FullName; } catch { parentPath = null; }
             // Folders and files are read in separate try blocks, so a failure in one still lists
             // the other. The up row is added in every case.
             try
@@ -667,8 +665,7 @@ private sealed partial class FileDatesTabContext
 
         try
         {
-            var mainText = BuildUpOverlayText();
-            upOverlay.Text = mainText;
+            upOverlay.Text = BuildUpOverlayText();
             var canUp = !string.IsNullOrWhiteSpace(parentPath) && Directory.Exists(parentPath);
             upOverlay.ForeColor = canUp ? list.ForeColor : Color.Gray;
             upOverlay.Cursor = canUp ? Cursors.Hand : Cursors.Default;

@@ -429,9 +429,6 @@ namespace MyMultiTool
             cfdSectionMenu.DropDownItems.Add(cfdPartSecMenuItem);
 
             // "Don't change" (Не променяй) block: inline textbox + On / Off (Off by default)
-            string dontChangePlaceholder = T("Пример: mp3");
-            bool dontChangeIsPlaceholder = true;
-
             ToolStripTextBox cfdDontChangeTextBox;
             ToolStripMenuItem cfdDontChangeEnabledMenuItem;
             ToolStripMenuItem cfdDontChangeDisabledMenuItem;
@@ -442,7 +439,7 @@ namespace MyMultiTool
             {
                 AutoSize = false,
                 Width = 110,
-                Text = dontChangeIsPlaceholder ? dontChangePlaceholder : "",
+                Text = T("Пример: mp3"),
                 ForeColor = Color.Gray
             };
 
@@ -517,8 +514,8 @@ namespace MyMultiTool
             // Language menu entries
             foreach (var languageOption in Localization.LanguageMenuItems)
             {
-                UiLanguage language = languageOption.Item1;
-                var item = new ToolStripMenuItem(languageOption.Item2)
+                UiLanguage language = languageOption.Language;
+                var item = new ToolStripMenuItem(languageOption.Text)
                 {
                     CheckOnClick = true,
                     Checked = language == Localization.CurrentLanguage
