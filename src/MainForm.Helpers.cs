@@ -306,7 +306,7 @@ namespace MyMultiTool
 
             if (col == 3)
             {
-                // Дата на създаване: строго dd.MM.yyyy HH:mm
+                // Дата на промяна: строго dd.MM.yyyy HH:mm
                 string s = "";
                 try { s = (it.SubItems.Count > 3 ? it.SubItems[3].Text : "") ?? ""; } catch { s = ""; }
                 // The exact format must match FormatExplorerDateTime; any other text sorts as
@@ -621,12 +621,12 @@ namespace MyMultiTool
                 using (System.Drawing.Image img = System.Drawing.Image.FromStream(fs, true, true))
                 {
                     // 1) Вземаме СЪЩЕСТВУВАЩИТЕ EXIF стойности като string-repr
-                    string? dtReadable = TryGetPropertyText(img, 306);
+                    string? dtModified = TryGetPropertyText(img, 306);
                     string? dtOriginal = TryGetPropertyText(img, 36867);
                     string? dtDigitized = TryGetPropertyText(img, 36868);
 
                     // 2) Ако НИТО ЕДИН не е различен - НИЩО
-                    if (string.Equals(dtReadable, exifText, StringComparison.Ordinal) &&
+                    if (string.Equals(dtModified, exifText, StringComparison.Ordinal) &&
                         string.Equals(dtOriginal, exifText, StringComparison.Ordinal) &&
                         string.Equals(dtDigitized, exifText, StringComparison.Ordinal))
                     {

@@ -85,11 +85,11 @@ private sealed partial class FilePaneContext
             pathCombo.Items.Clear();
             // The case-insensitive set keeps a drive root from being listed twice when the current
             // path is that root, e.g. "C:\" and "c:\".
-            var dest = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            var added = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             var cur = state.CurrentPath ?? "";
             if (!string.IsNullOrWhiteSpace(cur))
             {
-                if (dest.Add(cur)) pathCombo.Items.Add(cur);
+                if (added.Add(cur)) pathCombo.Items.Add(cur);
             }
             try
             {
@@ -97,7 +97,7 @@ private sealed partial class FilePaneContext
                 {
                     var name = d.Name;
                     if (string.IsNullOrEmpty(name)) continue;
-                    if (dest.Add(name)) pathCombo.Items.Add(name);
+                    if (added.Add(name)) pathCombo.Items.Add(name);
                 }
             }
             catch { }
